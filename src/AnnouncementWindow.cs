@@ -1,0 +1,5 @@
+using UnityEngine;
+/// <summary>
+/// Called with no arguments once the announcement window is done.
+/// </summary>
+public delegate void AnnouncementWindowCallback();

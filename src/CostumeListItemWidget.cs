@@ -1,0 +1,34 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// One costume row. It shows the wearing mark for the saved costume and a lock mark if the costume
+/// is not unlocked.
+/// </summary>
+public class CostumeListItemWidget : MonoBehaviour
+{
+    public UILabel LabelName;
+    public GameObject LockMark;
+    public GameObject NewMark;
+    public GameObject WearingMark;
+
+    public int Type { get; private set; }
+    
+    public void Set(int type)
+    {
+        Type = type;
+        Invalidate();
+    }
+
+    public void Invalidate()
+    {
+        LockMark.SetActive(false);
+        NewMark.SetActive(false);
+
+        WearingMark.SetActive(LocalSaveData.CostumeType == Type);
+        LockMark.SetActive(Session.Instance.teamInfo.isUnlockCostume(Type) == false);
+        
+        // The localization key is built from the type, for example "CostumeName_3".
+        LabelName.text = StringResourceManager.localize(string.Format("CostumeName_{0}", Type));
+    }
+}

@@ -1,0 +1,27 @@
+using UnityEngine;
+using LitJson;
+using System;
+
+/// <summary>
+/// Receives the parsed JSON body of a successful response.
+/// </summary>
+public delegate void GameRequestCallback(JsonData httpResult);
+public delegate void GameErrorCallback(int errorCode, string errorMessage);
+
+/// <summary>
+/// Describes one outgoing call; data starts as an empty JsonData so callers can add fields to it
+/// directly.
+/// </summary>
+[Serializable]
+public class GameRequest
+{
+	public RequestType type;
+	public string userId = string.Empty;
+	public string serverName;
+	public JsonData data = new JsonData();
+
+	// optional
+	public GameRequestCallback callback;
+	public int timeout;
+	public string progressMsg;
+}

@@ -1,0 +1,12 @@
+/// <summary>
+/// Max counts the columns.
+/// </summary>
+public enum HelperInfoType
+{
+	Level = 0,
+	BattlePower,
+	Tactics,
+	Guild,
+    LastLogin,
+	Max
+}
