@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Core;
-using Core.Reward;
+using static Core.Reward;
 using Core.Sandbox;
 
 /// <summary>

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using Core;
-using Core.Reward;
+using static Core.Reward;
 
 /// <summary>
 /// Runs the reward sequence: stars, gold, item, team exp, monster, then the team level-up notice.

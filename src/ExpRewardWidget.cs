@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using Core;
-using Core.Reward;
+using static Core.Reward;
 
 /// <summary>
 /// Team exp bar that fills level by level from the current exp to the new exp.

@@ -2,10 +2,6 @@ using UnityEngine;
 using LitJson;
 using System;
 
-/// <summary>
-/// Receives the parsed JSON body of a successful response.
-/// </summary>
-public delegate void GameRequestCallback(JsonData httpResult);
 public delegate void GameErrorCallback(int errorCode, string errorMessage);
 
 /// <summary>

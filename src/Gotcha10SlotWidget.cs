@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using Core;
-using Core.Reward;
+using static Core.Reward;
 using System.Collections.Generic;
 
 /// <summary>

@@ -1,6 +1,6 @@
 using UnityEngine;
 using Core;
-using Core.Reward;
+using static Core.Reward;
 using System.Collections;
 using System;
 using System.Collections.Generic;

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using Core;
-using Core.Reward;
+using static Core.Reward;
 
 /// <summary>
 /// Panel that lists one stage's levels, compares team strength with the selected level's enemy,

@@ -1,6 +1,6 @@
 using UnityEngine;
 using Core;
-using Core.Reward;
+using static Core.Reward;
 
 /// <summary>
 /// Remodel menu: shows the selected main monster, the gold and point cost of the next remodel

@@ -1,7 +1,5 @@
 using UnityEngine;
 
-public delegate void NoticeWindowCloseCallback();
-
 public class NoticeWindow : MonoBehaviour
 {
 	public enum NoticeType

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using Core;
-using Core.Reward;
+using static Core.Reward;
 
 public class SkillLearnMainWidget: PageControl {
 	public GameObject DescCantUpgrade;

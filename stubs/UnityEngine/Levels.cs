@@ -1,0 +1,261 @@
+// Part of the Unity engine stand-in (stubs/UnityEngine): level loading from Resources/Scenes.json,
+// which stands in for the scenes. Application.LoadLevel(name) destroys every root object not kept by
+// DontDestroyOnLoad and makes a blank root GameObject named after the level carrying the level's class,
+// whose fields are set from the file and whose other empty fields are filled as a blank's (see Blanks).
+// As in Unity the load is not immediate: it happens at the end of the current frame (asked for outside
+// a frame, as the host does for the first level, at the end of the next PlayerLoop.Tick). The last
+// level asked for in a frame wins; one asked for while a level loads is loaded a frame later.
+//
+// Scenes.json (in the Resources folder beside the running assembly) is one JSON object; each property
+// is a level, in build order (the index of Application.LoadLevel(int)):
+//
+//   {
+//     "Login": { "class": "LoginScene", "fields": { "mode": "Normal", "itemPrefab": "ItemWidget",
+//                                                   "tabs": ["A", "B"], "count": 3 } },
+//     "Empty": {}
+//   }
+//
+// "class" names the root's component class (short or full name, from any loaded assembly); a level
+// without it has an empty root. "fields" gives values for fields of that class (any visibility):
+//   - an enum field takes the member's name (or its number); strings, numbers and booleans as they are;
+//   - a GameObject or Component field takes a class name: a blank prefab (an asset, not in the scene)
+//     named after the class and carrying a blank component of that class (one per class per load);
+//   - an array or List<> field takes a JSON array of such values;
+//   - a [Serializable] class field takes a JSON object of its fields' values.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Reflection;
+using System.Text.Json;
+
+namespace UnityEngine
+{
+    internal static class Levels
+    {
+        static string s_Pending;
+        static AsyncOperation s_PendingOperation;
+        static bool s_Loading;
+
+        internal static string LoadedLevelName { get; private set; } = "";
+        internal static int LoadedLevel { get; private set; } = -1;
+        internal static bool IsLoading { get { return s_Loading || s_Pending != null; } }
+
+        internal static void Request(string name, AsyncOperation operation)
+        {
+            if (s_PendingOperation != null && s_PendingOperation != operation) s_PendingOperation.m_Done = true;
+            s_Pending = name;
+            s_PendingOperation = operation;
+        }
+
+        internal static void Request(int index, AsyncOperation operation)
+        {
+            int i = 0;
+            using (JsonDocument doc = ReadScenes())
+            {
+                if (doc != null)
+                {
+                    foreach (JsonProperty level in doc.RootElement.EnumerateObject())
+                    {
+                        if (i++ == index)
+                        {
+                            Request(level.Name, operation);
+                            return;
+                        }
+                    }
+                }
+            }
+            Debug.LogError("Level " + index + " couldn't be loaded because it is not listed in Resources/Scenes.json");
+            if (operation != null) operation.m_Done = true;
+        }
+
+        // End of frame: loads the level asked for, if any.
+        internal static void LoadPending()
+        {
+            if (s_Pending == null || s_Loading) return;
+            string name = s_Pending;
+            AsyncOperation operation = s_PendingOperation;
+            s_Pending = null;
+            s_PendingOperation = null;
+            Load(name);
+            if (operation != null) operation.m_Done = true;
+        }
+
+        internal static void Reset()
+        {
+            s_Pending = null;
+            s_PendingOperation = null;
+            LoadedLevelName = "";
+            LoadedLevel = -1;
+        }
+
+        static JsonDocument ReadScenes()
+        {
+            string file = Resources.FindFile("Scenes");
+            if (file == null) return null;
+            JsonDocumentOptions options = new JsonDocumentOptions { AllowTrailingCommas = true, CommentHandling = JsonCommentHandling.Skip };
+            return JsonDocument.Parse(File.ReadAllText(file), options);
+        }
+
+        static void Load(string name)
+        {
+            using (JsonDocument doc = ReadScenes())
+            {
+                int index = 0;
+                JsonElement level = default(JsonElement);
+                bool listed = false;
+                if (doc != null)
+                {
+                    foreach (JsonProperty each in doc.RootElement.EnumerateObject())
+                    {
+                        if (each.Name == name)
+                        {
+                            level = each.Value;
+                            listed = true;
+                            break;
+                        }
+                        index++;
+                    }
+                }
+                if (!listed)
+                {
+                    Debug.LogError("Level '" + name + "' couldn't be loaded because it is not listed in Resources/Scenes.json");
+                    return;
+                }
+
+                s_Loading = true;
+                try
+                {
+                    foreach (GameObject go in new List<GameObject>(Lifecycle.LiveGameObjects()))
+                    {
+                        if (!(go.m_Transform.m_Parent is null) || go.m_IsAsset || go.m_KeepOnLoad) continue;
+                        Lifecycle.DestroyNow(go);
+                    }
+                    Lifecycle.Sweep();
+                    LoadedLevelName = name;
+                    LoadedLevel = index;
+                    Time.MarkLevelLoad();
+
+                    GameObject root = new GameObject(name, false, false);
+                    root.isBlank = true;
+                    Type rootClass = null;
+                    JsonElement className, fields;
+                    if (level.ValueKind == JsonValueKind.Object && level.TryGetProperty("class", out className) && className.ValueKind == JsonValueKind.String)
+                    {
+                        rootClass = TypeFinder.Find(className.GetString());
+                        if (rootClass == null) Debug.LogError("Scenes.json: level '" + name + "' names class '" + className.GetString() + "', which is not a component class here");
+                    }
+                    if (rootClass != null)
+                    {
+                        bool hasFields = level.TryGetProperty("fields", out fields) && fields.ValueKind == JsonValueKind.Object;
+                        Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
+                        Lifecycle.AddComponent(root, rootClass, c =>
+                        {
+                            if (hasFields) SetFields(c, c.GetType(), fields, prefabs);
+                            Blanks.Fill(c, new List<Component>());
+                        });
+                    }
+                    root.SetActive(true);
+                }
+                finally
+                {
+                    s_Loading = false;
+                }
+            }
+        }
+
+        static void SetFields(object target, Type type, JsonElement fields, Dictionary<string, GameObject> prefabs)
+        {
+            foreach (JsonProperty p in fields.EnumerateObject())
+            {
+                FieldInfo f = FindField(type, p.Name);
+                if (f == null)
+                {
+                    Debug.LogWarning("Scenes.json: " + type.Name + " has no field '" + p.Name + "'");
+                    continue;
+                }
+                try
+                {
+                    f.SetValue(target, Convert(p.Value, f.FieldType, prefabs));
+                }
+                catch (Exception e)
+                {
+                    Debug.LogWarning("Scenes.json: cannot set " + type.Name + "." + p.Name + " from " + p.Value.GetRawText() + ": " + e.Message);
+                }
+            }
+        }
+
+        static FieldInfo FindField(Type type, string name)
+        {
+            const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+            for (Type t = type; t != null; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(name, flags);
+                if (f != null) return f;
+            }
+            return null;
+        }
+
+        static object Convert(JsonElement v, Type type, Dictionary<string, GameObject> prefabs)
+        {
+            if (v.ValueKind == JsonValueKind.Null) return type.IsValueType ? Activator.CreateInstance(type) : null;
+            if (type.IsEnum)
+            {
+                if (v.ValueKind == JsonValueKind.Number) return Enum.ToObject(type, v.GetInt64());
+                return Enum.Parse(type, v.GetString(), true);
+            }
+            if (type == typeof(string)) return v.ValueKind == JsonValueKind.String ? v.GetString() : v.GetRawText();
+            if (type == typeof(bool)) return v.ValueKind == JsonValueKind.String ? bool.Parse(v.GetString()) : v.GetBoolean();
+            if (type.IsPrimitive || type == typeof(decimal))
+            {
+                string text = v.ValueKind == JsonValueKind.String ? v.GetString() : v.GetRawText();
+                return System.Convert.ChangeType(decimal.Parse(text, NumberStyles.Float, CultureInfo.InvariantCulture), type, CultureInfo.InvariantCulture);
+            }
+            if (type == typeof(GameObject)) return Prefab(v.GetString(), prefabs);
+            if (typeof(Component).IsAssignableFrom(type))
+            {
+                GameObject prefab = Prefab(v.GetString(), prefabs);
+                foreach (Component c in prefab.m_Components)
+                    if (type.IsInstanceOfType(c)) return c;
+                throw new InvalidCastException("the prefab '" + v.GetString() + "' carries no " + type.Name);
+            }
+            if (type.IsArray)
+            {
+                Type element = type.GetElementType();
+                Array array = Array.CreateInstance(element, v.GetArrayLength());
+                int i = 0;
+                foreach (JsonElement item in v.EnumerateArray()) array.SetValue(Convert(item, element, prefabs), i++);
+                return array;
+            }
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+            {
+                Type element = type.GetGenericArguments()[0];
+                IList list = (IList)Activator.CreateInstance(type);
+                foreach (JsonElement item in v.EnumerateArray()) list.Add(Convert(item, element, prefabs));
+                return list;
+            }
+            if (Blanks.IsSerializableClass(type) && v.ValueKind == JsonValueKind.Object)
+            {
+                object instance = Blanks.NewInstance(type);
+                SetFields(instance, type, v, prefabs);
+                return instance;
+            }
+            throw new NotSupportedException("no JSON form for " + type.Name);
+        }
+
+        // A blank prefab named after the class, carrying a blank component of it; one per class per load.
+        static GameObject Prefab(string className, Dictionary<string, GameObject> prefabs)
+        {
+            GameObject prefab;
+            if (prefabs.TryGetValue(className, out prefab)) return prefab;
+            prefab = Blanks.NewObject(className, null, true);
+            prefab.m_ActiveSelf = true;
+            Type type = TypeFinder.Find(className);
+            if (type == null) Debug.LogWarning("Scenes.json: no component class named '" + className + "'; its prefab is an empty blank");
+            else if (Blanks.CanMake(type)) Lifecycle.AddComponent(prefab, type, c => Blanks.Fill(c, new List<Component>()));
+            prefabs[className] = prefab;
+            return prefab;
+        }
+    }
+}
