@@ -640,7 +640,7 @@ namespace Core {
         /// items and condition are applied. A full recalculation and the max HP come last. If the
         /// race is not in the table, nothing is changed, including an existing context.
         /// </summary>
-        public void applyAndCalcAll(MonsterTeamInfo teamInfo, bool doApplyStrengthen = true, bool doApplyRaceBonusAbility = true, bool doApplyCondition = true, bool doApplyEquipItem = true, bool doApplyPassiveSkill = true) {
+        public void applyAndCalcAll(MonsterTeamInfo teamInfo = null, bool doApplyStrengthen = true, bool doApplyRaceBonusAbility = true, bool doApplyCondition = true, bool doApplyEquipItem = true, bool doApplyPassiveSkill = true) {
             MonsterRaceInfo raceInfo = BalanceManager.getMonsterParameter().findRaceInfo(raceType);
             if (raceInfo == null) {
                 return;

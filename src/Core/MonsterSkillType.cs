@@ -439,6 +439,11 @@ namespace Core
 		GolemCurse_LandShake = 24505,
 		GolemBuff_StoneSkin = 24506,
 		GolemDmg_DarkStonePunch = 24507,
+		/// <summary>
+		/// A boss's attack that raises its magic shield (the battle shows the shield when it is cast); no
+		/// skill of the balance data has it yet.
+		/// </summary>
+		ShieldAttack = 24509,
 		GolemDmg_Twister = 24508
 	}
 }

@@ -83,7 +83,7 @@ namespace Core
 			
 			switch(calcType)
 			{
-			case (int)RefValueCalcFuncType.FUNC1:
+			case (int)ParameterCalcType.AverageMulParam:
 				{
 					int sum = 0;
 					int numCondValues = 0;
@@ -111,7 +111,7 @@ namespace Core
 					
 					return weight;
 				}
-			case (int)RefValueCalcFuncType.FUNC2:
+			case (int)ParameterCalcType.AverageExpParam:
 				{
 					int sum = 0;
 					int numCondValues = 0;
@@ -155,7 +155,7 @@ namespace Core
 			
 			switch(calcType)
 			{
-			case (int)RefValueCalcFuncType.FUNC1:
+			case (int)ParameterCalcType.AverageMulParam:
 				{
 					int sum = 0;
 					int numCondValues = 0;
@@ -181,7 +181,7 @@ namespace Core
 					
 					return weight;
 				}
-			case (int)RefValueCalcFuncType.FUNC2:
+			case (int)ParameterCalcType.AverageExpParam:
 				{
 					int sum = 0;
 					int numCondValues = 0;

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using com.mansion.util;
 
 namespace Core
 {

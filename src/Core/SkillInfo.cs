@@ -309,7 +309,7 @@ namespace Core
 			amountType = 0;
 			fixAmount = 0;
 			keepTime = 0;
-			keepType = (int)OpKeepType.IntermittentOpKeepTimeType;
+			keepType = (int)BuffKeepType.DurationTime;
 			amountInc = 0;
 			keepTimeInc = 0;
 		}
@@ -375,7 +375,7 @@ namespace Core
 			amountType = 0;
 			fixAmount = 0;
 			keepTime = 0;
-			keepType = (int)OpKeepType.IntermittentOpKeepTimeType;
+			keepType = (int)BuffKeepType.DurationTime;
 			amountInc = 0;
 			keepTimeInc = 0;
 		}
@@ -480,7 +480,7 @@ namespace Core
 			// In percent mode the amount so far is a percentage of the target's max HP. Example:
 			// 20 against 500 max HP gives 100. When targetMaxHp is 0 the percentage is kept as an
 			// absolute value.
-			if (amountType == (int)MonsterDataType.Percent)
+			if (amountType == (int)AmountType.PERCENT)
 			{
 				// 스킬회복은 상대 hpMax 에 대한 %
 				if (targetMaxHp != 0) 
@@ -494,7 +494,7 @@ namespace Core
 			// final HP amount. The result is always reported as Absolute.
 			amount += Global.MultRatio(amount, info.getAbility(MonsterAbilityType.HealAmtRate));
 
-			outAmountType = (int)MonsterDataType.Absolute;
+			outAmountType = (int)AmountType.POINT;
 			outAmount = amount;
 		}
 	}
@@ -517,8 +517,8 @@ namespace Core
 		
 		public SkillWarpOpInfo()
 		{
-			targetType = (int)OpTargetType.Enemy;
-			warpType = (int)MonsterWarpType.TargetOnTheWay;
+			targetType = (int)MonsterWarpTargetType.Target;
+			warpType = (int)MonsterWarpType.Teleport;
 			dist = 0;
 			movePenaltyDelay = 0;
 		}
@@ -636,17 +636,17 @@ namespace Core
 		public SkillHeaderInfo()
 		{
 			skillIconType = 0;
-			skillIconBGType = (int)SkillIconBGType.White;
+			skillIconBGType = (int)SkillIconBGType.Common;
 			skillMarkType = 0;
 			maxDist = 0;
 			minDist = 0;
 			
-			tacticsLimitType = (int)SkillTacticsLimitType.Melee;
-			applyTargetType = (int)SkillTargetType.Combat;
+			tacticsLimitType = (int)SkillTacticsLimitType.Enum.None;
+			applyTargetType = (int)MonsterSkillApplyTargetType.SingleTarget;
 			applyAreaWidth = 0;
 			applyAreaHeight = 0;
 			applyLimitMagicAttrType = (int)MagicAttrType.ConditionNone;
-			applyLimitRoleType = (int)RoleType.ConditionNone;
+			applyLimitRoleType = (int)MonsterRoleType.ConditionNone;
 			applyLimitRaceType = (int)MonsterRaceType.ConditionNone;
 			maxNumTargets = (int)SkillApplyAreaMaxNumberTargetsType.All;
 			applyToFriend = false;
@@ -660,10 +660,10 @@ namespace Core
 			maxUseCount = 0;
 			maxUseCountResetDelay = 0;
 			
-			triggerType = (int)SkillTriggerType.AtTickTime;
+			triggerType = (int)MonsterSkillTriggerType.Normal;
 			triggerSubInfo = 0;
 			
-			reqRoleType = (int)RoleType.ConditionNone;
+			reqRoleType = (int)MonsterRoleType.ConditionNone;
 			reqRaceType = (int)MonsterRaceType.ConditionNone;
 			reqGrade = 0;
 			canLearn = false;
@@ -756,11 +756,11 @@ namespace Core
 			maxDist = 0;
 			minDist = 0;
 			
-			applyTargetType = (int)SkillTargetType.Combat;
+			applyTargetType = (int)MonsterSkillApplyTargetType.SingleTarget;
 			applyAreaWidth = 0;
 			applyAreaHeight = 0;
 			applyLimitMagicAttrType = (int)MagicAttrType.ConditionNone;
-			applyLimitRoleType = (int)RoleType.ConditionNone;
+			applyLimitRoleType = (int)MonsterRoleType.ConditionNone;
 			applyLimitRaceType = (int)MonsterRaceType.ConditionNone;
 			maxNumTargets = (int)SkillApplyAreaMaxNumberTargetsType.All;
 			applyToFriend = false;

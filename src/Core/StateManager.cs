@@ -103,7 +103,7 @@ namespace Core {
 			foreach(var state in stateArr) {
 				// Any state that shares a bit with Abnormal is removed. Iterating over a copy
 				// allows removal during the loop.
-				if((state.getType() & (int)MonsterStateType.Abnormal) > 0) {
+				if((state.getType() & (int)MonsterStateType.AllAbnormalState) > 0) {
 					state.end();
 					m_stateFlag ^= state.getType();
 					m_body.getProtocol().onMonsterStateRemove(m_body, state.getType());

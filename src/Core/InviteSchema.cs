@@ -1,0 +1,11 @@
+namespace Core
+{
+	/// <summary>
+	/// A friend the team invited through a social network, and when (server tick).
+	/// </summary>
+	public class InviteSchema
+	{
+		public string socialId;
+		public long reqDate;
+	}
+}
