@@ -12,7 +12,7 @@ public class AdventureTacticsSlotWidget : MonoBehaviour
 	void Start () 
     {
         // Edit mode 일 때 AdventureTacticsSlotWidget는 고정이므로 effect만 실행합니다.
-        if (SceneParam.Instance<TacticsSceneParam>().EditMode == TacticsEditModeType.Adventure)
+        if (SceneParam.Instance<TacticsSceneParam>().EditMode == TacticsEditModeType.Main)
         {
             adventureEditEffect.SetActive(true);
         }
@@ -23,7 +23,7 @@ public class AdventureTacticsSlotWidget : MonoBehaviour
     /// </summary>
     public void Set(GameObject radioButtonRoot, Core.TeamTacticsInfo teamTactics)
     {
-        if (SceneParam.Instance<TacticsSceneParam>().EditMode == TacticsEditModeType.Adventure)
+        if (SceneParam.Instance<TacticsSceneParam>().EditMode == TacticsEditModeType.Main)
         {
             // Edit mode 일 때 slot change 비활성화
             checkBox.canStateChange = TacticsScene.Instance.CanChangeTacticsSlot;

@@ -198,7 +198,7 @@ public class BattleCamera : MonoBehaviour
 
 	GrayscaleEffect _grayscale;
 	GrayscaleTransition _grayscaleTransition;
-	public void ToggleGrayscale(bool onoff, float delay, float strength)
+	public void ToggleGrayscale(bool onoff, float delay, float strength = 0f)
 	{
 		// replace current transition.
 		// destroy it when inactive.

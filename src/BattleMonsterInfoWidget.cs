@@ -2,6 +2,7 @@ using Core;
 using SmartLocalization;
 using System.Collections.Generic;
 using UnityEngine;
+using MonsterAbilityStepType = Core.MonsterAbilityType;
 
 /// <summary>
 /// Popup for one combatant showing HP, capture chance and up to one line per buff or debuff, with

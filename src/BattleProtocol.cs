@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Core;
-using Core.Sandbox;
+using static Core.Sandbox;
 
 /// <summary>
 /// Buffers events pushed by the world proxy and forwards them to listeners only when dispatch is

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Core;
 using static Core.Reward;
-using Core.Sandbox;
+using static Core.Sandbox;
 
 /// <summary>
 /// Carries results from a battle to the report scene. Every report starts non-null so the getters

@@ -4,7 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Multiplay;
 using Core;
-using Core.Sandbox;
+using static Core.Sandbox;
 
 [Serializable]
 public class MonsterReward

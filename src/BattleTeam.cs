@@ -1,10 +1,11 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Core;
-using Core.Sandbox;
+using static Core.Sandbox;
 
 public class BattleTeam : MonoBehaviour
 {
+	public const int Enemy = 1;
 	private Core.Sandbox.TeamProxy _proxy;
 	private readonly List<Combatant> _combatants = new List<Combatant> ();
 

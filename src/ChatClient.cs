@@ -234,7 +234,7 @@ public class ChatClient : MonoBehaviour
 	/// </summary>
 	private void Connect()
 	{
-		if (this._tcpClient.State != TcpClient.StateType.Disconnected)
+		if (this._tcpClient.State != TcpClient.StateType.Shutdown)
 		{
 			return;
 		}

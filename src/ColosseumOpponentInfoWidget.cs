@@ -49,7 +49,7 @@ public class ColosseumOpponentInfoWidget : MonoBehaviour
 	{
 		gameObject.SetActive(false);
 		ColosseumStateInfo colosseumInfo = ColosseumScene.Instance.Info;
-		if (true == force || colosseumInfo.state != ColosseumState.Show || colosseumInfo.needToJoin == true)
+		if (true == force || colosseumInfo.state != (int)ColosseumState.Open || colosseumInfo.needToJoin == true)
 		{
 			barrel.SetActive(false);
 			plate.SetActive(false);

@@ -712,7 +712,7 @@ public class CombatantHud : MonoBehaviour
             // 6. update scale & offset.
             if (_damageTag.IsVisible)
             {
-                if (BattleCamera.Instance.GetCurrentMode() == BattleCamera.CameraModeType.PlayerMode
+                if (BattleCamera.Instance.GetCurrentMode() == BattleCamera.CameraModeType.Cinematic
                     || BattleCamera.Instance.GetCurrentMode() == BattleCamera.CameraModeType.Manual)
                 {
                     // Normalised camera distance, e.g. min 5, max 15, distance 10 gives 0.5, so

@@ -27,7 +27,7 @@ public class Curtain : MonoBehaviour
     /// <param name='closeDelay'>
     /// 커튼을 닫기 전 대기 시간
     /// </param>
-    public void CloseAndOpen(OpenCurtainCallback callback, float closeDelay)
+    public void CloseAndOpen(OpenCurtainCallback callback, float closeDelay = 0f)
     {
         gameObject.SetActive(true);
         StartCoroutine(CloseAndOpen_(callback, closeDelay));

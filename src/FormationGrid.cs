@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Core;
-using Core.Sandbox;
+using static Core.Sandbox;
 using LitJson;
 using UnityEngine;
 

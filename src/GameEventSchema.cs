@@ -70,3 +70,12 @@ public enum NpcPortraitType
 	Roan = 0,
 	Etc
 }
+
+/// <summary>
+/// Whether the team has completed a game event (a guided sequence, by id).
+/// </summary>
+public class GameEventSchema
+{
+	public int gameEventId;
+	public bool completed;
+}

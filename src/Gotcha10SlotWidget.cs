@@ -123,7 +123,7 @@ public class Gotcha10SlotWidget : MonoBehaviour
 					
 					//Update info
 					int newCrystal = (int)response["newCrystal"];
-					Core.Session.Instance.teamInfo.crystal = newCrystal;
+					Session.Instance.teamInfo.crystal = newCrystal;
 					InfoBar.Refresh();
 					
 					//Update monster
@@ -141,7 +141,7 @@ public class Gotcha10SlotWidget : MonoBehaviour
 						monsterInfo.isNew = true;
 						
 						_monsterInfos.Add(monsterInfo);
-						Core.Session.Instance.teamInfo.addMonster(monsterInfo, true);
+						Session.Instance.teamInfo.addMonster(monsterInfo, true);
 					}
 
 					// Started before the reward is applied; the coroutine's first frame runs at
@@ -151,7 +151,7 @@ public class Gotcha10SlotWidget : MonoBehaviour
 					//Receive reward
 					RewardInfo rewardInfo = response.Contains("rewardInfo") ? Serialize.deserializeFromJson<RewardInfo>(response["rewardInfo"].ToJson(false, true)) : null;
 					if (rewardInfo != null)
-						Core.Session.Instance.applyBattleReward(rewardInfo);
+						Session.Instance.applyBattleReward(rewardInfo);
 
 					// Returning true marks the response as handled; false on any non-OK type.
 					return true;
@@ -220,7 +220,7 @@ public class Gotcha10SlotWidget : MonoBehaviour
 
 			//Notice
 			if (monsterInfo.grade >= 3)
-				ChatClient.Instance.Brag(string.Format(Core.Localizer.LT("code.gotchaslotwidget.cs.1"), Core.Session.Instance.teamInfo._id, monsterInfo.grade + 1, Core.MonsterDescTool.getName(monsterInfo)));
+				ChatClient.Instance.Brag(string.Format(Core.Localizer.LT("code.gotchaslotwidget.cs.1"), Session.Instance.teamInfo._id, monsterInfo.grade + 1, MonsterDescTool.getName(monsterInfo)));
 
 			//Set select idx
 			_selectedIdx = i;

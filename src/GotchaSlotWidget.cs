@@ -130,9 +130,9 @@ public class GotchaSlotWidget : MonoBehaviour
 						// The free-pull time is taken from the server together with both
 						// currencies, so the bar shows server values.
 						long newLastFreeGotchaTime = (long)response["newLastFreeGotchaTime"];
-						Core.Session.Instance.teamInfo.crystal = newCrystal;
-						Core.Session.Instance.teamInfo.honorPoint = newHonorPoint;
-						Core.Session.Instance.teamInfo.lastFreeGotchaTime = newLastFreeGotchaTime;
+						Session.Instance.teamInfo.crystal = newCrystal;
+						Session.Instance.teamInfo.honorPoint = newHonorPoint;
+						Session.Instance.teamInfo.lastFreeGotchaTime = newLastFreeGotchaTime;
 						InfoBar.Refresh();
 						
 						//Update monster
@@ -143,14 +143,14 @@ public class GotchaSlotWidget : MonoBehaviour
 						_monsterInfo = monsterInfo;
 						_monsterInfo.isNew = true;
 						
-						Core.Session.Instance.teamInfo.addMonster(monsterInfo, true);
+						Session.Instance.teamInfo.addMonster(monsterInfo, true);
 
 						StartCoroutine(ProcessGotcha());
 
 						//Receive reward
 						RewardInfo rewardInfo = response.Contains("rewardInfo") ? Serialize.deserializeFromJson<RewardInfo>(response["rewardInfo"].ToJson(false, true)) : null;
 						if (rewardInfo != null)
-							Core.Session.Instance.applyBattleReward(rewardInfo);
+							Session.Instance.applyBattleReward(rewardInfo);
 
 						return true;
 					}            
@@ -213,7 +213,7 @@ public class GotchaSlotWidget : MonoBehaviour
 
 		//Notice
 		if (_monsterInfo.grade >= 3)
-			ChatClient.Instance.Brag(string.Format(Core.Localizer.LT("code.gotchaslotwidget.cs.1"), Core.Session.Instance.teamInfo._id, _monsterInfo.grade + 1, Core.MonsterDescTool.getName(_monsterInfo)));
+			ChatClient.Instance.Brag(string.Format(Core.Localizer.LT("code.gotchaslotwidget.cs.1"), Session.Instance.teamInfo._id, _monsterInfo.grade + 1, MonsterDescTool.getName(_monsterInfo)));
 		
 		//Callback
 		if (this.OnOpen != null)

@@ -148,6 +148,7 @@ public class MailScene : UnifiedSceneBase {
 					
 					int clientFile_GameModeParamChanged;
 					int clientTable_GameEventPeroidChanged;
+					int deltaClearCard;
 					
 					MailSchema changedRewardInfo;
 					
@@ -161,6 +162,7 @@ public class MailScene : UnifiedSceneBase {
 					                                         out clientTable_LocalizationChanged,
 					                                         out clientFile_GameModeParamChanged,
 					                                         out clientTable_GameEventPeroidChanged,
+					                                         out deltaClearCard,
 					                                         out changedRewardInfo);
 
 					InfoBar.Refresh();

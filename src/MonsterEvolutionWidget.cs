@@ -234,7 +234,7 @@ public class MonsterEvolutionWidget : TrainingCenterMenuContextBase
 	public IEnumerator AutoEvolution(List<MonsterInfo> costs)
 	{
 		int total = costs.Count, step = 0;
-		GameObject progress = Trainingcenter.CreateProgressWindow(Localizer.LT("code.monsterevolutionwidget.cs.2"), BuildAutoEvolutionStepMsg);
+		GameObject progress = TrainingCenterScene.CreateProgressWindow(Localizer.LT("code.monsterevolutionwidget.cs.2"), BuildAutoEvolutionStepMsg);
 		// Progress shows "STEP step/total" via closures, so it tracks the counter as it changes.
 		ProgressWindow.BuildCurPropMaxProp(progress, "STEP", () => step, () => total, true);
 

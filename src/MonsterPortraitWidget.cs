@@ -23,7 +23,7 @@ public class MonsterPortraitWidget : MonoBehaviour
         }
     }
 
-    public void Set(int raceType, int roleType)
+    public void Set(int raceType, int roleType = -1)
     {
         // A race type of -1 shows the wild-mob fallback sprite and hides the attribute widget.
         if (raceType == -1)

@@ -51,7 +51,7 @@ public class MonsterStrengthenResultWidget : MonsterTrainingResultWidgetBase
 		// Music is lowered for the length of the strengthen success or fail sound, but the
 		// coroutine later plays the Training sounds.
 		StartCoroutine(PlayAnimation(success));
-        SoundPlayer.Instance.SetMusicVolumeRate(0.1f,  UISoundPack.Instance.GetLength(success ? UISoundType.StrengthenSuccess : UISoundType.StrengthenFail));
+        SoundPlayer.Instance.SetMusicVolumeRate(0.1f,  UISoundPack.Instance.GetLength(success ? UISoundType.TrainingSuccess : UISoundType.TrainingFail));
         var particles = effect.GetComponentsInChildren<ParticleSystem>();
 
 		effect.SetActive(true);

@@ -156,7 +156,7 @@ public class PubScene : UnifiedSceneBase
     private void DoGotchaByCrystal()
     {
         GotchaSceneParams gotchaSceneParams = SceneParam.Instance<GotchaSceneParams>();
-        gotchaSceneParams.GotchaType = GotchaType.Normal;
+        gotchaSceneParams.GotchaType = (int)GotchaType.GotchaByCrystal;
         SceneLoader.Instance.Load(SceneType.Gotcha);
 
     }
@@ -167,7 +167,7 @@ public class PubScene : UnifiedSceneBase
 	private void DoGotchaByHonorPoint()
 	{
         GotchaSceneParams gotchaSceneParams = SceneParam.Instance<GotchaSceneParams>();
-        gotchaSceneParams.GotchaType = GotchaType.HonorPoint;
+        gotchaSceneParams.GotchaType = (int)GotchaType.GotchaByHonorPoint;
         SceneLoader.Instance.Load(SceneType.Gotcha);
 	}
 	#endregion
@@ -176,7 +176,7 @@ public class PubScene : UnifiedSceneBase
     private void DoGotchaByFree()
     {
         GotchaSceneParams gotchaSceneParams = SceneParam.Instance<GotchaSceneParams>();
-        gotchaSceneParams.GotchaType = GotchaType.Free;
+        gotchaSceneParams.GotchaType = (int)GotchaType.GotchaByFree;
         SceneLoader.Instance.Load(SceneType.Gotcha);
     }
     #endregion

@@ -51,7 +51,7 @@ public class SelectTraingMonsterScene : UnifiedSceneBase
 		monsterTable.OnSorted = null;
 
 		monsterTable.Filter = sceneParams.Filter;
-		if (_selectType == SelectTrainingMonsterType.Offering)
+		if (_selectType == SelectTrainingMonsterType.StrengthenOfferingMonster || _selectType == SelectTrainingMonsterType.EvolutionOfferingMonster)
 		{
 			//お供は、ステータスが外部から変更される生産系は出せない
 			monsterTable.ExFilter = delegate(MonsterInfo info)
@@ -141,7 +141,7 @@ public class SelectTraingMonsterScene : UnifiedSceneBase
 		// 前のシーンに戻る
 		// 選択したモンスターをパラメータに追加
 		TrainingCenterSceneParams param = SceneParam.Instance<TrainingCenterSceneParams>();
-		if(_selectType == SelectTrainingMonsterType.Offering)
+		if(_selectType == SelectTrainingMonsterType.StrengthenOfferingMonster || _selectType == SelectTrainingMonsterType.EvolutionOfferingMonster)
 		{
 			// For offerings, only one monster stays chosen, so the others are cleared before this
 			// one is added.

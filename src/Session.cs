@@ -92,7 +92,7 @@ public class Session : MonoBehaviour
             if (OfflineMode)
             {
                 if (!BalanceManager.isLoaded) {
-                    BalanceDataTool.Instance.loadAllLocalData();
+                    API.Instance.loadLocalBalanceData();
                 }
                 if (_testTeamInfo == null)
                 {

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Core;
-using Core.Sandbox;
+using static Core.Sandbox;
 
 /// <summary>
 /// Battle flow for a survival run: one player team faces a sequence of mob waves, and the server is

@@ -1,5 +1,5 @@
 using System.Collections;
-using Core.Sandbox;
+using static Core.Sandbox;
 using Core;
 /// <summary>
 /// Test adventure battle. It builds the stage mob locally and goes to the report without contacting
@@ -13,7 +13,7 @@ public class TestAdventureBattleWorldHandler : AdventureBattleWorldHandler {
     public override void CreateTeam() {
         AdventureBattleSceneParam param = SceneParam.Instance<AdventureBattleSceneParam>();
         // Team 0 comes from redScheme on the scene parameters, not from the session team.
-        BattleScene.Instance.world.AddTeam(0, param.redScheme.makeForBattle(), true);
+        BattleScene.Instance.world.AddTeam(0, param.redScheme.makeMainTeam(), true);
         BattleScene.Instance.world.addStageMob(1, param.StageId, param.LevelIdx, param.WaveIdx);
     }
 

@@ -1,6 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
-using Core.Sandbox;
+using static Core.Sandbox;
 using Core;
 
 /// <summary>
@@ -14,8 +14,8 @@ public class TestBattleWorldHandler : BattleWorldHandler {
 
     public override void CreateTeam() {
         TestBattleSceneParam param = SceneParam.Instance<TestBattleSceneParam>();
-        BattleScene.Instance.world.AddTeam(0, param.redScheme.makeForBattle(), true);
-        BattleScene.Instance.world.AddTeam(1, param.blueScheme.makeForBattle(), true);
+        BattleScene.Instance.world.AddTeam(0, param.redScheme.makeMainTeam(), true);
+        BattleScene.Instance.world.AddTeam(1, param.blueScheme.makeMainTeam(), true);
     }
 
     public override void StartBattle() {

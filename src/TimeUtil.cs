@@ -9,6 +9,8 @@ public class TimeUtil
     /// </summary>
     const long BaseTick = 621355968000000000L;
 
+    public const long DayToMilliSeconds = 24L * 60 * 60 * 1000;
+
     /// <summary>
     /// 남은 시간을 문자열로 변환해준다.
     /// </summary>

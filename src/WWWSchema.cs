@@ -80,7 +80,8 @@ public enum WorldBossState
 {
 	Waiting = 1,
 	Emerging,
-	Reward
+	Reward,
+	Completing = Reward
 }
 
 public enum SurvivalState

@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Core;
-using Core.Sandbox;
+using static Core.Sandbox;
 
 /// <summary>
 /// Teams are not built locally here. The battle starts only after the server returns a seed and the
