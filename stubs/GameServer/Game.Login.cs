@@ -50,11 +50,14 @@ namespace GameServer
 		#endregion
 
 		#region Game server: status and accounts
+		// The version this server runs; a client older than it is told to update.
+		public int ServerVersion = CoreVersion.version;
+
 		[Request]
 		private JToken GetServerStatus(Req req)
 		{
 			return new JObject {
-				["serverVersion"] = CoreVersion.version,
+				["serverVersion"] = ServerVersion,
 				["balanceDataVersion"] = BalanceManager.version,
 				["skipPacketEncodeDecode"] = true,
 			};

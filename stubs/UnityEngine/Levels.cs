@@ -21,7 +21,12 @@
 //   - a GameObject or Component field takes a class name: a blank prefab (an asset, not in the scene)
 //     named after the class and carrying a blank component of that class (one per class per load);
 //   - an array or List<> field takes a JSON array of such values;
-//   - a [Serializable] class field takes a JSON object of its fields' values.
+//   - a [Serializable] class field takes a JSON object of its fields' values;
+//   - a GameObject field may also take a prefab described as an object: { "name": ..., "class": ...,
+//     "fields": {...}, "children": { "ChildName": "ComponentClass", ... } }, a blank prefab of that
+//     name carrying the class and a blank child of each name carrying a blank of its class.
+// A Resources file <path>.json asked for as a GameObject is a prefab described the same way (see
+// Resources.Load), for prefabs whose children the code finds by name or by type.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -212,6 +217,7 @@ namespace UnityEngine
                 string text = v.ValueKind == JsonValueKind.String ? v.GetString() : v.GetRawText();
                 return System.Convert.ChangeType(decimal.Parse(text, NumberStyles.Float, CultureInfo.InvariantCulture), type, CultureInfo.InvariantCulture);
             }
+            if (type == typeof(GameObject) && v.ValueKind == JsonValueKind.Object) return DescribedPrefab("", v);
             if (type == typeof(GameObject)) return Prefab(v.GetString(), prefabs);
             if (typeof(Component).IsAssignableFrom(type))
             {
@@ -242,6 +248,36 @@ namespace UnityEngine
                 return instance;
             }
             throw new NotSupportedException("no JSON form for " + type.Name);
+        }
+
+        // A prefab from its description (see the top of this file); name unless it gives its own.
+        internal static GameObject DescribedPrefab(string name, JsonElement entry)
+        {
+            JsonElement e;
+            if (entry.TryGetProperty("name", out e)) name = e.GetString();
+            GameObject prefab = Blanks.NewObject(name, null, true);
+            prefab.m_ActiveSelf = true;
+            if (entry.TryGetProperty("children", out e))
+                foreach (JsonProperty child in e.EnumerateObject())
+                {
+                    GameObject go = Blanks.NewObject(child.Name, prefab.transform, true);
+                    go.m_ActiveSelf = true;
+                    Type childClass = TypeFinder.Find(child.Value.GetString());
+                    if (childClass != null) Blanks.AddBlankComponent(go, childClass);
+                }
+            Type type = entry.TryGetProperty("class", out e) ? TypeFinder.Find(e.GetString()) : null;
+            if (type != null)
+            {
+                JsonElement fields;
+                bool hasFields = entry.TryGetProperty("fields", out fields) && fields.ValueKind == JsonValueKind.Object;
+                Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
+                Lifecycle.AddComponent(prefab, type, c =>
+                {
+                    if (hasFields) SetFields(c, c.GetType(), fields, prefabs);
+                    Blanks.Fill(c, new List<Component>());
+                });
+            }
+            return prefab;
         }
 
         // A blank prefab named after the class, carrying a blank component of it; one per class per load.

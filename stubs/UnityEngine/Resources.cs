@@ -1,11 +1,13 @@
 // Part of the Unity engine stand-in (stubs/UnityEngine): Resources and TextAsset. Resources.Load reads
 // from the Resources folder beside the running assembly (AppContext.BaseDirectory/Resources): a file
-// <path>.<any extension> (letter case ignored) is a TextAsset. A path with no file gives a blank prefab (an asset, not in the
+// <path>.<any extension> (letter case ignored) is a TextAsset, but a .json one asked for as a
+// GameObject is a prefab that it describes (see Levels). A path with no file gives a blank prefab (an asset, not in the
 // scene; see Blanks) when a GameObject, a Component or any Object is asked for, and null otherwise.
 // The same path and type give the same object each time.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Text.Json;
 using System.Text;
 
 namespace UnityEngine
@@ -29,7 +31,12 @@ namespace UnityEngine
             string file = FindFile(path);
             string assetName = Path.GetFileName(path.TrimEnd('/'));
             loaded = null;
-            if (file != null && type.IsAssignableFrom(typeof(TextAsset)))
+            if (file != null && type == typeof(GameObject) && file.EndsWith(".json", StringComparison.OrdinalIgnoreCase))
+            {
+                using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(file), new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip, AllowTrailingCommas = true }))
+                    loaded = Levels.DescribedPrefab(assetName, doc.RootElement);
+            }
+            else if (file != null && type.IsAssignableFrom(typeof(TextAsset)))
             {
                 loaded = new TextAsset(assetName, File.ReadAllBytes(file));
             }
