@@ -22,7 +22,7 @@
 //     named after the class and carrying a blank component of that class (one per class per load);
 //   - an array or List<> field takes a JSON array of such values;
 //   - a [Serializable] class field takes a JSON object of its fields' values;
-//   - a GameObject field may also take a prefab described as an object: { "name": ..., "class": ...,
+//   - a GameObject or Component field may also take a prefab described as an object: { "name": ..., "class": ...,
 //     "fields": {...}, "children": { "ChildName": "ComponentClass", ... } }, a blank prefab of that
 //     name carrying the class and a blank child of each name carrying a blank of its class.
 // A Resources file <path>.json asked for as a GameObject is a prefab described the same way (see
@@ -221,7 +221,7 @@ namespace UnityEngine
             if (type == typeof(GameObject)) return Prefab(v.GetString(), prefabs);
             if (typeof(Component).IsAssignableFrom(type))
             {
-                GameObject prefab = Prefab(v.GetString(), prefabs);
+                GameObject prefab = v.ValueKind == JsonValueKind.Object ? DescribedPrefab("", v) : Prefab(v.GetString(), prefabs);
                 foreach (Component c in prefab.m_Components)
                     if (type.IsInstanceOfType(c)) return c;
                 throw new InvalidCastException("the prefab '" + v.GetString() + "' carries no " + type.Name);

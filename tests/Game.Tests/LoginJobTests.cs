@@ -29,7 +29,56 @@ namespace Game.Tests
 				Assert.True(run.TickUntil(() => SceneLoader.Instance.CurrentSceneType == SceneType.Camp), "no camp");
 				Assert.Equal("Heroes", Session.Instance.teamInfo._id);
 				Assert.NotEmpty(Session.Instance.teamInfo.monsters);
+				Assert.True(run.TickUntil(() => ShowsText(Session.Instance.teamInfo.gold.ToString())), "the camp shows no gold");
 			}
+		}
+
+		[Fact]
+		public void AnUnknownServerNameIsNotPicked()
+		{
+			using (GameRun run = new GameRun())
+			{
+				Assert.True(run.TickUntil(() => GameRun.Active("serverWidgetPrefab(Clone)")), "no server list");
+				run.Send("LoginScene", "GuiSelectServer", "Nowhere");
+				run.TickUntil(() => false, 1f);
+				Assert.True(GameRun.Active("serverListWidget"));
+				Assert.Null(CreateAccountLimitNoticeWindow.Instance);
+			}
+		}
+
+		[Fact]
+		public void AServerNotOkShowsItsMessageAndGoesNoFurther()
+		{
+			using (GameRun run = new GameRun())
+			{
+				Assert.True(run.TickUntil(() => GameRun.Active("serverWidgetPrefab(Clone)")), "no server list");
+				GameServerInfo local = ServerList.Instance.GetServerInfo("Local");
+				local.status = "maintenance";
+				local.message = "Back soon";
+				run.Send("LoginScene", "GuiSelectServer", "Local");
+				Assert.True(run.TickUntil(() => ShowsText("Back soon")), "no message");
+				Assert.Null(CreateAccountLimitNoticeWindow.Instance);
+			}
+		}
+
+		[Fact]
+		public void ANewerServerVersionStopsTheLoginWithANotice()
+		{
+			using (GameRun run = new GameRun())
+			{
+				run.server.Game.ServerVersion = Core.CoreVersion.version + 1;
+				Assert.True(run.TickUntil(() => GameRun.Active("serverWidgetPrefab(Clone)")), "no server list");
+				run.Send("LoginScene", "GuiSelectServer", "Local");
+				Assert.True(run.TickUntil(() => ShowsText("Msg_SpecifiedError_InvalidVersion")), "no notice");
+				Assert.Null(CreateAccountLimitNoticeWindow.Instance);
+			}
+		}
+
+		static bool ShowsText(string text)
+		{
+			foreach (UILabel label in UnityEngine.Object.FindObjectsOfType<UILabel>())
+				if (label.text == text) return true;
+			return false;
 		}
 	}
 }
