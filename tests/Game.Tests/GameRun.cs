@@ -86,6 +86,23 @@ namespace Game.Tests
 			return Active("loginSuccessUI") && !Active("serverListWidget");
 		}
 
+		/// <summary>
+		/// A new account's way into the camp, as the login job goes: the team is named on the
+		/// Intro level, then entered from the login's entry screen.
+		/// </summary>
+		public void EnterCampWithNewTeam(string teamName)
+		{
+			LoginToEntryScreen();
+			Send("LoginScene", "GuiEnterTeam");
+			Assert.True(TickUntil(() => Active("createTeamNameWidget")), "no team name screen");
+			Send("inputTeamName", "OnInput", teamName);
+			Send("createTeamNameWidget", "CreateTeam");
+			Assert.True(TickUntil(() => SceneLoader.Instance.CurrentSceneType == SceneType.Login), "no way back to the login");
+			LoginToEntryScreen();
+			Send("LoginScene", "GuiEnterTeam");
+			Assert.True(TickUntil(() => SceneLoader.Instance.CurrentSceneType == SceneType.Camp), "no camp");
+		}
+
 		public void Dispose()
 		{
 			server.Stop();
