@@ -35,6 +35,7 @@ public class AchievementNotifer : MonoBehaviour
 
     public void Check()
     {
+        StartCoroutine(Check_Internal());
     }
 
     public void Destroy()

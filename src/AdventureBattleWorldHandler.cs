@@ -112,6 +112,11 @@ public class AdventureBattleWorldHandler : BattleWorldHandler
 			if (reward != null)
 				report.rewardInfo = reward;
 			report.rank = response.OptInt("rank", report.rank);
+			// The cleared level and its best rank, as the server recorded them.
+			StageSchema stage = Session.Instance.teamInfo.findStage(param.StageId);
+			stage.lastClearedLevelIdx = Mathf.Max(stage.lastClearedLevelIdx, param.LevelIdx);
+			LevelSchema level = Session.Instance.teamInfo.findLevel(param.StageId, param.LevelIdx);
+			level.rank = Mathf.Max(level.rank, report.rank);
 			MoveToReport();
 			return true;
 		});

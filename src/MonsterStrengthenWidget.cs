@@ -1,5 +1,8 @@
+using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 using Core;
+using LitJson;
 
 /// <summary>
 /// Strengthen menu for the main monster. Strengthening is allowed only while level is below
@@ -108,5 +111,54 @@ public class MonsterStrengthenWidget : TrainingCenterMenuContextBase
 
 		msg = string.Format(Localizer.LT("code.monsterstrengthenwidget.cs.8"));
 		ProgressWindow.SetMessage(prog, msg);
+	}
+
+	/// <summary>
+	/// Strengthens the main monster with the offerings, one request each in order; the monster
+	/// takes the level and exp of each reply, then the result shows its battle power gain.
+	/// </summary>
+	public IEnumerator AutoStrengthen(List<MonsterInfo> costs)
+	{
+		GameObject progress = TrainingCenterScene.CreateProgressWindow(string.Empty, BuildAutoStrengthenStepMsg);
+		int prevBattlePower = _monsterInfo.getBattlePower();
+		foreach (var cost in costs)
+		{
+			bool waiting = true, failed = false;
+			APIRequest.Instance.MonsterTraining(_monsterInfo._id, new List<string>() { cost._id }, true, 0, false,
+				delegate(ResponseType responseType, JsonData response)
+				{
+					waiting = false;
+					if (responseType != ResponseType.OK)
+					{
+						failed = true;
+						return false;
+					}
+					Session.Instance.teamInfo.gold = (int)response["newGold"];
+					Session.Instance.teamInfo.removeMonster(cost._id);
+					TrainingCenterScene.Instance.TeamIterator.Seek(_monsterInfo);
+					_monsterInfo.level = (int)response["newLevel"];
+					_monsterInfo.exp = (int)response["newExp"];
+					_monsterInfo.maxLevel = (int)response["newMaxLevel"];
+					return true;
+				});
+			while (waiting)
+			{
+				yield return null;
+			}
+			if (failed)
+			{
+				Destroy(progress);
+				yield break;
+			}
+		}
+		Session.Instance.teamInfo.refreshMonster(_monsterInfo._id);
+		InfoBar.Refresh();
+
+		var result = ResourceManager.LoadByPath("Ui/_Prefab/_TrainingCenter/MonsterStrengthenResultWidget").GetComponent<MonsterStrengthenResultWidget>();
+		result.success = true;
+		result.Load(_monsterInfo);
+		TrainingCenterScene.Instance.ShowResult(result);
+		result.ShowBattlePowerGrowInfo(prevBattlePower, _monsterInfo.getBattlePower());
+		Destroy(progress);
 	}
 }

@@ -73,6 +73,10 @@ public class PubScene : UnifiedSceneBase
 		// fails.
 		SelectMenu(_param.menuType);
 
+		SellTable.OnSelected = OnMonsterTableSelected;
+		SellTable.OnSorted = OnMonsterTableSorted;
+		SellTable.Load();
+
         // Stays hidden until the 10-draw info reply sets the grade; on failure it is never shown.
         this.FixedGradeRoot.SetActive(false);
         this.RequestGotcha10Info();

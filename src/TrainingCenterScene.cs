@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Collections.Generic;
 using Core;
 
 /// <summary>
@@ -55,6 +56,17 @@ public class TrainingCenterScene : MonoBehaviour
 
 		BattlePowerUpWidget.gameObject.SetActive(false);
 		ShowMenu(param.MenuType);
+
+		// Back from MercSelect with offerings picked: the menu that asked for them trains with them.
+		MercSelectSceneParam merc = SceneParam.Instance<MercSelectSceneParam>();
+		if (merc.selection.Count > 0 && merc.mainMonster == main)
+		{
+			List<MonsterInfo> costs = merc.selection;
+			merc.selection = new List<MonsterInfo>();
+			if (merc.selectType == MercSelectSceneParam.SelectType.Strengthen) Strengthen.StartCoroutine(Strengthen.AutoStrengthen(costs));
+			else if (merc.selectType == MercSelectSceneParam.SelectType.Evolution) Evolution.StartCoroutine(Evolution.AutoEvolution(costs));
+			else Transcend.StartCoroutine(Transcend.AutoTranscend(costs));
+		}
 	}
 
 	/// <summary>

@@ -52,15 +52,16 @@ public static class UIUtil
 	}
 
 	/// <summary>
-	/// Pages needed for the items, at least one: 0 or 12 items at 12 a page give 1, 13 give 2.
+	/// The last page's index, as the callers page from 0 to it and show it plus one: 0 or 12
+	/// items at 12 a page give 0, 13 give 1.
 	/// </summary>
 	public static int CalcTotalPage(int itemCount, int itemsPerPage)
 	{
 		if (itemsPerPage <= 0 || itemCount <= 0)
 		{
-			return 1;
+			return 0;
 		}
-		return (itemCount + itemsPerPage - 1) / itemsPerPage;
+		return (itemCount - 1) / itemsPerPage;
 	}
 
 	/// <summary>

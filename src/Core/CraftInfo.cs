@@ -35,6 +35,8 @@ namespace Core
 		public CraftInfo()
 		{
 			this.sequence = new List<CraftInfo>();
+			// No team skill asked for unless the table gives one (x the skill type, y its level).
+			this.reqTeamSkill = new Tuple2();
 
 			this.costItems = new List<Tuple2>();
 			this.costGold = 0;

@@ -50,9 +50,13 @@ namespace Core
 			aggressionStep = ratioToStep(ratio, (int)MonsterTacticsAggressionStepType.MaxCount);
 		}
 
-		public int getAttackPriorityStep()
+		/// <summary>
+		/// The attack priority step as a slider position (the personal tactics slider takes it):
+		/// the lowest step is 0 and the highest 1.
+		/// </summary>
+		public float getAttackPriorityStep()
 		{
-			return attackPriorityStep;
+			return stepToRatio(attackPriorityStep, (int)MonsterTacticsAtkPriorityStepType.MaxCount);
 		}
 
 		/// <summary>

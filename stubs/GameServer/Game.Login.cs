@@ -137,7 +137,8 @@ namespace GameServer
 			}
 			if (string.IsNullOrEmpty(password))
 			{
-				password = NewSeed().ToString("x8") + NewSeed().ToString("x8");
+				// 12 letters or digits: a password ChangePasswordWindow takes (6 to 12).
+				password = NewSeed().ToString("x8") + (NewSeed() & 0xffff).ToString("x4");
 			}
 			Account account = new Account { userId = userId, password = password, uniUserId = uniUserId, deviceId = deviceId, externalId = uniUserId };
 			_accounts[userId] = account;
@@ -376,23 +377,37 @@ namespace GameServer
 		}
 		#endregion
 
-		#region Events and notices (the stand-in schedules none)
+		#region Events and notices
+		/// <summary>
+		/// The service events of the run, as ServiceEventScheduleSchema objects (_id, eventType,
+		/// startDate, endDate, data): none at start; the console's --events file or a test adds them.
+		/// A login gift event (eventType 5) holds its reward in data.reward (a RewardPresetInfo).
+		/// </summary>
+		public readonly List<JObject> ServiceEvents = new List<JObject>();
+
+		private List<JObject> Scheduled(params int[] eventTypes)
+		{
+			long now = Now();
+			return ServiceEvents.FindAll(e => Array.IndexOf(eventTypes, (int)e["eventType"]) >= 0
+				&& ((long?)e["startDate"] ?? 0) <= now && now < ((long?)e["endDate"] ?? long.MaxValue));
+		}
+
 		[Request]
 		private JToken GetNoticeMessageList(Req req)
 		{
-			return new JArray();
+			return new JArray(Scheduled(1).ToArray());
 		}
 
 		[Request]
 		private JToken GetEventImageUrlList(Req req)
 		{
-			return new JArray();
+			return new JArray(Scheduled(2).ToArray());
 		}
 
 		[Request]
 		private JToken GetStageEventList(Req req)
 		{
-			return new JObject { ["curTick"] = Now(), ["events"] = new JArray(), ["dungeonSchedules"] = new JArray() };
+			return new JObject { ["curTick"] = Now(), ["events"] = new JArray(Scheduled(3, 9).ToArray()), ["dungeonSchedules"] = new JArray() };
 		}
 
 		[Request]
@@ -401,11 +416,37 @@ namespace GameServer
 			return new JObject { ["curTick"] = Now(), ["events"] = new JArray() };
 		}
 
+		/// <summary>
+		/// The reward of each login gift event under way, as gift mail, once a day a team.
+		/// </summary>
 		[Request]
 		private JToken ParticipateLoginGiftEvent(Req req)
 		{
-			TeamOf(req);
-			return new JObject { ["noEvent"] = true };
+			Team team = TeamOf(req);
+			long now = Now();
+			long day = now / 86400000L;
+			JArray mails = new JArray();
+			foreach (JObject e in Scheduled(5))
+			{
+				string id = (string)e["_id"] ?? string.Empty;
+				long last;
+				if (team.loginGiftDays.TryGetValue(id, out last) && last == day)
+				{
+					continue;
+				}
+				team.loginGiftDays[id] = day;
+				RewardPresetInfo preset = Serialize.deserializeFromJson<RewardPresetInfo>(e["data"]?["reward"]?.ToString() ?? "{}");
+				Reward.RewardInfo reward = Reward.createRewardInfo(NewSeed(), -1, -1, 0, null, null, null, preset);
+				foreach (Mail mail in GiftMails(team, "LoginGift", reward, 0))
+				{
+					mails.Add(ToJson(mail));
+				}
+			}
+			if (mails.Count == 0)
+			{
+				return new JObject { ["noEvent"] = true };
+			}
+			return new JObject { ["curTick"] = now, ["sentMails"] = mails };
 		}
 
 		/// <summary>

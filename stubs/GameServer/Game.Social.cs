@@ -189,6 +189,23 @@ namespace GameServer
 			};
 		}
 
+		/// <summary>
+		/// A friend request: a RequestFriend mail from the team to the one named; its ConfirmMail
+		/// makes the two friends.
+		/// </summary>
+		[Request]
+		private JToken RequestFriend(Req req)
+		{
+			Team team = TeamOf(req);
+			Team other = OtherTeam(req.Str("teamName"));
+			if (other == team || team.friendList.Exists(f => f.name == other._id))
+			{
+				throw ApiError.BadRequest("already a friend: " + other._id);
+			}
+			NewMail(other, MailType.RequestFriend, team._id, string.Empty, string.Empty);
+			return new JObject();
+		}
+
 		[Request]
 		private JToken FindFriendInfo(Req req)
 		{

@@ -1,6 +1,7 @@
 // Part of the game server stand-in (stubs/GameServer): the console start.
-//   dotnet run --project stubs/GameServer [-- --port N --chat-port M --resources DIR]
-// Ports default to those of src/Resources/Text/ServerConfig_Live; it runs until killed.
+//   dotnet run --project stubs/GameServer [-- --port N --chat-port M --resources DIR --events FILE]
+// Ports default to those of src/Resources/Text/ServerConfig_Live; FILE is a JSON array of the
+// service events to schedule (see Game.ServiceEvents); it runs until killed.
 using System;
 using System.Threading;
 
@@ -13,6 +14,7 @@ namespace GameServer
 			int port = -1;
 			int chatPort = -1;
 			string resources = null;
+			string events = null;
 			for (int i = 0; i < args.Length; i++)
 			{
 				string arg = args[i];
@@ -20,9 +22,10 @@ namespace GameServer
 				if (arg == "--port" && int.TryParse(value, out port)) { i++; }
 				else if (arg == "--chat-port" && int.TryParse(value, out chatPort)) { i++; }
 				else if (arg == "--resources" && value != null) { resources = value; i++; }
+				else if (arg == "--events" && value != null) { events = value; i++; }
 				else
 				{
-					Console.Error.WriteLine("usage: GameServer [--port N] [--chat-port M] [--resources DIR]");
+					Console.Error.WriteLine("usage: GameServer [--port N] [--chat-port M] [--resources DIR] [--events FILE]");
 					return 2;
 				}
 			}
@@ -37,6 +40,13 @@ namespace GameServer
 			Server.ReadConfigPorts(resources, out defaultPort, out defaultChatPort);
 
 			Server server = new Server(port >= 0 ? port : defaultPort, chatPort >= 0 ? chatPort : defaultChatPort, resources);
+			if (events != null)
+			{
+				foreach (Newtonsoft.Json.Linq.JToken e in Newtonsoft.Json.Linq.JArray.Parse(System.IO.File.ReadAllText(events)))
+				{
+					server.Game.ServiceEvents.Add((Newtonsoft.Json.Linq.JObject)e);
+				}
+			}
 			server.Start();
 			Console.WriteLine("Game server stand-in listening on http://127.0.0.1:{0}/ (chat on 127.0.0.1:{1})", server.Port, server.ChatPort);
 

@@ -185,6 +185,7 @@ namespace GameServer
 		[JsonIgnore] public int continuedNum;
 		[JsonIgnore] public string lastOrderNumber;
 		[JsonIgnore] public readonly Dictionary<string, long> helperUsed = new Dictionary<string, long>();
+		[JsonIgnore] public readonly Dictionary<string, long> loginGiftDays = new Dictionary<string, long>();
 
 		public StageRecord findStage(int stageId)
 		{

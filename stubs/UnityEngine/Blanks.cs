@@ -7,7 +7,9 @@
 // - a Component field gets the nearest component of that type being filled above it in the same chain
 //   (so cycles end), else a new blank GameObject named after the field, a child of the owner, carrying
 //   a blank component of the field's type (abstract types and interfaces stay empty);
-// - arrays and List<> become empty, strings "", and [Serializable] classes are created and filled alike.
+// - arrays and List<> become empty, strings "", and [Serializable] classes are created and filled alike;
+// - the empty entries of a GameObject or Component array that the code sizes get blanks as such a field
+//   would, named after the field and the index.
 // GetComponent on a blank GameObject adds a blank component of the asked type when it has none.
 using System;
 using System.Collections;
@@ -74,7 +76,18 @@ namespace UnityEngine
                 {
                     FillFields(value, value.GetType(), owner, chain, depth + 1);
                 }
+                else if (value is Array array && array.Rank == 1)
+                {
+                    for (int i = 0; i < array.Length; i++)
+                        if (array.GetValue(i) == null && IsObjectReference(array.GetType().GetElementType()))
+                            array.SetValue(MakeValue(array.GetType().GetElementType(), f.Name + i, owner, chain, depth), i);
+                }
             }
+        }
+
+        static bool IsObjectReference(Type type)
+        {
+            return type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type);
         }
 
         static object MakeValue(Type type, string name, Component owner, List<Component> chain, int depth)

@@ -24,7 +24,12 @@
 //   - a [Serializable] class field takes a JSON object of its fields' values;
 //   - a GameObject or Component field may also take a prefab described as an object: { "name": ..., "class": ...,
 //     "fields": {...}, "children": { "ChildName": "ComponentClass", ... } }, a blank prefab of that
-//     name carrying the class and a blank child of each name carrying a blank of its class.
+//     name carrying the class and a blank child of each name carrying a blank of its class (a child
+//     given as an object is described the same way); in its "fields", a child's name (or a described
+//     child's descendant's) stands for that child, and its own name for itself (as a prefab's references to its own objects);
+//     "active": false saves it inactive.
+// A level's own GameObject or Component field given such a description holds an object of the level
+// instead, a child of the root named after the field unless the description names it.
 // A Resources file <path>.json asked for as a GameObject is a prefab described the same way (see
 // Resources.Load), for prefabs whose children the code finds by name or by type.
 using System;
@@ -157,7 +162,7 @@ namespace UnityEngine
                         Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
                         Lifecycle.AddComponent(root, rootClass, c =>
                         {
-                            if (hasFields) SetFields(c, c.GetType(), fields, prefabs);
+                            if (hasFields) SetFields(c, c.GetType(), fields, prefabs, root.transform);
                             Blanks.Fill(c, new List<Component>());
                         });
                     }
@@ -170,7 +175,8 @@ namespace UnityEngine
             }
         }
 
-        static void SetFields(object target, Type type, JsonElement fields, Dictionary<string, GameObject> prefabs)
+        // inScene: the level's root, whose own fields given a described object hold that object in the level.
+        static void SetFields(object target, Type type, JsonElement fields, Dictionary<string, GameObject> prefabs, Transform inScene = null)
         {
             foreach (JsonProperty p in fields.EnumerateObject())
             {
@@ -182,6 +188,12 @@ namespace UnityEngine
                 }
                 try
                 {
+                    if (inScene != null && p.Value.ValueKind == JsonValueKind.Object && (f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType)))
+                    {
+                        GameObject go = DescribedPrefab(p.Name, p.Value, inScene);
+                        f.SetValue(target, f.FieldType == typeof(GameObject) ? (object)go : go.GetComponent(f.FieldType));
+                        continue;
+                    }
                     f.SetValue(target, Convert(p.Value, f.FieldType, prefabs));
                 }
                 catch (Exception e)
@@ -251,17 +263,21 @@ namespace UnityEngine
         }
 
         // A prefab from its description (see the top of this file); name unless it gives its own.
-        internal static GameObject DescribedPrefab(string name, JsonElement entry)
+        internal static GameObject DescribedPrefab(string name, JsonElement entry, Transform parent = null)
         {
             JsonElement e;
             if (entry.TryGetProperty("name", out e)) name = e.GetString();
-            GameObject prefab = Blanks.NewObject(name, null, true);
-            prefab.m_ActiveSelf = true;
+            GameObject prefab = Blanks.NewObject(name, parent, true);
+            prefab.m_ActiveSelf = !entry.TryGetProperty("active", out e) || e.GetBoolean();
+            Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
+            prefabs[name] = prefab;
             if (entry.TryGetProperty("children", out e))
                 foreach (JsonProperty child in e.EnumerateObject())
                 {
+                    if (child.Value.ValueKind == JsonValueKind.Object) { prefabs[child.Name] = DescribedPrefab(child.Name, child.Value, prefab.transform); AddDescendants(prefabs[child.Name].transform, prefabs); continue; }
                     GameObject go = Blanks.NewObject(child.Name, prefab.transform, true);
                     go.m_ActiveSelf = true;
+                    prefabs[child.Name] = go;
                     Type childClass = TypeFinder.Find(child.Value.GetString());
                     if (childClass != null) Blanks.AddBlankComponent(go, childClass);
                 }
@@ -270,7 +286,6 @@ namespace UnityEngine
             {
                 JsonElement fields;
                 bool hasFields = entry.TryGetProperty("fields", out fields) && fields.ValueKind == JsonValueKind.Object;
-                Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
                 Lifecycle.AddComponent(prefab, type, c =>
                 {
                     if (hasFields) SetFields(c, c.GetType(), fields, prefabs);
@@ -278,6 +293,16 @@ namespace UnityEngine
                 });
             }
             return prefab;
+        }
+
+        // A described child's own children stand for themselves too, where no nearer one has the name.
+        static void AddDescendants(Transform parent, Dictionary<string, GameObject> prefabs)
+        {
+            foreach (Transform t in parent)
+            {
+                if (!prefabs.ContainsKey(t.gameObject.name)) prefabs[t.gameObject.name] = t.gameObject;
+                AddDescendants(t, prefabs);
+            }
         }
 
         // A blank prefab named after the class, carrying a blank component of it; one per class per load.

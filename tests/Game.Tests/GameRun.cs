@@ -95,6 +95,7 @@ namespace Game.Tests
 			LoginToEntryScreen();
 			Send("LoginScene", "GuiEnterTeam");
 			Assert.True(TickUntil(() => Active("createTeamNameWidget")), "no team name screen");
+			PlayerLoop.Tick(1f / 30f); // the Intro's Start, a frame after its load, gives the widget its team type
 			Send("inputTeamName", "OnInput", teamName);
 			Send("createTeamNameWidget", "CreateTeam");
 			Assert.True(TickUntil(() => SceneLoader.Instance.CurrentSceneType == SceneType.Login), "no way back to the login");

@@ -1,0 +1,158 @@
+using System;
+using System.Threading;
+using Core;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class AdventureJobTests
+	{
+		/// <summary>
+		/// Frames as fast as they go: a battle plays its waves in game time.
+		/// </summary>
+		static bool Play(Func<bool> done, int frames = 6000)
+		{
+			for (int i = 0; i < frames; i++)
+			{
+				if (done()) return true;
+				PlayerLoop.Tick(1f / 30f);
+				Thread.Sleep(1);
+			}
+			return done();
+		}
+
+		static bool Ready(SceneType scene)
+		{
+			return SceneLoader.Instance.CurrentSceneType == scene && !UnifiedSceneManager.Instance.Switching;
+		}
+
+		/// <summary>
+		/// From the camp to the first stage's first level on the world map, and into its battle.
+		/// </summary>
+		static void EnterFirstLevel(GameRun run, Action beforeStart = null)
+		{
+			run.EnterCampWithNewTeam("Heroes");
+			run.Send("BattleModeSelectWindow", "MoveToWorldMap");
+			Assert.True(run.TickUntil(() => GameRun.Active("Point_1")), "no world map");
+			run.Send("Point_1", "OnClick");
+			LevelSelectWidget levelSelect = UnityEngine.Object.FindObjectOfType<LevelSelectWidget>();
+			Assert.True(run.TickUntil(() => levelSelect.enemyTeamInfo.labelBattlePower.text == StagePower().ToString()), "no level selected");
+			if (beforeStart != null) beforeStart();
+			run.Send("LevelSelectWidget", "StartBattle");
+			Assert.True(Play(() => Ready(SceneType.Battle) && BattleScene.Instance.world != null), "no battle");
+		}
+
+		static int StagePower()
+		{
+			int numMonsters;
+			return BalanceManager.getStageTable().getBattlePower(1, 0, out numMonsters);
+		}
+
+		static AdventureBattleSceneParam Param { get { return (AdventureBattleSceneParam)BattleScene.Instance.param; } }
+
+		static void PlayWave(GameRun run, int waveIdx)
+		{
+			Assert.True(Play(() => Ready(SceneType.Battle) && Param.WaveIdx == waveIdx && !BattleScene.Instance.world.isStarted), "no wave " + waveIdx);
+			run.Send("BattleScene", "StartBattle");
+			Assert.True(Play(() => BattleScene.Instance.world.isStarted), "wave " + waveIdx + " did not start");
+		}
+
+		[Fact]
+		public void AStagePlayedFromTheCampGivesItsRewardAndSpendsEnergy()
+		{
+			using (GameRun run = new GameRun())
+			{
+				EnterFirstLevel(run);
+				MonsterTeamScheme team = Session.Instance.teamInfo;
+				int gold = team.gold, exp = team.exp, level = team.level, energy = team.curEnergy;
+				LevelInfo info = BalanceManager.getStageTable().findLevel(1, 0);
+
+				PlayWave(run, 0);
+				// Paused, the simulation holds its tick; sped up, it goes on at 1.5 times.
+				run.Send("BattleScene", "Pause");
+				int tick = BattleScene.Instance.accumTick;
+				Play(() => false, 30);
+				Assert.Equal(tick, BattleScene.Instance.accumTick);
+				run.Send("BattleScene", "ChangeToFastMode");
+				Assert.Equal(1.5f, BattleScene.Instance.timeScale);
+				PlayWave(run, 1);
+				Assert.True(Play(() => Ready(SceneType.BattleReport)), "no report");
+
+				Assert.Equal(energy - info.decEnergyAmount, team.curEnergy);
+				Assert.Equal(gold + info.reward.gold, team.gold);
+				Assert.True(exp + info.reward.teamExp < BalanceManager.getTeamParameter().calcMaxExp(level), "the reward levels the team up");
+				Assert.Equal(exp + info.reward.teamExp, team.exp);
+				Assert.True(team.isClearedLevel(1, 0));
+				Assert.True(run.TickUntil(() => ShowsText("+" + info.reward.gold)), "the report shows no gold");
+
+				run.Send("BattleReportScene", "MoveNext");
+				run.Send("BattleReportScene", "Back");
+				Assert.True(Play(() => Ready(SceneType.WorldMap)), "no way back to the world map");
+			}
+		}
+
+		[Fact]
+		public void ADefeatGoesToAReportWithoutReward()
+		{
+			using (GameRun run = new GameRun())
+			{
+				// One monster of the team goes into the battle, against waves meant for three.
+				EnterFirstLevel(run, () => { TeamTacticsInfo tactics = Session.Instance.teamInfo.getMainTactics(); while (tactics.getCombatantNo() > 1) tactics.personal.RemoveAt(0); });
+				int gold = Session.Instance.teamInfo.gold, exp = Session.Instance.teamInfo.exp;
+				PlayWave(run, 0);
+				Assert.True(Play(() => BattlePlayer.Instance.DefeatMenu.activeSelf || Param.WaveIdx == 1 && !BattleScene.Instance.world.isStarted), "no end of wave 1");
+				if (!BattlePlayer.Instance.DefeatMenu.activeSelf) PlayWave(run, 1);
+				Assert.True(Play(() => BattlePlayer.Instance.DefeatMenu.activeSelf), "no defeat");
+				run.Send("BattlePlayer", "GoToReport");
+				Assert.True(Play(() => Ready(SceneType.BattleReport)), "no report");
+				Assert.Equal(gold, Session.Instance.teamInfo.gold);
+				Assert.Equal(exp, Session.Instance.teamInfo.exp);
+				Assert.False(Session.Instance.teamInfo.isClearedLevel(1, 0));
+				Assert.True(GameRun.Active("nothing"));
+			}
+		}
+
+		[Fact]
+		public void WithTooLittleEnergyTheServerRefusesTheStart()
+		{
+			using (GameRun run = new GameRun())
+			{
+				EnterFirstLevel(run);
+				// The energy goes on other starts of the same level, as the server counts them.
+				JObject start = new JObject { ["userId"] = Session.Instance.UserId, ["teamName"] = Session.Instance.TeamName, ["data"] = new JObject { ["stageId"] = 1, ["levelIdx"] = 0 } };
+				Assert.ThrowsAny<Exception>(() => { for (int i = 0; i <= Session.Instance.teamInfo.curEnergy; i++) run.server.Game.Dispatch("StartAdventureBattle", start); });
+				run.server.Game.Dispatch("LeaveAdventureBattle", start);
+
+				run.Send("BattleScene", "StartBattle");
+				Assert.True(run.TickUntil(() => NoticeWindow.instance.IsActive), "no refusal");
+				Assert.True(ShowsText("Msg_SpecifiedError_NotEnoughEnergy"), "the refusal is not the energy's");
+				Assert.False(BattleScene.Instance.world.isStarted);
+				Assert.Equal(SceneType.Battle, SceneLoader.Instance.CurrentSceneType);
+			}
+		}
+
+		[Fact]
+		public void LeavingBeforeTheStartSpendsNothing()
+		{
+			using (GameRun run = new GameRun())
+			{
+				EnterFirstLevel(run);
+				int energy = Session.Instance.teamInfo.curEnergy, gold = Session.Instance.teamInfo.gold;
+				run.Send("BattlePlayer", "Exit");
+				run.Send("MessageWindow", "OnYes");
+				Assert.True(Play(() => Ready(SceneType.WorldMap)), "no way back to the world map");
+				Assert.Equal(energy, Session.Instance.teamInfo.curEnergy);
+				Assert.Equal(gold, Session.Instance.teamInfo.gold);
+			}
+		}
+
+		static bool ShowsText(string text)
+		{
+			foreach (UILabel label in UnityEngine.Object.FindObjectsOfType<UILabel>())
+				if (label.text == text) return true;
+			return false;
+		}
+	}
+}

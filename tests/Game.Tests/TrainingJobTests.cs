@@ -1,0 +1,201 @@
+using System.Collections.Generic;
+using Core;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class TrainingJobTests
+	{
+		[Fact]
+		public void AMonsterIsStrengthenedWithAnOfferingPickedAtMercSelect()
+		{
+			using (GameRun run = new GameRun())
+			{
+				run.EnterCampWithNewTeam("Trainers");
+				MonsterTeamScheme team = Session.Instance.teamInfo;
+				MonsterInfo main = team.getAvatar();
+				MonsterInfo cost = FreeGotcha(run);
+				int gold = team.gold - BalanceManager.getMonsterParameter().calcStrengthenCostGold(main.grade, main.level, cost.grade, cost.level);
+				Reward.RewardInfo expected = new Reward.RewardInfo();
+				Reward.createStrengthenResultInfo(team, main._id, main.grade, main.level, main.maxLevel, main.exp, cost.grade, cost.raceType, cost.level, 0, ref expected);
+
+				OpenTrainingMenu(run, "Strengthen");
+				run.Send("MonsterStrengthenWidget", "SelectOfferingMonster");
+				Assert.True(run.TickUntil(() => GameRun.Active(cost._id)), "no offering list");
+				run.Send(cost._id, "OnClick");
+				run.Send("listWidget", "DoIt");
+				run.Send("MessageWindow", "OnYes");
+
+				Assert.True(run.TickUntil(() => GameRun.Active("MonsterStrengthenResultWidget")), "no result");
+				Assert.Null(team.findMonster(cost._id));
+				Assert.Equal(gold, team.gold);
+				Assert.Equal(expected.monsterExps[0].newLevel, main.level);
+				Assert.Equal(expected.monsterExps[0].newExp, main.exp);
+			}
+		}
+
+		[Fact]
+		public void AnOfferingRaisesTheEvolutionExpForItsGold()
+		{
+			using (GameRun run = new GameRun())
+			{
+				run.EnterCampWithNewTeam("Evolvers");
+				MonsterTeamScheme team = Session.Instance.teamInfo;
+				MonsterInfo main = team.getAvatar();
+				MonsterInfo cost = FreeGotcha(run);
+				MonsterParameter param = BalanceManager.getMonsterParameter();
+				int gold = team.gold - param.getEvolutionCost(main.grade, cost.grade);
+				int exp = param.getEvolutionExp(main.grade, cost.grade, cost.raceType);
+				Assert.InRange(exp, 1, 99);
+				int grade = main.grade;
+
+				OpenTrainingMenu(run, "Evolution");
+				run.Send("MonsterEvolutionWidget", "SelectOfferingMonster");
+				Assert.True(run.TickUntil(() => GameRun.Active(cost._id)), "no offering list");
+				run.Send(cost._id, "OnClick");
+				run.Send("listWidget", "DoIt");
+				run.Send("MessageWindow", "OnYes");
+
+				Assert.True(run.TickUntil(() => GameRun.Active("MonsterTrainingResultWidget")), "no result");
+				Assert.Null(team.findMonster(cost._id));
+				Assert.Equal(gold, team.gold);
+				Assert.Equal(exp, main.evolutionExp);
+				Assert.Equal(grade, main.grade);
+			}
+		}
+
+		[Fact]
+		public void TooLittleGoldForTheOfferingsSendsNoStrengthen()
+		{
+			using (GameRun run = new GameRun())
+			{
+				run.EnterCampWithNewTeam("Paupers");
+				MonsterTeamScheme team = Session.Instance.teamInfo;
+				MonsterInfo main = team.getAvatar();
+				MonsterInfo cost = FreeGotcha(run);
+				team.gold = BalanceManager.getMonsterParameter().calcStrengthenCostGold(main.grade, main.level, cost.grade, cost.level) - 1;
+
+				OpenTrainingMenu(run, "Strengthen");
+				run.Send("MonsterStrengthenWidget", "SelectOfferingMonster");
+				Assert.True(run.TickUntil(() => GameRun.Active(cost._id)), "no offering list");
+				run.Send(cost._id, "OnClick");
+				run.Send("listWidget", "DoIt");
+				Assert.True(run.TickUntil(() => NoticeWindow.instance.IsActive), "no notice");
+				Assert.False(GameRun.Active("MessageWindow"));
+				Assert.Same(cost, team.findMonster(cost._id));
+				Assert.Equal(1, main.level);
+			}
+		}
+
+		[Fact]
+		public void ARemodelTakesItsGoldAndPointsAndRaisesTheLevel()
+		{
+			using (GameRun run = new GameRun())
+			{
+				run.EnterCampWithNewTeam("Remodelers");
+				MonsterTeamScheme team = Session.Instance.teamInfo;
+				MonsterInfo main = team.getAvatar();
+				MonsterParameter param = BalanceManager.getMonsterParameter();
+				int gold = team.gold - param.calcRemodelGoldPrice(0);
+				int points = team.curRemodelPoint - param.calcRemodelPoint(0);
+
+				OpenTrainingMenu(run, "Remodel");
+				run.Send("MonsterRemodelWidget", "DoRemodel");
+				run.Send("MessageWindow", "OnYes");
+				Assert.True(run.TickUntil(() => main.remodelLevel == 1), "no remodel");
+				Assert.Equal(gold, team.gold);
+				Assert.Equal(points, team.curRemodelPoint);
+				Assert.True(run.TickUntil(() => ShowsText(main.getBattlePower().ToString())), "the new battle power is not shown");
+			}
+		}
+
+		[Fact]
+		public void AWeaponIsCraftedFromBoughtMaterialsAndEquipped()
+		{
+			using (GameRun run = new GameRun())
+			{
+				run.EnterCampWithNewTeam("Forgers");
+				MonsterTeamScheme team = Session.Instance.teamInfo;
+				MonsterInfo main = team.getAvatar();
+				run.Send("MainScene", "MoveToBlackSmith");
+				Assert.True(run.TickUntil(() => GameRun.Active("ItemWidget(Clone)")), "no craft list");
+				CraftInfo craft = Object.FindObjectOfType<CraftItemWidget>().craftInfo;
+				foreach (Tuple2 cost in craft.costItems)
+				{
+					ItemBuyWindow.Buy(cost.x, 1, cost.y, null);
+					run.Send("ItemBuyWindow", "Ok");
+					Assert.True(run.TickUntil(() => ItemBuyWindow.Instance == null), "no material bought");
+				}
+				int gold = team.gold - craft.costGold;
+
+				run.Send("TrainingCenterScene", "BackToPrev");
+				Assert.True(run.TickUntil(() => Object.FindObjectOfType<MainScene>() != null), "no camp");
+				run.Send("MainScene", "MoveToBlackSmith");
+				Assert.True(run.TickUntil(() => GameRun.Active("ItemWidget(Clone)")), "no craft list");
+				run.Send("ItemWidget(Clone)", "OnClick");
+				run.Send("CraftItemListWidget", "Craft");
+				run.Send("MessageWindow", "OnYes");
+				Assert.True(run.TickUntil(() => main.equipWeapon.itemType == craft.resultItemType), "no weapon crafted");
+				Assert.Equal(craft.resultItemLevel, main.equipWeapon.itemLevel);
+				Assert.Equal(gold, team.gold);
+				foreach (Tuple2 cost in craft.costItems)
+					Assert.Equal(0, team.countItem(cost.x));
+			}
+		}
+
+		[Fact]
+		public void ACraftWithoutItsMaterialsIsRefusedAtTheBlackSmith()
+		{
+			using (GameRun run = new GameRun())
+			{
+				run.EnterCampWithNewTeam("Smiths");
+				MonsterTeamScheme team = Session.Instance.teamInfo;
+				MonsterInfo main = team.getAvatar();
+				int gold = team.gold;
+				int weapon = main.equipWeapon.itemType;
+
+				run.Send("MainScene", "MoveToBlackSmith");
+				Assert.True(run.TickUntil(() => GameRun.Active("ItemWidget(Clone)")), "no craft list");
+				run.Send("ItemWidget(Clone)", "OnClick");
+				run.Send("CraftItemListWidget", "Craft");
+				run.Send("MessageWindow", "OnYes");
+				Assert.True(run.TickUntil(() => ShowsText("code.bagscene.cs.1")), "no notice");
+				run.TickUntil(() => false, 0.5f);
+				Assert.Equal(gold, team.gold);
+				Assert.Equal(weapon, main.equipWeapon.itemType);
+			}
+		}
+
+		static bool ShowsText(string text)
+		{
+			foreach (UILabel label in Object.FindObjectsOfType<UILabel>())
+				if (label.text == text) return true;
+			return false;
+		}
+
+		/// <summary>
+		/// A new team's monsters all stand in its colosseum tactics, which MercSelect refuses as
+		/// offerings: the day's free gotcha brings one that is not.
+		/// </summary>
+		static MonsterInfo FreeGotcha(GameRun run)
+		{
+			MonsterInfo got = null;
+			GameClient.Instance.GotchaMonster(5, (type, response) =>
+			{
+				got = Serialize.deserializeFromJson<MonsterInfo>(response["monster"].ToJson(false, true));
+				Session.Instance.teamInfo.addMonster(got);
+				return true;
+			});
+			Assert.True(run.TickUntil(() => got != null), "no gotcha");
+			return got;
+		}
+
+		static void OpenTrainingMenu(GameRun run, string menu)
+		{
+			run.Send("MainScene", "MoveToTrainingCenter");
+			Assert.True(run.TickUntil(() => SceneLoader.Instance.CurrentSceneType == SceneType.TrainingCenter), "no training center");
+			run.Send("TrainingCenterScene", "SelectMenu", menu);
+		}
+	}
+}
