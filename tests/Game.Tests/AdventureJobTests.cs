@@ -4,29 +4,12 @@ using Core;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.GameRun;
 
 namespace Game.Tests
 {
 	public class AdventureJobTests
 	{
-		/// <summary>
-		/// Frames as fast as they go: a battle plays its waves in game time.
-		/// </summary>
-		static bool Play(Func<bool> done, int frames = 6000)
-		{
-			for (int i = 0; i < frames; i++)
-			{
-				if (done()) return true;
-				PlayerLoop.Tick(1f / 30f);
-				Thread.Sleep(1);
-			}
-			return done();
-		}
-
-		static bool Ready(SceneType scene)
-		{
-			return SceneLoader.Instance.CurrentSceneType == scene && !UnifiedSceneManager.Instance.Switching;
-		}
 
 		/// <summary>
 		/// From the camp to the first stage's first level on the world map, and into its battle.
@@ -146,13 +129,6 @@ namespace Game.Tests
 				Assert.Equal(energy, Session.Instance.teamInfo.curEnergy);
 				Assert.Equal(gold, Session.Instance.teamInfo.gold);
 			}
-		}
-
-		static bool ShowsText(string text)
-		{
-			foreach (UILabel label in UnityEngine.Object.FindObjectsOfType<UILabel>())
-				if (label.text == text) return true;
-			return false;
 		}
 	}
 }

@@ -4,26 +4,12 @@ using Core;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.GameRun;
 
 namespace Game.Tests
 {
 	public class ColosseumJobTests
 	{
-		static bool Play(Func<bool> done, int frames = 6000)
-		{
-			for (int i = 0; i < frames; i++)
-			{
-				if (done()) return true;
-				PlayerLoop.Tick(1f / 30f);
-				Thread.Sleep(1);
-			}
-			return done();
-		}
-
-		static bool Ready(SceneType scene)
-		{
-			return SceneLoader.Instance.CurrentSceneType == scene && !UnifiedSceneManager.Instance.Switching;
-		}
 
 		static JToken Ask(GameRun run, string request, string userId, string teamName, JObject data)
 		{
@@ -107,13 +93,6 @@ namespace Game.Tests
 				Assert.False(Play(() => SceneLoader.Instance.CurrentSceneType != SceneType.Colosseum, 90), "a battle after the season's end");
 				Assert.Equal(tickets, Session.Instance.teamInfo.curTicket);
 			}
-		}
-
-		static bool ShowsText(string text)
-		{
-			foreach (UILabel label in UnityEngine.Object.FindObjectsOfType<UILabel>())
-				if (label.text == text) return true;
-			return false;
 		}
 	}
 }

@@ -65,6 +65,35 @@ namespace Game.Tests
 		}
 
 		/// <summary>
+		/// Whether an active label shows exactly the text.
+		/// </summary>
+		public static bool ShowsText(string text)
+		{
+			foreach (UILabel label in UnityEngine.Object.FindObjectsOfType<UILabel>())
+				if (label.text == text) return true;
+			return false;
+		}
+
+		/// <summary>
+		/// Frames as fast as they go: a battle plays its waves in game time.
+		/// </summary>
+		public static bool Play(Func<bool> done, int frames = 6000)
+		{
+			for (int i = 0; i < frames; i++)
+			{
+				if (done()) return true;
+				PlayerLoop.Tick(1f / 30f);
+				Thread.Sleep(1);
+			}
+			return done();
+		}
+
+		public static bool Ready(SceneType scene)
+		{
+			return SceneLoader.Instance.CurrentSceneType == scene && !UnifiedSceneManager.Instance.Switching;
+		}
+
+		/// <summary>
 		/// Picks the server, agrees to the account notice and waits for the entry screen.
 		/// </summary>
 		public void LoginToEntryScreen()

@@ -1,4 +1,5 @@
 using Xunit;
+using static Game.Tests.GameRun;
 
 namespace Game.Tests
 {
@@ -72,13 +73,6 @@ namespace Game.Tests
 				Assert.True(run.TickUntil(() => ShowsText("Msg_SpecifiedError_InvalidVersion")), "no notice");
 				Assert.Null(CreateAccountLimitNoticeWindow.Instance);
 			}
-		}
-
-		static bool ShowsText(string text)
-		{
-			foreach (UILabel label in UnityEngine.Object.FindObjectsOfType<UILabel>())
-				if (label.text == text) return true;
-			return false;
 		}
 	}
 }

@@ -1,5 +1,6 @@
 using Core;
 using Xunit;
+using static Game.Tests.GameRun;
 
 namespace Game.Tests
 {
@@ -169,13 +170,6 @@ namespace Game.Tests
 		{
 			UnityEngine.GameObject label = UnityEngine.GameObject.Find(name);
 			return label == null ? "" : label.GetComponent<UILabel>().text;
-		}
-
-		static bool ShowsText(string text)
-		{
-			foreach (UILabel label in UnityEngine.Object.FindObjectsOfType<UILabel>())
-				if (label.text == text) return true;
-			return false;
 		}
 	}
 }

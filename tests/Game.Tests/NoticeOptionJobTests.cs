@@ -2,6 +2,7 @@ using LitJson;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.GameRun;
 
 namespace Game.Tests
 {
@@ -158,13 +159,6 @@ namespace Game.Tests
 			run.Send("OptionWindow", "ChangePassword");
 			Assert.NotNull(ChangePasswordWindow.Instance);
 			return ChangePasswordWindow.Instance;
-		}
-
-		static bool ShowsText(string text)
-		{
-			foreach (UILabel label in Object.FindObjectsOfType<UILabel>())
-				if (label.text == text) return true;
-			return false;
 		}
 	}
 }

@@ -1,5 +1,6 @@
 using Core;
 using Xunit;
+using static Game.Tests.GameRun;
 
 namespace Game.Tests
 {
@@ -143,13 +144,6 @@ namespace Game.Tests
 		{
 			run.Send("btnCashStore", "OnClick");
 			Assert.True(run.TickUntil(() => CashStoreWindow.ActiveWindow != null), "no cash store");
-		}
-
-		static bool ShowsText(string text)
-		{
-			foreach (UILabel label in UnityEngine.Object.FindObjectsOfType<UILabel>())
-				if (label.text == text) return true;
-			return false;
 		}
 	}
 }

@@ -7,6 +7,7 @@ using System.Threading;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.GameRun;
 
 namespace Game.Tests
 {
@@ -97,11 +98,6 @@ namespace Game.Tests
 		}
 
 		const string PlatformUser = "BrivoRix.LocalUserId";
-
-		static bool ShowsText(string text)
-		{
-			return UnityEngine.Object.FindObjectsOfType<UILabel>().Any(l => l.text == text);
-		}
 
 		[Fact]
 		public void ChatReachesTheOtherUsersOfTheChannelAndTheWhisperedOne()

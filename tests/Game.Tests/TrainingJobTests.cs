@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Core;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.GameRun;
 
 namespace Game.Tests
 {
@@ -165,13 +166,6 @@ namespace Game.Tests
 				Assert.Equal(gold, team.gold);
 				Assert.Equal(weapon, main.equipWeapon.itemType);
 			}
-		}
-
-		static bool ShowsText(string text)
-		{
-			foreach (UILabel label in Object.FindObjectsOfType<UILabel>())
-				if (label.text == text) return true;
-			return false;
 		}
 
 		/// <summary>
