@@ -21,11 +21,7 @@ namespace Game.Tests
 				Reward.RewardInfo expected = new Reward.RewardInfo();
 				Reward.createStrengthenResultInfo(team, main._id, main.grade, main.level, main.maxLevel, main.exp, cost.grade, cost.raceType, cost.level, 0, ref expected);
 
-				OpenTrainingMenu(run, "Strengthen");
-				run.Send("MonsterStrengthenWidget", "SelectOfferingMonster");
-				Assert.True(run.TickUntil(() => GameRun.Active(cost._id)), "no offering list");
-				run.Send(cost._id, "OnClick");
-				run.Send("listWidget", "DoIt");
+				PickOffering(run, "Strengthen", cost);
 				run.Send("MessageWindow", "OnYes");
 
 				Assert.True(run.TickUntil(() => GameRun.Active("MonsterStrengthenResultWidget")), "no result");
@@ -51,11 +47,7 @@ namespace Game.Tests
 				Assert.InRange(exp, 1, 99);
 				int grade = main.grade;
 
-				OpenTrainingMenu(run, "Evolution");
-				run.Send("MonsterEvolutionWidget", "SelectOfferingMonster");
-				Assert.True(run.TickUntil(() => GameRun.Active(cost._id)), "no offering list");
-				run.Send(cost._id, "OnClick");
-				run.Send("listWidget", "DoIt");
+				PickOffering(run, "Evolution", cost);
 				run.Send("MessageWindow", "OnYes");
 
 				Assert.True(run.TickUntil(() => GameRun.Active("MonsterTrainingResultWidget")), "no result");
@@ -77,11 +69,7 @@ namespace Game.Tests
 				MonsterInfo cost = FreeGotcha(run);
 				team.gold = BalanceManager.getMonsterParameter().calcStrengthenCostGold(main.grade, main.level, cost.grade, cost.level) - 1;
 
-				OpenTrainingMenu(run, "Strengthen");
-				run.Send("MonsterStrengthenWidget", "SelectOfferingMonster");
-				Assert.True(run.TickUntil(() => GameRun.Active(cost._id)), "no offering list");
-				run.Send(cost._id, "OnClick");
-				run.Send("listWidget", "DoIt");
+				PickOffering(run, "Strengthen", cost);
 				Assert.True(run.TickUntil(() => NoticeWindow.instance.IsActive), "no notice");
 				Assert.False(GameRun.Active("MessageWindow"));
 				Assert.Same(cost, team.findMonster(cost._id));
@@ -190,6 +178,18 @@ namespace Game.Tests
 			run.Send("MainScene", "MoveToTrainingCenter");
 			Assert.True(run.TickUntil(() => SceneLoader.Instance.CurrentSceneType == SceneType.TrainingCenter), "no training center");
 			run.Send("TrainingCenterScene", "SelectMenu", menu);
+		}
+
+		/// <summary>
+		/// From the camp to the menu's offering list, where the monster is picked and offered.
+		/// </summary>
+		static void PickOffering(GameRun run, string menu, MonsterInfo cost)
+		{
+			OpenTrainingMenu(run, menu);
+			run.Send("Monster" + menu + "Widget", "SelectOfferingMonster");
+			Assert.True(run.TickUntil(() => GameRun.Active(cost._id)), "no offering list");
+			run.Send(cost._id, "OnClick");
+			run.Send("listWidget", "DoIt");
 		}
 	}
 }
