@@ -52,7 +52,25 @@ public class WorldBossBattleWorldHandler : BattleWorldHandler {
         yield break;
     }
 
+    /// <summary>
+    /// Sends the damage dealt to the boss as the score; the server's honor gain goes into the report.
+    /// </summary>
     public override IEnumerator End(int winTeamFlag) {
+        WorldBossBattleSceneParam param = SceneParam.Find<WorldBossBattleSceneParam>();
+        WorldBossBattleReport report = param.worldProxy.getWorldBossBattleReport();
+        LitJson.JsonData data = EndData(param, winTeamFlag, report.historyInfo);
+        data["bossUid"] = param.WorldBossUid;
+        data["score"] = report.resultInfo.score;
+        GameClient.Instance.Send(RequestType.EndWorldBossBattle, data, delegate(ResponseType responseType, LitJson.JsonData response) {
+            if (responseType != ResponseType.OK)
+                return false;
+            int incHonor = response.OptInt("incHonorPoint", 0);
+            Session.Instance.teamInfo.honorPoint = response.OptInt("newHonorPoint", Session.Instance.teamInfo.honorPoint + incHonor);
+            report.rewardInfo = new Core.Reward.RewardInfo() { honorPoint = incHonor };
+            SceneParam.Instance<BattleReportSceneParams>().worldBossReport = report;
+            MoveToReport();
+            return true;
+        });
         yield break;
     }
 

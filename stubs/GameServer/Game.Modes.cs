@@ -475,6 +475,29 @@ namespace GameServer
 			return answer;
 		}
 
+		/// <summary>
+		/// The damage dealt (score) adds to the team's total on the boss's rank; each battle gives the
+		/// world boss honor points.
+		/// </summary>
+		[Request]
+		private JToken EndWorldBossBattle(Req req)
+		{
+			Team team = TeamOf(req);
+			BattleRecord battle = Battle(team, "worldboss");
+			team.battle = null;
+			Round round = WorldBoss();
+			if (round.uid != battle.uid || req.Str("bossUid") != battle.uid)
+			{
+				throw ApiError.Named("InvalidRound");
+			}
+			Entry e = round.entry(team._id, true);
+			e.score += Math.Max(0, req.Int("score"));
+			int before = team.honorPoint;
+			team.addHonorPoint(BalanceManager.getStageTable().worldBossHonorPoint);
+			Round.ranked(round.entries);
+			return new JObject { ["rank"] = e.rank, ["totalScore"] = e.score, ["incHonorPoint"] = team.honorPoint - before, ["newHonorPoint"] = team.honorPoint };
+		}
+
 		[Request]
 		private JToken GetMyWorldBossRankList(Req req)
 		{

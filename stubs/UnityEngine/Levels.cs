@@ -12,8 +12,11 @@
 //   {
 //     "Login": { "class": "LoginScene", "fields": { "mode": "Normal", "itemPrefab": "ItemWidget",
 //                                                   "tabs": ["A", "B"], "count": 3 } },
-//     "Empty": {}
+//     "Empty": {},
+//     "Login2": { "class": "LoginScene", "like": "Login", "fields": { "count": 4 } }
 //   }
+//
+// "like" names another level whose fields are set first; the level's own fields then override them.
 //
 // "class" names the root's component class (short or full name, from any loaded assembly); a level
 // without it has an empty root. "fields" gives values for fields of that class (any visibility):
@@ -162,6 +165,9 @@ namespace UnityEngine
                         Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
                         Lifecycle.AddComponent(root, rootClass, c =>
                         {
+                            JsonElement like, shared, sharedFields;
+                            if (level.TryGetProperty("like", out like) && doc.RootElement.TryGetProperty(like.GetString(), out shared) && shared.TryGetProperty("fields", out sharedFields))
+                                SetFields(c, c.GetType(), sharedFields, prefabs, root.transform);
                             if (hasFields) SetFields(c, c.GetType(), fields, prefabs, root.transform);
                             Blanks.Fill(c, new List<Component>());
                         });
