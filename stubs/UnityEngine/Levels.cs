@@ -29,7 +29,8 @@
 //     "fields": {...}, "children": { "ChildName": "ComponentClass", ... } }, a blank prefab of that
 //     name carrying the class and a blank child of each name carrying a blank of its class (a child
 //     given as an object is described the same way); in its "fields", a child's name (or a described
-//     child's descendant's) stands for that child, and its own name for itself (as a prefab's references to its own objects);
+//     child's descendant's) stands for that child, its own name for itself and an enclosing description's name
+//     for that object (as a prefab's references to its own objects);
 //     "active": false saves it inactive.
 // A level's own GameObject or Component field given such a description holds an object of the level
 // instead, a child of the root named after the field unless the description names it.
@@ -268,36 +269,44 @@ namespace UnityEngine
             throw new NotSupportedException("no JSON form for " + type.Name);
         }
 
-        // A prefab from its description (see the top of this file); name unless it gives its own.
-        internal static GameObject DescribedPrefab(string name, JsonElement entry, Transform parent = null)
+        // A prefab from its description (see the top of this file); name unless it gives its own. outer: the
+        // names that the enclosing description's fields may use, which this one's may use too.
+        internal static GameObject DescribedPrefab(string name, JsonElement entry, Transform parent = null, Dictionary<string, GameObject> outer = null)
         {
             JsonElement e;
             if (entry.TryGetProperty("name", out e)) name = e.GetString();
             GameObject prefab = Blanks.NewObject(name, parent, true);
             prefab.m_ActiveSelf = !entry.TryGetProperty("active", out e) || e.GetBoolean();
-            Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
+            Dictionary<string, GameObject> prefabs = outer == null ? new Dictionary<string, GameObject>() : new Dictionary<string, GameObject>(outer);
             prefabs[name] = prefab;
-            if (entry.TryGetProperty("children", out e))
-                foreach (JsonProperty child in e.EnumerateObject())
-                {
-                    if (child.Value.ValueKind == JsonValueKind.Object) { prefabs[child.Name] = DescribedPrefab(child.Name, child.Value, prefab.transform); AddDescendants(prefabs[child.Name].transform, prefabs); continue; }
-                    GameObject go = Blanks.NewObject(child.Name, prefab.transform, true);
-                    go.m_ActiveSelf = true;
-                    prefabs[child.Name] = go;
-                    Type childClass = TypeFinder.Find(child.Value.GetString());
-                    if (childClass != null) Blanks.AddBlankComponent(go, childClass);
-                }
-            Type type = entry.TryGetProperty("class", out e) ? TypeFinder.Find(e.GetString()) : null;
-            if (type != null)
+            Action addChildren = () =>
             {
-                JsonElement fields;
-                bool hasFields = entry.TryGetProperty("fields", out fields) && fields.ValueKind == JsonValueKind.Object;
-                Lifecycle.AddComponent(prefab, type, c =>
-                {
-                    if (hasFields) SetFields(c, c.GetType(), fields, prefabs);
-                    Blanks.Fill(c, new List<Component>());
-                });
+                if (entry.TryGetProperty("children", out e))
+                    foreach (JsonProperty child in e.EnumerateObject())
+                    {
+                        if (child.Value.ValueKind == JsonValueKind.Object) { prefabs[child.Name] = DescribedPrefab(child.Name, child.Value, prefab.transform, prefabs); AddDescendants(prefabs[child.Name].transform, prefabs); continue; }
+                        GameObject go = Blanks.NewObject(child.Name, prefab.transform, true);
+                        go.m_ActiveSelf = true;
+                        prefabs[child.Name] = go;
+                        Type childClass = TypeFinder.Find(child.Value.GetString());
+                        if (childClass != null) Blanks.AddBlankComponent(go, childClass);
+                    }
+            };
+            Type type = entry.TryGetProperty("class", out e) ? TypeFinder.Find(e.GetString()) : null;
+            if (type == null)
+            {
+                addChildren();
+                return prefab;
             }
+            JsonElement fields;
+            bool hasFields = entry.TryGetProperty("fields", out fields) && fields.ValueKind == JsonValueKind.Object;
+            // The component is there before the children, so that their fields can point to it.
+            Lifecycle.AddComponent(prefab, type, c =>
+            {
+                addChildren();
+                if (hasFields) SetFields(c, c.GetType(), fields, prefabs);
+                Blanks.Fill(c, new List<Component>());
+            });
             return prefab;
         }
 

@@ -55,6 +55,7 @@ namespace Game.Tests
 				run.Send("[0]", "OnClick");
 				run.Send("opponentCallWidget", "Confirm");
 				Assert.Equal("Rivals", SceneParam.Instance<ColosseumSceneParam>().SelectedOpponent.teamName);
+				Assert.True(ColosseumScene.Instance.mainWidget.buttonBattle.activeSelf, "the picked opponent is not shown");
 				int tickets = Session.Instance.teamInfo.curTicket, honor = Session.Instance.teamInfo.honorPoint;
 				run.Send("mainWidget", "Battle");
 				Assert.True(Play(() => Ready(SceneType.Battle) && BattleScene.Instance.world != null), "no battle");

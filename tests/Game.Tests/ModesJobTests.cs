@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using Core;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -44,6 +45,25 @@ namespace Game.Tests
 				Assert.Equal(1, (int)mine["myRankNo"]);
 				Assert.Equal(honor + BalanceManager.getStageTable().worldBossHonorPoint, Session.Instance.teamInfo.honorPoint);
 				Assert.True(run.TickUntil(() => ShowsText("+" + damage)), "the report shows no damage");
+			}
+		}
+
+		[Fact]
+		public void AWaitingWorldBossShowsItsCountdownAndNoBattle()
+		{
+			using (GameRun run = new GameRun())
+			{
+				run.EnterCampWithNewTeam("Heroes");
+				// The server's round has run past its emerging and reward times.
+				run.server.Game.Dispatch("GetWorldBossInfo", new JObject { ["userId"] = Session.Instance.UserId, ["teamName"] = "Heroes", ["data"] = new JObject() });
+				GameServer.Round round = (GameServer.Round)typeof(GameServer.Game).GetField("_worldBoss", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(run.server.Game);
+				round.start -= round.openTime + round.rewardTime;
+
+				run.Send("BattleModeSelectWindow", "MoveToWorldBoss");
+				Assert.True(run.TickUntil(() => WorldBossScene.Instance != null && WorldBossScene.Instance.Info != null), "no world boss");
+				Assert.Equal(WorldBossState.Waiting, WorldBossScene.Instance.Info.state);
+				Assert.True(WorldBossScene.Instance.waitingStateWidget.gameObject.activeSelf, "no countdown");
+				Assert.False(WorldBossScene.Instance.mainWidget.gameObject.activeSelf, "the boss's battle is offered");
 			}
 		}
 
