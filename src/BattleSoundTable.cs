@@ -3,7 +3,8 @@ using UnityEngine;
 /// <summary>
 /// The battle's sounds: per damage type (MonsterSkillDmgAttrType) the cast, shot and explosion
 /// sounds, the swish of a melee attack, the heal impact and the last-hit sting; monster voices come
-/// from MonsterSoundPack. The clips are set on the table's object (none are bundled here).
+/// from MonsterSoundPack. The clips are set on the table's prefab, Resources/BattleSoundTable (none
+/// are bundled here).
 /// </summary>
 public class BattleSoundTable : MonoBehaviour
 {
@@ -28,8 +29,8 @@ public class BattleSoundTable : MonoBehaviour
 			{
 				return _instance;
 			}
-			GameObject go = new GameObject("BattleSoundTable");
-			_instance = go.AddComponent<BattleSoundTable>();
+			GameObject go = (GameObject)Instantiate(Resources.Load("BattleSoundTable"));
+			_instance = go.GetComponent<BattleSoundTable>();
 			return _instance;
 		}
 	}

@@ -7,6 +7,7 @@
 // - a Component field gets the nearest component of that type being filled above it in the same chain
 //   (so cycles end), else a new blank GameObject named after the field, a child of the owner, carrying
 //   a blank component of the field's type (abstract types and interfaces stay empty);
+// - an AudioClip field gets a blank clip named after the field (a sound that is not here: silent, length 0);
 // - arrays and List<> become empty, strings "", and [Serializable] classes are created and filled alike;
 // - the empty entries of a GameObject or Component array that the code sizes get blanks as such a field
 //   would, named after the field and the index.
@@ -109,6 +110,7 @@ namespace UnityEngine
                 go.SetActive(true);
                 return made;
             }
+            if (type == typeof(AudioClip)) return new AudioClip { name = name };
             if (type.IsArray && type.GetArrayRank() == 1) return Array.CreateInstance(type.GetElementType(), 0);
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
             if (depth < MaxClassDepth && IsSerializableClass(type))

@@ -99,6 +99,33 @@ namespace Game.Tests
 			}
 		}
 
+		/// <summary>
+		/// At the blacksmith the first craft's materials are bought and the item crafted and equipped;
+		/// gold: the team's gold before the craft.
+		/// </summary>
+		static CraftInfo CraftFirstItem(GameRun run, out int gold)
+		{
+			run.Send("MainScene", "MoveToBlackSmith");
+			Assert.True(run.TickUntil(() => GameRun.Active("ItemWidget(Clone)")), "no craft list");
+			CraftInfo craft = Object.FindObjectOfType<CraftItemWidget>().craftInfo;
+			foreach (Tuple2 cost in craft.costItems)
+			{
+				ItemBuyWindow.Buy(cost.x, 1, cost.y, null);
+				run.Send("ItemBuyWindow", "Ok");
+				Assert.True(run.TickUntil(() => ItemBuyWindow.Instance == null), "no material bought");
+			}
+
+			run.Send("TrainingCenterScene", "BackToPrev");
+			Assert.True(run.TickUntil(() => Object.FindObjectOfType<MainScene>() != null), "no camp");
+			run.Send("MainScene", "MoveToBlackSmith");
+			Assert.True(run.TickUntil(() => GameRun.Active("ItemWidget(Clone)")), "no craft list");
+			gold = Session.Instance.teamInfo.gold;
+			run.Send("ItemWidget(Clone)", "OnClick");
+			run.Send("CraftItemListWidget", "Craft");
+			run.Send("MessageWindow", "OnYes");
+			return craft;
+		}
+
 		[Fact]
 		public void AWeaponIsCraftedFromBoughtMaterialsAndEquipped()
 		{
@@ -107,29 +134,38 @@ namespace Game.Tests
 				run.EnterCampWithNewTeam("Forgers");
 				MonsterTeamScheme team = Session.Instance.teamInfo;
 				MonsterInfo main = team.getAvatar();
-				run.Send("MainScene", "MoveToBlackSmith");
-				Assert.True(run.TickUntil(() => GameRun.Active("ItemWidget(Clone)")), "no craft list");
-				CraftInfo craft = Object.FindObjectOfType<CraftItemWidget>().craftInfo;
-				foreach (Tuple2 cost in craft.costItems)
-				{
-					ItemBuyWindow.Buy(cost.x, 1, cost.y, null);
-					run.Send("ItemBuyWindow", "Ok");
-					Assert.True(run.TickUntil(() => ItemBuyWindow.Instance == null), "no material bought");
-				}
-				int gold = team.gold - craft.costGold;
-
-				run.Send("TrainingCenterScene", "BackToPrev");
-				Assert.True(run.TickUntil(() => Object.FindObjectOfType<MainScene>() != null), "no camp");
-				run.Send("MainScene", "MoveToBlackSmith");
-				Assert.True(run.TickUntil(() => GameRun.Active("ItemWidget(Clone)")), "no craft list");
-				run.Send("ItemWidget(Clone)", "OnClick");
-				run.Send("CraftItemListWidget", "Craft");
-				run.Send("MessageWindow", "OnYes");
+				int gold;
+				CraftInfo craft = CraftFirstItem(run, out gold);
 				Assert.True(run.TickUntil(() => main.equipWeapon.itemType == craft.resultItemType), "no weapon crafted");
 				Assert.Equal(craft.resultItemLevel, main.equipWeapon.itemLevel);
-				Assert.Equal(gold, team.gold);
+				Assert.Equal(gold - craft.costGold, team.gold);
 				foreach (Tuple2 cost in craft.costItems)
 					Assert.Equal(0, team.countItem(cost.x));
+			}
+		}
+
+		[Fact]
+		public void ASalvagedWeaponGivesBackItsMaterialsAndGold()
+		{
+			using (GameRun run = new GameRun())
+			{
+				run.EnterCampWithNewTeam("Salvagers");
+				MonsterTeamScheme team = Session.Instance.teamInfo;
+				MonsterInfo main = team.getAvatar();
+				int gold;
+				CraftInfo craft = CraftFirstItem(run, out gold);
+				Assert.True(run.TickUntil(() => main.equipWeapon.itemType == craft.resultItemType), "no weapon crafted");
+				CraftInfo back = BalanceManager.getItemTable().salvageCraftedItem(craft.resultItemType, craft.resultItemLevel);
+				gold = team.gold;
+
+				run.Send("ItemWidget(Clone)", "OnClick");
+				run.Send("CraftItemListWidget", "Salvage");
+				run.Send("ItemSalvageWindow", "Ok");
+				run.Send("MessageWindow", "OnYes");
+				Assert.True(run.TickUntil(() => main.equipWeapon.itemType == -1), "no salvage");
+				Assert.Equal(gold + back.costGold, team.gold);
+				foreach (Tuple2 item in back.costItems)
+					Assert.Equal(item.y, team.countItem(item.x));
 			}
 		}
 
