@@ -158,6 +158,19 @@ namespace GameServer
 			}
 		}
 
+		/// <summary>
+		/// The team's battle of the kind ends; one started in an earlier round counts for none.
+		/// </summary>
+		private static void EndRoundBattle(Team team, string kind, Round round)
+		{
+			BattleRecord battle = Battle(team, kind);
+			team.battle = null;
+			if (round.uid != battle.uid)
+			{
+				throw ApiError.Named("InvalidRound");
+			}
+		}
+
 		private static int Percentile(int rank, int total)
 		{
 			return total <= 0 ? 0 : Math.Max(1, rank * 100 / total);
@@ -372,18 +385,14 @@ namespace GameServer
 		private JToken EndColosseumBattle(Req req)
 		{
 			Team team = TeamOf(req);
-			BattleRecord battle = Battle(team, "colosseum");
+			string opponent = Battle(team, "colosseum").opponent;
 			int winTeamFlag = req.Int("winTeamFlag");
-			if (req.Str("targetTeamName") != battle.opponent)
+			if (req.Str("targetTeamName") != opponent)
 			{
 				throw ApiError.BadRequest("the battle was started against another team");
 			}
-			team.battle = null;
 			Round round = Colosseum();
-			if (round.uid != battle.uid)
-			{
-				throw ApiError.Named("InvalidRound");
-			}
+			EndRoundBattle(team, "colosseum", round);
 			Entry mine = ColosseumEntry(team, round);
 			ColosseumCommonInfo info = BalanceManager.getStageTable().colosseumCommonInfo;
 			int honor = 0;
@@ -483,10 +492,9 @@ namespace GameServer
 		private JToken EndWorldBossBattle(Req req)
 		{
 			Team team = TeamOf(req);
-			BattleRecord battle = Battle(team, "worldboss");
-			team.battle = null;
 			Round round = WorldBoss();
-			if (round.uid != battle.uid || req.Str("bossUid") != battle.uid)
+			EndRoundBattle(team, "worldboss", round);
+			if (req.Str("bossUid") != round.uid)
 			{
 				throw ApiError.Named("InvalidRound");
 			}
@@ -611,13 +619,8 @@ namespace GameServer
 		private JToken EndRaidBattle(Req req)
 		{
 			Team team = TeamOf(req);
-			BattleRecord battle = Battle(team, "raid");
-			team.battle = null;
 			Round round = Raid();
-			if (round.uid != battle.uid)
-			{
-				throw ApiError.Named("InvalidRound");
-			}
+			EndRoundBattle(team, "raid", round);
 			Entry e = round.entry(team._id, true);
 			e.damage += Math.Max(0, req.OptInt("addDamage", 0));
 			e.score += Math.Max(0, req.OptInt("addPoint", 0));
@@ -689,14 +692,10 @@ namespace GameServer
 		private JToken EndSurvivalBattle(Req req)
 		{
 			Team team = TeamOf(req);
-			BattleRecord battle = Battle(team, "survival");
+			Battle(team, "survival");
 			int score = Math.Max(0, req.Int("score"));
-			team.battle = null;
 			Round round = Survival();
-			if (round.uid != battle.uid)
-			{
-				throw ApiError.Named("InvalidRound");
-			}
+			EndRoundBattle(team, "survival", round);
 			Entry e = round.entry(team._id, true);
 			e.score = Math.Max(e.score, score);
 			e.battleCount++;

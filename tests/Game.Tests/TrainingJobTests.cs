@@ -100,6 +100,18 @@ namespace Game.Tests
 		}
 
 		/// <summary>
+		/// From the camp to the blacksmith, where the first craft is picked and asked for.
+		/// </summary>
+		static void CraftFirst(GameRun run)
+		{
+			run.Send("MainScene", "MoveToBlackSmith");
+			Assert.True(run.TickUntil(() => GameRun.Active("ItemWidget(Clone)")), "no craft list");
+			run.Send("ItemWidget(Clone)", "OnClick");
+			run.Send("CraftItemListWidget", "Craft");
+			run.Send("MessageWindow", "OnYes");
+		}
+
+		/// <summary>
 		/// At the blacksmith the first craft's materials are bought and the item crafted and equipped;
 		/// gold: the team's gold before the craft.
 		/// </summary>
@@ -117,12 +129,8 @@ namespace Game.Tests
 
 			run.Send("TrainingCenterScene", "BackToPrev");
 			Assert.True(run.TickUntil(() => Object.FindObjectOfType<MainScene>() != null), "no camp");
-			run.Send("MainScene", "MoveToBlackSmith");
-			Assert.True(run.TickUntil(() => GameRun.Active("ItemWidget(Clone)")), "no craft list");
 			gold = Session.Instance.teamInfo.gold;
-			run.Send("ItemWidget(Clone)", "OnClick");
-			run.Send("CraftItemListWidget", "Craft");
-			run.Send("MessageWindow", "OnYes");
+			CraftFirst(run);
 			return craft;
 		}
 
@@ -180,11 +188,7 @@ namespace Game.Tests
 				int gold = team.gold;
 				int weapon = main.equipWeapon.itemType;
 
-				run.Send("MainScene", "MoveToBlackSmith");
-				Assert.True(run.TickUntil(() => GameRun.Active("ItemWidget(Clone)")), "no craft list");
-				run.Send("ItemWidget(Clone)", "OnClick");
-				run.Send("CraftItemListWidget", "Craft");
-				run.Send("MessageWindow", "OnYes");
+				CraftFirst(run);
 				Assert.True(run.TickUntil(() => ShowsText("code.bagscene.cs.1")), "no notice");
 				run.TickUntil(() => false, 0.5f);
 				Assert.Equal(gold, team.gold);
