@@ -11,7 +11,7 @@ public class AdventureTacticsSlotWidget : MonoBehaviour
 	// Use this for initialization
 	void Start () 
     {
-        // Edit mode 일 때 AdventureTacticsSlotWidget는 고정이므로 effect만 실행합니다.
+        // In main tactics edit mode the slot is fixed, so only its effect is shown.
         if (SceneParam.Instance<TacticsSceneParam>().EditMode == TacticsEditModeType.Main)
         {
             adventureEditEffect.SetActive(true);
@@ -19,7 +19,7 @@ public class AdventureTacticsSlotWidget : MonoBehaviour
 	}
 	
     /// <summary>
-    /// In adventure edit mode, whether the slot can change depends on the scene.
+    /// In main tactics edit mode, whether the slot can change depends on the scene.
     /// </summary>
     public void Set(GameObject radioButtonRoot, Core.TeamTacticsInfo teamTactics)
     {

@@ -220,7 +220,9 @@ public class CashStoreWindow : MonoBehaviour
                         break;
                     }
                 }
-                widget.gameObject.SetActive (foundItem);
+                // Crystal and month card widgets are hidden even when matched; those products are
+                // only registered with the SDK above.
+                widget.gameObject.SetActive (foundItem && widget.productType != CashStoreItemWidget.ProductType.crystal && widget.productType != CashStoreItemWidget.ProductType.monthcard);
             }
         }
         

@@ -42,7 +42,7 @@ public class ColosseumOpponentInfoWidget : MonoBehaviour
 	}
 
 	/// <summary>
-	/// force, a non-Show state, or a not-joined team clears the barrel and plate. Otherwise both
+	/// force, a state other than Open, or a not-joined team clears the barrel and plate. Otherwise both
 	/// stay visible as the arena backdrop while the widget itself is hidden.
 	/// </summary>
 	public void Hide(bool force = false)

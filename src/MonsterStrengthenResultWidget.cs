@@ -48,8 +48,8 @@ public class MonsterStrengthenResultWidget : MonsterTrainingResultWidgetBase
 		if (_monsterInfo == null)
 			return;
         viewerMonster.PlayAnimation(AnimationStateType.Idle, true);
-		// Music is lowered for the length of the strengthen success or fail sound, but the
-		// coroutine later plays the Training sounds.
+		// Music is lowered for the length of the training success or fail sound that the
+		// coroutine plays.
 		StartCoroutine(PlayAnimation(success));
         SoundPlayer.Instance.SetMusicVolumeRate(0.1f,  UISoundPack.Instance.GetLength(success ? UISoundType.TrainingSuccess : UISoundType.TrainingFail));
         var particles = effect.GetComponentsInChildren<ParticleSystem>();

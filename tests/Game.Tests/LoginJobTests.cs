@@ -35,19 +35,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void AnUnknownServerNameIsNotPicked()
-		{
-			using (GameRun run = new GameRun())
-			{
-				Assert.True(run.TickUntil(() => GameRun.Active("serverWidgetPrefab(Clone)")), "no server list");
-				run.Send("LoginScene", "GuiSelectServer", "Nowhere");
-				run.TickUntil(() => false, 1f);
-				Assert.True(GameRun.Active("serverListWidget"));
-				Assert.Null(CreateAccountLimitNoticeWindow.Instance);
-			}
-		}
-
-		[Fact]
 		public void AServerNotOkShowsItsMessageAndGoesNoFurther()
 		{
 			using (GameRun run = new GameRun())

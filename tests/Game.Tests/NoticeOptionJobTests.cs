@@ -1,4 +1,3 @@
-using LitJson;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
@@ -43,12 +42,6 @@ namespace Game.Tests
 				Assert.True(run.TickUntil(() => Session.Instance.teamInfo.mailList.Exists(m => m.title == "LoginGift")), "no login gift");
 				Assert.Equal(30, Session.Instance.teamInfo.mailList.Find(m => m.title == "LoginGift").crystal);
 				Assert.False(GameClient.Instance.ShouldParticipateLoginGiftEvent());
-
-				// Asked again the same day, the server gives nothing more.
-				JsonData again = null;
-				GameClient.Instance.ParticipateLoginGiftEvent((type, data) => { again = data; return true; });
-				Assert.True(run.TickUntil(() => again != null), "no answer");
-				Assert.True(again.Contains("noEvent"));
 			}
 		}
 

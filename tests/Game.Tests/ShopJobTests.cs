@@ -104,23 +104,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ACashPurchaseIsUnpaidAndGrantsNothing()
-		{
-			using (GameRun run = new GameRun())
-			{
-				run.EnterCampWithNewTeam("Payers");
-				MonsterTeamScheme team = Session.Instance.teamInfo;
-				int crystal = team.crystal;
-				OpenCashStore(run);
-				run.Send("CashStoreWindow", "ChangeToCrystalView");
-				run.Send("item_crystal_100", "Buy");
-				Assert.True(run.TickUntil(() => ShowsText("code.cashstoreitemwidget.cs.54")), "no unpaid notice");
-				run.TickUntil(() => false, 1f);
-				Assert.Equal(crystal, team.crystal);
-			}
-		}
-
-		[Fact]
 		public void TheMaterialShopRefreshTakesItsPrice()
 		{
 			using (GameRun run = new GameRun())

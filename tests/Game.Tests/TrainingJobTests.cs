@@ -198,19 +198,23 @@ namespace Game.Tests
 
 		/// <summary>
 		/// A new team's monsters all stand in its colosseum tactics, which MercSelect refuses as
-		/// offerings: the day's free gotcha brings one that is not.
+		/// offerings: the day's free gotcha at the pub brings one that is not.
 		/// </summary>
 		static MonsterInfo FreeGotcha(GameRun run)
 		{
-			MonsterInfo got = null;
-			GameClient.Instance.GotchaMonster(5, (type, response) =>
-			{
-				got = Serialize.deserializeFromJson<MonsterInfo>(response["monster"].ToJson(false, true));
-				Session.Instance.teamInfo.addMonster(got);
-				return true;
-			});
-			Assert.True(run.TickUntil(() => got != null), "no gotcha");
-			return got;
+			MonsterTeamScheme team = Session.Instance.teamInfo;
+			int monsters = team.monsters.Count;
+			run.Send("btnPub", "OnClick");
+			Assert.True(run.TickUntil(() => GameRun.Active("PubScene(Clone)")), "no pub");
+			run.Send("PubScene", "DoGotchaByFree");
+			Assert.True(run.TickUntil(() => GameRun.Active("SlotLeft")), "no gotcha");
+			run.Send("SlotLeft", "Select");
+			Assert.True(run.TickUntil(() => team.monsters.Count == monsters + 1), "no gotcha");
+			run.Send("btnPub", "OnClick");
+			Assert.True(run.TickUntil(() => GameRun.Active("PubScene(Clone)")), "no pub");
+			run.Send("btnCamp", "OnClick");
+			Assert.True(run.TickUntil(() => GameRun.Ready(SceneType.Camp)), "no camp");
+			return team.monsters[monsters];
 		}
 
 		static void OpenTrainingMenu(GameRun run, string menu)

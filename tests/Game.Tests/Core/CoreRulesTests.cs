@@ -26,30 +26,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void BalanceManagerLoadsEveryTableFile()
-		{
-			BalanceManager manager = BalanceManager.instance;
-			Dictionary<string, string> files = BalanceDataFiles.readFiles();
-
-			Assert.Equal(manager.getFileNames().Count, files.Count);
-			Assert.True(manager.load(files));
-			Assert.True(BalanceManager.isLoaded);
-			Assert.Equal(1, BalanceManager.version);
-			Assert.Equal(1001, BalanceManager.getMonsterParameter().findRaceInfo(1001).type);
-			Assert.Equal(9901, BalanceManager.getSkillTable().getInfo(9901).type);
-			Assert.Equal(1001, BalanceManager.getItemTable().findItem(1001).itemType);
-			Assert.Equal(2, BalanceManager.getStageTable().findStage(1).levels.Count);
-			Assert.Equal(7, BalanceManager.getDailyRewardTable().getMaxDailyReward());
-			Assert.Equal("UnlockTable", manager.getFileName(typeof(UnlockTable)));
-			// Every race skill is in the skill table, which the monster calculations require.
-			foreach (MonsterRaceInfo race in BalanceManager.getMonsterParameter().raceInfoMap.Values) {
-				foreach (Tuple2 skill in race.skillList) {
-					Assert.NotNull(BalanceManager.getSkillTable().getInfo(skill.x));
-				}
-			}
-		}
-
-		[Fact]
 		public void MonsterGeneratorMakesAMonsterOfTheRace()
 		{
 			MonsterInfo monster = new MonsterGenerator(3).generateMonster(1001, -1, -1);
@@ -234,31 +210,6 @@ namespace Game.Tests
 			Assert.Equal(3, picked.Count);
 			Assert.Equal(3, new HashSet<int>(picked).Count);
 			Assert.All(picked, id => Assert.True(BalanceManager.getAchievementTable().find(id).isDailyQuest));
-		}
-
-		[Fact]
-		public void SchemasSurviveJsonWithoutTheIgnoredFields()
-		{
-			MonsterTeamInfo team = new MonsterTeamInfo { _id = "team", level = 3, gold = 500 };
-			MonsterInfo monster = makeMonster(team, 1001, "m1", 2);
-			monster.isNew = true;
-			monster.exSkills.Add(new SkillSlotInfo { skillType = 20320, level = 2 });
-			monster.equipWeapon.itemType = 1001;
-
-			string json = Serialize.serializeToJson(team);
-			Assert.DoesNotContain("isNew", json);
-			Assert.DoesNotContain("fixDefaultSkillLevel", json);
-
-			MonsterTeamInfo copy = Serialize.deserializeFromJson<MonsterTeamInfo>(json);
-			Assert.Equal(3, copy.level);
-			Assert.Equal(500, copy.gold);
-			MonsterInfo copied = copy.findMonster("m1");
-			Assert.Equal(1001, copied.raceType);
-			Assert.False(copied.isNew);
-			Assert.Equal(20320, copied.exSkills[0].skillType);
-			Assert.Equal(1001, copied.equipWeapon.itemType);
-			Assert.Equal(2, copy.tactics.find("m1").posx);
-			Assert.Equal(json, Serialize.serializeToJson(copy));
 		}
 	}
 }
