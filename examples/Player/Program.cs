@@ -1,14 +1,18 @@
 // The start: does Unity's part for the game's scripts. It loads the first level (Login) through the
 // game's own SceneLoader, runs PlayerLoop.Tick about 30 times a second, and reads commands:
 //   send OBJECT METHOD [ARG]  SendMessage to the active object of that name, or carrying a component
-//                             of that class (what a button wired to that handler would do)
+//                             of that class (what a button wired to that handler would do); an
+//                             OBJECT with spaces is written in double quotes, and OBJECT#N is the
+//                             Nth such object, in the order that screen prints them
 //   wait SECONDS              lets the game run that long before the next command
 //   screen                    prints the path and text of every active UILabel and every active window
 //   quit
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using UnityEngine;
 
@@ -79,18 +83,20 @@ public static class Program
 				Console.Write(Screen());
 				return true;
 			case "send":
-				if (words.Length < 3)
+				Match send = Regex.Match(command.Trim(), "^send\\s+(?:\"([^\"]*)\"|(\\S+?))(?:#(\\d+))?\\s+(\\S+)(?:\\s+(.*))?$");
+				if (!send.Success)
 				{
 					Console.WriteLine("usage: send OBJECT METHOD [ARG]");
 					return true;
 				}
-				GameObject target = FindTarget(words[1]);
+				string name = send.Groups[1].Success ? send.Groups[1].Value : send.Groups[2].Value;
+				GameObject target = FindTarget(name, send.Groups[3].Success ? int.Parse(send.Groups[3].Value) : 1);
 				if (target == null)
-					Console.WriteLine("no active object " + words[1]);
-				else if (words.Length > 3)
-					target.SendMessage(words[2], words[3], SendMessageOptions.RequireReceiver);
+					Console.WriteLine("no active object " + name);
+				else if (send.Groups[5].Success)
+					target.SendMessage(send.Groups[4].Value, send.Groups[5].Value, SendMessageOptions.RequireReceiver);
 				else
-					target.SendMessage(words[2], SendMessageOptions.RequireReceiver);
+					target.SendMessage(send.Groups[4].Value, SendMessageOptions.RequireReceiver);
 				return true;
 			default:
 				Console.WriteLine("commands: send OBJECT METHOD [ARG], wait SECONDS, screen, quit");
@@ -98,14 +104,16 @@ public static class Program
 		}
 	}
 
-	// The active object of that name, else the first active object carrying a component of that class.
-	static GameObject FindTarget(string name)
+	// The nth active object of that name, else the nth active object carrying a component of that class.
+	static GameObject FindTarget(string name, int n)
 	{
-		GameObject named = GameObject.Find(name);
-		if (named != null) return named;
-		foreach (MonoBehaviour behaviour in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
-			if (behaviour.GetType().Name == name) return behaviour.gameObject;
-		return null;
+		List<GameObject> found = new List<GameObject>();
+		foreach (GameObject named in UnityEngine.Object.FindObjectsOfType<GameObject>())
+			if (named.name == name) found.Add(named);
+		if (found.Count == 0)
+			foreach (MonoBehaviour behaviour in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
+				if (behaviour.GetType().Name == name) found.Add(behaviour.gameObject);
+		return n >= 1 && n <= found.Count ? found[n - 1] : null;
 	}
 
 	static string Screen()

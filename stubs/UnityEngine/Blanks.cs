@@ -8,7 +8,8 @@
 //   (so cycles end), else a new blank GameObject named after the field, a child of the owner, carrying
 //   a blank component of the field's type (abstract types and interfaces stay empty);
 // - an AudioClip field gets a blank clip named after the field (a sound that is not here: silent, length 0);
-// - arrays and List<> become empty, strings "", and [Serializable] classes are created and filled alike;
+// - arrays and List<> become empty, strings "", and [Serializable] classes (alone or as an array's entries)
+//   are created and filled alike;
 // - the empty entries of a GameObject or Component array that the code sizes get blanks as such a field
 //   would, named after the field and the index.
 // GetComponent on a blank GameObject adds a blank component of the asked type when it has none.
@@ -82,6 +83,8 @@ namespace UnityEngine
                     for (int i = 0; i < array.Length; i++)
                         if (array.GetValue(i) == null && IsObjectReference(array.GetType().GetElementType()))
                             array.SetValue(MakeValue(array.GetType().GetElementType(), f.Name + i, owner, chain, depth), i);
+                        else if (depth < MaxClassDepth && array.GetValue(i) != null && IsSerializableClass(array.GetValue(i).GetType()))
+                            FillFields(array.GetValue(i), array.GetValue(i).GetType(), owner, chain, depth + 1);
                 }
             }
         }

@@ -31,7 +31,8 @@
 //     given as an object is described the same way); in its "fields", a child's name (or a described
 //     child's descendant's) stands for that child, its own name for itself and an enclosing description's name
 //     for that object (as a prefab's references to its own objects);
-//     "active": false saves it inactive.
+//     "active": false saves it inactive; "components": { "ClassName": {fields}, ... } adds more components to
+//     the same object, their fields given as its own.
 // A level's own GameObject or Component field given such a description holds an object of the level
 // instead, a child of the root named after the field unless the description names it.
 // A Resources file <path>.json asked for as a GameObject is a prefab described the same way (see
@@ -307,6 +308,13 @@ namespace UnityEngine
                 if (hasFields) SetFields(c, c.GetType(), fields, prefabs);
                 Blanks.Fill(c, new List<Component>());
             });
+            if (entry.TryGetProperty("components", out e))
+                foreach (JsonProperty extra in e.EnumerateObject())
+                    Lifecycle.AddComponent(prefab, TypeFinder.Find(extra.Name), c =>
+                    {
+                        SetFields(c, c.GetType(), extra.Value, prefabs);
+                        Blanks.Fill(c, new List<Component>());
+                    });
             return prefab;
         }
 

@@ -116,15 +116,17 @@ namespace Game.Tests
 		}
 
 		/// <summary>
-		/// A new account's way into the camp, as the login job goes: the team is named on the
-		/// Intro level, then entered from the login's entry screen.
+		/// A new account's way into the camp, as the login job goes: the starting members are
+		/// picked and the team is named on the Intro level, then entered from the login's entry screen.
 		/// </summary>
 		public void EnterCampWithNewTeam(string teamName)
 		{
 			LoginToEntryScreen();
 			Send("LoginScene", "GuiEnterTeam");
-			Assert.True(TickUntil(() => Active("createTeamNameWidget")), "no team name screen");
-			PlayerLoop.Tick(1f / 30f); // the Intro's Start, a frame after its load, gives the widget its team type
+			Assert.True(TickUntil(() => Active("selectStartMemberWidget")), "no start member choice");
+			Send("StartMember1", "OnClick");
+			Send("selectStartMemberWidget", "Confirm");
+			Assert.True(Active("createTeamNameWidget"), "no team name screen");
 			Send("inputTeamName", "OnInput", teamName);
 			Send("createTeamNameWidget", "CreateTeam");
 			Assert.True(TickUntil(() => SceneLoader.Instance.CurrentSceneType == SceneType.Login), "no way back to the login");

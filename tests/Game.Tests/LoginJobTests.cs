@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Xunit;
 using static Game.Tests.GameRun;
 
@@ -12,7 +13,16 @@ namespace Game.Tests
 			{
 				run.LoginToEntryScreen();
 				run.Send("LoginScene", "GuiEnterTeam");
-				Assert.True(run.TickUntil(() => GameRun.Active("createTeamNameWidget")), "no team name screen");
+				Assert.True(run.TickUntil(() => GameRun.Active("selectStartMemberWidget")), "no start member choice");
+
+				// Confirming with no members picked is refused with a notice, and the choice stays.
+				run.Send("selectStartMemberWidget", "Confirm");
+				Assert.True(run.TickUntil(() => NoticeWindow.instance.IsActive), "no notice");
+				run.Send("Notice_Button", "OnClick");
+				Assert.False(GameRun.Active("createTeamNameWidget"));
+				run.Send("StartMember1", "OnClick");
+				run.Send("selectStartMemberWidget", "Confirm");
+				Assert.True(GameRun.Active("createTeamNameWidget"), "no team name screen");
 
 				// An empty name is refused with a notice, and the name screen stays.
 				run.Send("createTeamNameWidget", "CreateTeam");
@@ -29,7 +39,8 @@ namespace Game.Tests
 				run.Send("LoginScene", "GuiEnterTeam");
 				Assert.True(run.TickUntil(() => SceneLoader.Instance.CurrentSceneType == SceneType.Camp), "no camp");
 				Assert.Equal("Heroes", Session.Instance.teamInfo._id);
-				Assert.NotEmpty(Session.Instance.teamInfo.monsters);
+				// The picked members' type: the team has its initial races.
+				Assert.Equal(new HashSet<int>(Core.BalanceManager.getTeamParameter().getInitialMonsterRaces(1)), new HashSet<int>(Session.Instance.teamInfo.monsters.ConvertAll(m => m.raceType)));
 				Assert.True(run.TickUntil(() => ShowsText(Session.Instance.teamInfo.gold.ToString())), "the camp shows no gold");
 			}
 		}
