@@ -1,5 +1,5 @@
-// Part of the game server stand-in (stubs/GameServer): tactics, a team seen by others, and the
-// plain monster operations (lock, avatar, sell).
+// Part of the game server stand-in (stubs/GameServer): tactics, a team seen by others, the team's
+// skills, and the plain monster operations (lock, avatar, sell).
 using System;
 using System.Collections.Generic;
 using Core;
@@ -155,6 +155,39 @@ namespace GameServer
 			}
 			team.setMainTacticsUid(uid);
 			return new JObject();
+		}
+
+		/// <summary>
+		/// Raises a team skill a level for Core's price of that level, in gold and crystal; past the
+		/// skill's last level, or with either short, it is refused.
+		/// </summary>
+		[Request]
+		private JToken UpgradeTeamSkill(Req req)
+		{
+			Team team = TeamOf(req);
+			int skillType = req.Int("skillType");
+			TeamParameter param = BalanceManager.getTeamParameter();
+			TeamSkillInfo info = param.findTeamSkill(skillType);
+			int level = team.teamSkillLevel(skillType) + 1;
+			if (info == null || level > info.maxLevel)
+			{
+				throw ApiError.BadRequest("no next level of team skill " + skillType);
+			}
+			int crystal = param.getTeamSkillUpgradeCrystal(skillType, level);
+			if (team.crystal < crystal)
+			{
+				throw ApiError.Named("NotEnoughCrystal");
+			}
+			PayGold(team, param.getTeamSkillUpgradeGold(skillType, level));
+			PayCrystal(team, crystal);
+			TeamSkillRecord skill = team.teamSkillList.Find(s => s.skillType == skillType);
+			if (skill == null)
+			{
+				skill = new TeamSkillRecord { skillType = skillType };
+				team.teamSkillList.Add(skill);
+			}
+			skill.level = level;
+			return new JObject { ["newGold"] = team.gold, ["newCrystal"] = team.crystal, ["newLevel"] = level };
 		}
 
 		[Request]

@@ -78,5 +78,30 @@ namespace Game.Tests
 				Assert.True(ItemTypeUtil.isBlueprint(Assert.Single(team.inventory).itemType));
 			}
 		}
+
+		[Fact]
+		public void TheBagIsUpgradedInTheTeamInfoAndAShortPurseIsRefused()
+		{
+			using (GameRun run = new GameRun())
+			{
+				run.EnterCampWithNewTeam("Packers");
+				MonsterTeamScheme team = Session.Instance.teamInfo;
+				TeamParameter param = BalanceManager.getTeamParameter();
+				int storage = (int)TeamSkillType.Storage;
+				int gold = team.gold - param.getTeamSkillUpgradeGold(storage, 2);
+				run.Send("btnBag", "OnClick");
+				Assert.True(run.TickUntil(() => GameRun.Ready(SceneType.Bag)), "no bag");
+				run.Send("BagListWidget", "UpgradeBag");
+				Assert.True(run.TickUntil(() => GameRun.Ready(SceneType.TeamInfo) && GameRun.ShowsText("TeamSkillName_Storage")), "no storage upgrade");
+
+				run.Send("TeamSkillUpgradeWidget", "Upgrade");
+				Assert.True(run.TickUntil(() => team.getTeamSkillLevel(storage) == 2), "not upgraded");
+				Assert.Equal(gold, team.gold);
+				Assert.Equal(param.calcMaxNumItems(2), team.getMaxNumItems());
+				run.Send("TeamSkillUpgradeWidget", "Upgrade");
+				Assert.True(run.TickUntil(() => GameRun.ShowsText("Msg_SpecifiedError_NotEnoughGold")), "not refused");
+				Assert.Equal(2, team.getTeamSkillLevel(storage));
+			}
+		}
 	}
 }
