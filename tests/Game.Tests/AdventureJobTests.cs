@@ -130,5 +130,26 @@ namespace Game.Tests
 				Assert.Equal(gold, Session.Instance.teamInfo.gold);
 			}
 		}
+
+		[Fact]
+		public void AnAchievementOfAWonLevelIsClaimedFromItsNoticeForItsReward()
+		{
+			using (GameRun run = new GameRun())
+			{
+				EnterFirstLevel(run);
+				PlayWave(run, 0);
+				PlayWave(run, 1);
+				Assert.True(Play(() => Ready(SceneType.BattleReport)), "no report");
+				run.Send("BattleReportScene", "MoveNext");
+				run.Send("BattleReportScene", "Back");
+				Assert.True(run.TickUntil(() => ShowsText("Msg_NotifyWaitForCompleteAchievement")), "no notice of the achievement");
+				run.Send("Dialog_Prefab", "Yes");
+				Assert.True(run.TickUntil(() => Active("40001")), "no achievement list");
+				int gold = Session.Instance.teamInfo.gold;
+				run.Send("40001", "OnClick");
+				Assert.True(run.TickUntil(() => ShowsText("AchievementCategoryType_Completed")), "the achievement is not claimed");
+				Assert.Equal(gold + BalanceManager.getAchievementTable().find(40001).reward.gold, Session.Instance.teamInfo.gold);
+			}
+		}
 	}
 }
