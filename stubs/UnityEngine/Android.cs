@@ -1,23 +1,13 @@
 // Part of the Unity engine stand-in (stubs/UnityEngine): the bridge to Android's Java classes. There is
 // no Java here: every call does nothing and returns its type's default.
-using System;
-
 namespace UnityEngine
 {
-    public class AndroidJavaObject : IDisposable
+    public class AndroidJavaObject
     {
         public AndroidJavaObject(string className, params object[] args) { }
 
-        public void Call(string methodName, params object[] args) { }
-        public T Call<T>(string methodName, params object[] args) { return default(T); }
         public void CallStatic(string methodName, params object[] args) { }
         public T CallStatic<T>(string methodName, params object[] args) { return default(T); }
-        public T Get<T>(string fieldName) { return default(T); }
-        public void Set<T>(string fieldName, T val) { }
-        public T GetStatic<T>(string fieldName) { return default(T); }
-        public void SetStatic<T>(string fieldName, T val) { }
-
-        public void Dispose() { }
     }
 
     public class AndroidJavaClass : AndroidJavaObject

@@ -1,7 +1,7 @@
 // Part of the Unity engine stand-in (stubs/UnityEngine): coroutines. StartCoroutine runs the routine
 // to its first yield at once; PlayerLoop then resumes it once a frame after Update: `yield return null`
 // (or any other value) waits one frame, WaitForSeconds waits game time, WaitForEndOfFrame resumes after
-// LateUpdate, a Coroutine, WWW or AsyncOperation waits until it is done, and a yielded IEnumerator runs
+// LateUpdate, a Coroutine or WWW waits until it is done, and a yielded IEnumerator runs
 // nested in place. A coroutine ends when its script is destroyed or its GameObject deactivated.
 using System;
 using System.Collections;
@@ -28,7 +28,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour m_Owner;
-        internal readonly IEnumerator m_Routine;
         internal readonly string m_MethodName;
         internal readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
         internal bool m_Done;
@@ -42,7 +41,6 @@ namespace UnityEngine
         internal Coroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
         {
             m_Owner = owner;
-            m_Routine = routine;
             m_MethodName = methodName;
             m_Stack.Push(routine);
         }
@@ -96,12 +94,6 @@ namespace UnityEngine
             }
             IEnumerator routine = result as IEnumerator;
             return routine == null ? null : Start(owner, routine, methodName);
-        }
-
-        internal static void Stop(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (Coroutine c in s_Running.ToArray())
-                if (ReferenceEquals(c.m_Owner, owner) && ReferenceEquals(c.m_Routine, routine)) Finish(c);
         }
 
         internal static void Stop(MonoBehaviour owner, Coroutine routine)
@@ -192,7 +184,7 @@ namespace UnityEngine
             c.m_ResumeTime = 0f;
             WaitForSeconds seconds = yielded as WaitForSeconds;
             if (seconds != null) c.m_ResumeTime = Time.time + seconds.m_Seconds;
-            else if (yielded is Coroutine || yielded is WWW || yielded is AsyncOperation) c.m_WaitFor = yielded;
+            else if (yielded is Coroutine || yielded is WWW) c.m_WaitFor = yielded;
         }
 
         static bool Ready(Coroutine c)
@@ -204,9 +196,7 @@ namespace UnityEngine
             Coroutine other = w as Coroutine;
             if (other != null) return other.m_Done;
             WWW www = w as WWW;
-            if (www != null) return www.isDone;
-            AsyncOperation op = w as AsyncOperation;
-            return op == null || op.isDone;
+            return www == null || www.isDone;
         }
 
         // After Update: resumes every coroutine whose wait is over.
@@ -235,16 +225,5 @@ namespace UnityEngine
         {
             foreach (Coroutine c in s_Running.ToArray()) Finish(c);
         }
-    }
-
-    // A background operation (here: Application.LoadLevelAsync); a coroutine may wait for it.
-    public class AsyncOperation : YieldInstruction
-    {
-        internal bool m_Done;
-
-        public bool isDone { get { return m_Done; } }
-        public float progress { get { return m_Done ? 1f : 0f; } }
-        public int priority { get; set; }
-        public bool allowSceneActivation { get; set; } = true;
     }
 }

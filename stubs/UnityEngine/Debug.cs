@@ -9,16 +9,12 @@ namespace UnityEngine
         public static bool isDebugBuild { get { return false; } }
 
         public static void Log(object message) { Console.Out.WriteLine(Text(message)); }
-        public static void Log(object message, Object context) { Log(message); }
 
         public static void LogWarning(object message) { Console.Error.WriteLine("Warning: " + Text(message)); }
-        public static void LogWarning(object message, Object context) { LogWarning(message); }
 
         public static void LogError(object message) { Console.Error.WriteLine("Error: " + Text(message)); }
-        public static void LogError(object message, Object context) { LogError(message); }
 
         public static void LogException(Exception exception) { Console.Error.WriteLine("Exception: " + exception); }
-        public static void LogException(Exception exception, Object context) { LogException(exception); }
 
         static string Text(object message) { return message == null ? "Null" : message.ToString(); }
     }

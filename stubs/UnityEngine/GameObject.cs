@@ -26,12 +26,6 @@ namespace UnityEngine
             Init(name, true, false);
         }
 
-        public GameObject(string name, params Type[] components)
-        {
-            Init(name, true, false);
-            foreach (Type t in components) AddComponent(t);
-        }
-
         internal GameObject(string name, bool active, bool asset)
         {
             Init(name, active, asset);
@@ -55,8 +49,6 @@ namespace UnityEngine
         public GameObject gameObject { get { return this; } }
         public int layer { get; set; }
         public string tag { get; set; } = "Untagged";
-
-        public bool CompareTag(string tag) { return this.tag == tag; }
 
         public bool activeSelf { get { return m_ActiveSelf; } }
 
@@ -89,7 +81,6 @@ namespace UnityEngine
             }
         }
 
-        internal bool IsAssetObject { get { return m_Transform.root.m_GameObject.m_IsAsset; } }
 
         public void SetActive(bool value)
         {
@@ -138,22 +129,6 @@ namespace UnityEngine
             return null;
         }
 
-        public T[] GetComponents<T>()
-        {
-            List<T> list = new List<T>();
-            foreach (Component c in m_Components)
-                if (c is T) list.Add((T)(object)c);
-            return list.ToArray();
-        }
-
-        public Component[] GetComponents(Type type)
-        {
-            List<Component> list = new List<Component>();
-            foreach (Component c in m_Components)
-                if (type.IsInstanceOfType(c)) list.Add(c);
-            return list.ToArray();
-        }
-
         public T GetComponentInChildren<T>()
         {
             Component c = GetComponentInChildren(typeof(T));
@@ -179,31 +154,11 @@ namespace UnityEngine
             return result;
         }
 
-        public Component[] GetComponentsInChildren(Type type) { return GetComponentsInChildren(type, false); }
-
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive)
-        {
-            List<Component> found = new List<Component>();
-            Lifecycle.CollectComponents(this, type, includeInactive, found, false);
-            return found.ToArray();
-        }
-
         // ---- messages ----
 
         public void SendMessage(string methodName) { Messages.Send(this, methodName, null, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, object value) { Messages.Send(this, methodName, value, SendMessageOptions.RequireReceiver); }
         public void SendMessage(string methodName, SendMessageOptions options) { Messages.Send(this, methodName, null, options); }
         public void SendMessage(string methodName, object value, SendMessageOptions options) { Messages.Send(this, methodName, value, options); }
-
-        public void BroadcastMessage(string methodName) { Messages.Broadcast(this, methodName, null, SendMessageOptions.RequireReceiver); }
-        public void BroadcastMessage(string methodName, object parameter) { Messages.Broadcast(this, methodName, parameter, SendMessageOptions.RequireReceiver); }
-        public void BroadcastMessage(string methodName, SendMessageOptions options) { Messages.Broadcast(this, methodName, null, options); }
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { Messages.Broadcast(this, methodName, parameter, options); }
-
-        public void SendMessageUpwards(string methodName) { Messages.Upwards(this, methodName, null, SendMessageOptions.RequireReceiver); }
-        public void SendMessageUpwards(string methodName, object value) { Messages.Upwards(this, methodName, value, SendMessageOptions.RequireReceiver); }
-        public void SendMessageUpwards(string methodName, SendMessageOptions options) { Messages.Upwards(this, methodName, null, options); }
-        public void SendMessageUpwards(string methodName, object value, SendMessageOptions options) { Messages.Upwards(this, methodName, value, options); }
 
         // ---- the old shortcuts to a component of this object ----
 

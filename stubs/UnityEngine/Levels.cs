@@ -7,7 +7,7 @@
 // level asked for in a frame wins; one asked for while a level loads is loaded a frame later.
 //
 // Scenes.json (in the Resources folder beside the running assembly) is one JSON object; each property
-// is a level, in build order (the index of Application.LoadLevel(int)):
+// is a level:
 //
 //   {
 //     "Login": { "class": "LoginScene", "fields": { "mode": "Normal", "itemPrefab": "ItemWidget",
@@ -49,59 +49,24 @@ namespace UnityEngine
     internal static class Levels
     {
         static string s_Pending;
-        static AsyncOperation s_PendingOperation;
         static bool s_Loading;
 
-        internal static string LoadedLevelName { get; private set; } = "";
-        internal static int LoadedLevel { get; private set; } = -1;
         internal static bool IsLoading { get { return s_Loading || s_Pending != null; } }
 
-        internal static void Request(string name, AsyncOperation operation)
-        {
-            if (s_PendingOperation != null && s_PendingOperation != operation) s_PendingOperation.m_Done = true;
-            s_Pending = name;
-            s_PendingOperation = operation;
-        }
-
-        internal static void Request(int index, AsyncOperation operation)
-        {
-            int i = 0;
-            using (JsonDocument doc = ReadScenes())
-            {
-                if (doc != null)
-                {
-                    foreach (JsonProperty level in doc.RootElement.EnumerateObject())
-                    {
-                        if (i++ == index)
-                        {
-                            Request(level.Name, operation);
-                            return;
-                        }
-                    }
-                }
-            }
-            Debug.LogError("Level " + index + " couldn't be loaded because it is not listed in Resources/Scenes.json");
-            if (operation != null) operation.m_Done = true;
-        }
+        internal static void Request(string name) { s_Pending = name; }
 
         // End of frame: loads the level asked for, if any.
         internal static void LoadPending()
         {
             if (s_Pending == null || s_Loading) return;
             string name = s_Pending;
-            AsyncOperation operation = s_PendingOperation;
             s_Pending = null;
-            s_PendingOperation = null;
             Load(name);
-            if (operation != null) operation.m_Done = true;
         }
 
         internal static void Reset()
         {
             s_Pending = null;
-            s_PendingOperation = null;
-            LoadedLevelName = "";
-            LoadedLevel = -1;
         }
 
         static JsonDocument ReadScenes()
@@ -116,7 +81,6 @@ namespace UnityEngine
         {
             using (JsonDocument doc = ReadScenes())
             {
-                int index = 0;
                 JsonElement level = default(JsonElement);
                 bool listed = false;
                 if (doc != null)
@@ -129,7 +93,6 @@ namespace UnityEngine
                             listed = true;
                             break;
                         }
-                        index++;
                     }
                 }
                 if (!listed)
@@ -147,9 +110,6 @@ namespace UnityEngine
                         Lifecycle.DestroyNow(go);
                     }
                     Lifecycle.Sweep();
-                    LoadedLevelName = name;
-                    LoadedLevel = index;
-                    Time.MarkLevelLoad();
 
                     GameObject root = new GameObject(name, false, false);
                     root.isBlank = true;

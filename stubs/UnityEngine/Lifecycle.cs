@@ -137,14 +137,10 @@ namespace UnityEngine
             if (type == typeof(Transform)) return go.m_Transform;
             foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (Type required in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-                {
-                    if (required == null) continue;
-                    bool has = false;
-                    foreach (Component existing in go.m_Components)
-                        if (required.IsInstanceOfType(existing)) has = true;
-                    if (!has) AddComponent(go, required, null);
-                }
+                bool has = false;
+                foreach (Component existing in go.m_Components)
+                    if (rc.m_Type.IsInstanceOfType(existing)) has = true;
+                if (!has) AddComponent(go, rc.m_Type, null);
             }
             Component c = CreateComponent(go, type);
             if (c is null) return null;

@@ -1,7 +1,7 @@
-// Part of the Unity engine stand-in (stubs/UnityEngine): SendMessage, BroadcastMessage and
-// SendMessageUpwards. A message calls, on every script of an active GameObject (enabled or not), the
-// script's own method of that name, of any visibility: one taking the value when the value fits its
-// parameter, else one without parameters. A method returning IEnumerator runs as a coroutine.
+// Part of the Unity engine stand-in (stubs/UnityEngine): SendMessage. A message calls, on every script
+// of an active GameObject (enabled or not), the script's own method of that name, of any visibility:
+// one taking the value when the value fits its parameter, else one without parameters. A method
+// returning IEnumerator runs as a coroutine.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -16,32 +16,6 @@ namespace UnityEngine
         internal static void Send(GameObject go, string methodName, object value, SendMessageOptions options)
         {
             bool received = Object.Alive(go) && go.activeInHierarchy && DeliverToObject(go, methodName, value);
-            Report(go, methodName, received, options);
-        }
-
-        internal static void Broadcast(GameObject go, string methodName, object value, SendMessageOptions options)
-        {
-            bool received = false;
-            if (Object.Alive(go) && go.activeInHierarchy)
-            {
-                List<GameObject> subtree = new List<GameObject>();
-                Lifecycle.CollectSubtree(go, subtree, true);
-                foreach (GameObject each in subtree)
-                    if (!each.m_Destroyed && each.activeInHierarchy && DeliverToObject(each, methodName, value)) received = true;
-            }
-            Report(go, methodName, received, options);
-        }
-
-        internal static void Upwards(GameObject go, string methodName, object value, SendMessageOptions options)
-        {
-            bool received = false;
-            if (Object.Alive(go) && go.activeInHierarchy)
-            {
-                List<GameObject> chain = new List<GameObject>();
-                for (Transform t = go.m_Transform; !(t is null); t = t.m_Parent) chain.Add(t.m_GameObject);
-                foreach (GameObject each in chain)
-                    if (!each.m_Destroyed && each.activeInHierarchy && DeliverToObject(each, methodName, value)) received = true;
-            }
             Report(go, methodName, received, options);
         }
 

@@ -29,7 +29,6 @@ namespace UnityEngine
             return Coroutines.StartByName(this, methodName, value, true);
         }
 
-        public void StopCoroutine(IEnumerator routine) { Coroutines.Stop(this, routine); }
         public void StopCoroutine(Coroutine routine) { Coroutines.Stop(this, routine); }
         // Stops the coroutines of this script started by that method name.
         public void StopCoroutine(string methodName) { Coroutines.Stop(this, methodName); }

@@ -71,9 +71,7 @@ namespace UnityEngine
         public static void Destroy(Object obj) { Lifecycle.ScheduleDestroy(obj, 0f); }
         public static void Destroy(Object obj, float t) { Lifecycle.ScheduleDestroy(obj, t); }
         public static void DestroyObject(Object obj) { Lifecycle.ScheduleDestroy(obj, 0f); }
-        public static void DestroyObject(Object obj, float t) { Lifecycle.ScheduleDestroy(obj, t); }
         public static void DestroyImmediate(Object obj) { Lifecycle.DestroyNow(obj); }
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { Lifecycle.DestroyNow(obj); }
 
         // Keeps the object's whole hierarchy alive through Application.LoadLevel.
         public static void DontDestroyOnLoad(Object target)
@@ -89,11 +87,6 @@ namespace UnityEngine
         public static Object Instantiate(Object original)
         {
             return Instantiation.Clone(original, false, Vector3.zero, Quaternion.identity);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            return Instantiation.Clone(original, true, position, rotation);
         }
 
         // The first live object of the type on an active GameObject, or null.

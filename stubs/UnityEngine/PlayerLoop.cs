@@ -12,9 +12,6 @@ namespace UnityEngine
     {
         static bool s_InTick;
 
-        // True while a frame runs.
-        public static bool IsInTick { get { return s_InTick; } }
-
         // Set by Application.Quit.
         public static bool QuitRequested { get; internal set; }
 
@@ -46,15 +43,6 @@ namespace UnityEngine
             {
                 s_InTick = false;
             }
-        }
-
-        // Every live GameObject of the scene (active or not), in creation order; assets are left out.
-        public static GameObject[] AllGameObjects()
-        {
-            List<GameObject> list = new List<GameObject>();
-            foreach (GameObject go in Lifecycle.LiveGameObjects())
-                if (!go.IsAssetObject) list.Add(go);
-            return list.ToArray();
         }
 
         // Destroys every object (assets and DontDestroyOnLoad ones too), stops all coroutines and

@@ -8,12 +8,6 @@ namespace UnityEngine
         static int s_Seed = Environment.TickCount;
         static System.Random s_Generator = new System.Random(s_Seed);
 
-        public static int seed
-        {
-            get { return s_Seed; }
-            set { s_Seed = value; s_Generator = new System.Random(value); }
-        }
-
         // A float in [0, 1], both ends included.
         public static float value
         {
@@ -32,16 +26,6 @@ namespace UnityEngine
         public static float Range(float min, float max)
         {
             return min + (max - min) * value;
-        }
-
-        public static Vector2 insideUnitCircle
-        {
-            get
-            {
-                float angle = Range(0f, Mathf.PI * 2f);
-                float radius = Mathf.Sqrt(value);
-                return new Vector2(Mathf.Cos(angle) * radius, Mathf.Sin(angle) * radius);
-            }
         }
     }
 }

@@ -16,38 +16,10 @@ namespace UnityEngine
             m_XMin = x; m_YMin = y; m_Width = width; m_Height = height;
         }
 
-        public static Rect MinMaxRect(float xmin, float ymin, float xmax, float ymax)
-        {
-            return new Rect(xmin, ymin, xmax - xmin, ymax - ymin);
-        }
-
         public float x { get { return m_XMin; } set { m_XMin = value; } }
         public float y { get { return m_YMin; } set { m_YMin = value; } }
         public float width { get { return m_Width; } set { m_Width = value; } }
         public float height { get { return m_Height; } set { m_Height = value; } }
-        public Vector2 center
-        {
-            get { return new Vector2(x + m_Width / 2f, y + m_Height / 2f); }
-            set { m_XMin = value.x - m_Width / 2f; m_YMin = value.y - m_Height / 2f; }
-        }
-        public float xMin
-        {
-            get { return m_XMin; }
-            set { float oldxmax = xMax; m_XMin = value; m_Width = oldxmax - m_XMin; }
-        }
-        public float yMin
-        {
-            get { return m_YMin; }
-            set { float oldymax = yMax; m_YMin = value; m_Height = oldymax - m_YMin; }
-        }
-        public float xMax { get { return m_Width + m_XMin; } set { m_Width = value - m_XMin; } }
-        public float yMax { get { return m_Height + m_YMin; } set { m_Height = value - m_YMin; } }
-
-        public bool Contains(Vector2 point)
-        {
-            return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
-        }
-        public bool Contains(Vector3 point) { return Contains(new Vector2(point.x, point.y)); }
 
         public static bool operator ==(Rect a, Rect b)
         {

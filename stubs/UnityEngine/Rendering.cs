@@ -9,14 +9,10 @@ namespace UnityEngine
     {
         Skybox = 1,
         SolidColor = 2,
-        Depth = 3,
-        Nothing = 4,
     }
 
     public enum RenderTextureFormat
     {
-        ARGB32 = 0,
-        Depth = 1,
         Default = 7,
     }
 
@@ -28,7 +24,6 @@ namespace UnityEngine
         public bool orthographic { get; set; }
         public float orthographicSize { get; set; } = 5f;
         public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
         public float depth { get; set; }
         public int cullingMask { get; set; } = -1;
         public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
@@ -74,8 +69,6 @@ namespace UnityEngine
             }
             set { m_Aspect = value; }
         }
-
-        public void ResetAspect() { m_Aspect = -1f; }
 
         // Half the view's height at one unit of distance (perspective) or in all (orthographic).
         float HalfHeight(float distance)
@@ -127,9 +120,6 @@ namespace UnityEngine
             Vector3 direction = orthographic ? t.forward : origin - t.position;
             return new Ray(origin, direction);
         }
-
-        // Draws nothing.
-        public void Render() { }
     }
 
     public class Renderer : Component
@@ -137,24 +127,9 @@ namespace UnityEngine
         Material[] m_Materials;
 
         public bool enabled { get; set; } = true;
-        public bool isVisible { get { return false; } }
-        public bool castShadows { get; set; }
-        public bool receiveShadows { get; set; }
         public Bounds bounds { get; set; }
 
         // A renderer always has at least one material slot.
-        public Material material
-        {
-            get { return materials[0]; }
-            set { m_Materials = new Material[] { value }; }
-        }
-
-        public Material sharedMaterial
-        {
-            get { return material; }
-            set { material = value; }
-        }
-
         public Material[] materials
         {
             get
@@ -164,16 +139,6 @@ namespace UnityEngine
             }
             set { m_Materials = value; }
         }
-
-        public Material[] sharedMaterials
-        {
-            get { return materials; }
-            set { materials = value; }
-        }
-    }
-
-    public class MeshRenderer : Renderer
-    {
     }
 
     public class SkinnedMeshRenderer : Renderer
@@ -182,62 +147,29 @@ namespace UnityEngine
 
     public class LineRenderer : Renderer
     {
-        Vector3[] m_Positions = new Vector3[0];
-
-        public bool useWorldSpace { get; set; } = true;
         public float startWidth { get; private set; } = 1f;
         public float endWidth { get; private set; } = 1f;
         public Color startColor { get; private set; } = Color.white;
         public Color endColor { get; private set; } = Color.white;
-        public int positionCount { get { return m_Positions.Length; } }
 
-        public void SetVertexCount(int count) { Array.Resize(ref m_Positions, Math.Max(0, count)); }
-        public void SetPosition(int index, Vector3 position) { m_Positions[index] = position; }
-        public Vector3 GetPosition(int index) { return m_Positions[index]; }
+        public void SetVertexCount(int count) { }
+        public void SetPosition(int index, Vector3 position) { }
         public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
         public void SetColors(Color start, Color end) { startColor = start; endColor = end; }
     }
 
     public class Shader : Object
     {
-        // Shaders are not here: any name gives an inert shader of that name.
-        public static Shader Find(string name)
-        {
-            Shader s = new Shader();
-            s.name = name;
-            return s;
-        }
+        // Shaders are not here: inert.
     }
 
     public class Material : Object
     {
-        readonly System.Collections.Generic.Dictionary<string, Vector2> m_Offsets = new System.Collections.Generic.Dictionary<string, Vector2>();
-
         public Material(Shader shader) { this.shader = shader; }
-        public Material(Material source)
-        {
-            shader = source.shader;
-            color = source.color;
-            mainTexture = source.mainTexture;
-        }
 
         public Shader shader { get; set; }
-        public Color color { get; set; } = Color.white;
-        public Texture mainTexture { get; set; }
-        public int renderQueue { get; set; } = -1;
 
-        public Vector2 mainTextureOffset
-        {
-            get { return GetTextureOffset("_MainTex"); }
-            set { SetTextureOffset("_MainTex", value); }
-        }
-
-        public void SetTextureOffset(string propertyName, Vector2 offset) { m_Offsets[propertyName] = offset; }
-        public Vector2 GetTextureOffset(string propertyName)
-        {
-            Vector2 offset;
-            return m_Offsets.TryGetValue(propertyName, out offset) ? offset : Vector2.zero;
-        }
+        public void SetTextureOffset(string propertyName, Vector2 offset) { }
     }
 
     public class Texture : Object
@@ -269,36 +201,11 @@ namespace UnityEngine
 
         public int depth { get; set; }
         public RenderTextureFormat format { get; set; }
-        public static RenderTexture active { get; set; }
-
-        public bool Create() { return true; }
-        public void Release() { }
-        public bool IsCreated() { return true; }
     }
 
     public struct Bounds
     {
-        public Bounds(Vector3 center, Vector3 size)
-        {
-            this.center = center;
-            extents = size * 0.5f;
-        }
-
-        public Vector3 center { get; set; }
         public Vector3 extents { get; set; }
-        public Vector3 size
-        {
-            get { return extents * 2f; }
-            set { extents = value * 0.5f; }
-        }
-        public Vector3 min { get { return center - extents; } }
-        public Vector3 max { get { return center + extents; } }
-
-        public bool Contains(Vector3 point)
-        {
-            Vector3 lo = min, hi = max;
-            return point.x >= lo.x && point.x <= hi.x && point.y >= lo.y && point.y <= hi.y && point.z >= lo.z && point.z <= hi.z;
-        }
     }
 
     // Editor drawing aids: nothing is drawn.
@@ -308,6 +215,5 @@ namespace UnityEngine
 
         public static void DrawWireSphere(Vector3 center, float radius) { }
         public static void DrawWireCube(Vector3 center, Vector3 size) { }
-        public static void DrawLine(Vector3 from, Vector3 to) { }
     }
 }

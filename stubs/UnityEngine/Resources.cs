@@ -19,8 +19,6 @@ namespace UnityEngine
 
         public static Object Load(string path) { return Load(path, typeof(Object)); }
 
-        public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
-
         public static Object Load(string path, Type systemTypeInstance)
         {
             Type type = systemTypeInstance ?? typeof(Object);
@@ -107,8 +105,6 @@ namespace UnityEngine
         readonly byte[] m_Bytes;
         string m_Text;
 
-        public TextAsset() { m_Bytes = new byte[0]; m_Text = ""; }
-
         internal TextAsset(string name, byte[] bytes)
         {
             this.name = name;
@@ -127,8 +123,6 @@ namespace UnityEngine
                 return m_Text;
             }
         }
-
-        public byte[] bytes { get { return m_Bytes; } }
 
         public override string ToString() { return text; }
     }

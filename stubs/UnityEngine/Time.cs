@@ -13,7 +13,6 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; private set; }
         // Unscaled seconds since start; here it is the sum of the ticks, not the wall clock.
         public static float realtimeSinceStartup { get; private set; }
-        public static float timeSinceLevelLoad { get { return time - s_LevelLoadTime; } }
         public static int frameCount { get; private set; }
 
         public static float timeScale
@@ -21,8 +20,6 @@ namespace UnityEngine
             get { return s_TimeScale; }
             set { s_TimeScale = value < 0f ? 0f : value; }
         }
-
-        static float s_LevelLoadTime;
 
         internal static void Advance(float unscaled)
         {
@@ -34,8 +31,6 @@ namespace UnityEngine
             time += deltaTime;
         }
 
-        internal static void MarkLevelLoad() { s_LevelLoadTime = time; }
-
         internal static void Reset()
         {
             time = 0f;
@@ -45,7 +40,6 @@ namespace UnityEngine
             realtimeSinceStartup = 0f;
             frameCount = 0;
             s_TimeScale = 1f;
-            s_LevelLoadTime = 0f;
         }
     }
 }

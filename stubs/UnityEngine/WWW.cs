@@ -27,8 +27,6 @@ namespace UnityEngine
 
         public WWW(string url) : this(url, null, null) { }
 
-        public WWW(string url, byte[] postData) : this(url, postData, null) { }
-
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
             this.url = url;
@@ -38,11 +36,8 @@ namespace UnityEngine
 
         public string url { get; private set; }
         public bool isDone { get { return m_Done; } }
-        public float progress { get { return m_Done ? 1f : 0f; } }
 
         public string error { get { return m_Done ? m_Error : null; } }
-
-        public byte[] bytes { get { return m_Done ? m_Bytes : new byte[0]; } }
 
         // The body read as UTF-8 (a byte-order mark is dropped); empty until done.
         public string text
@@ -113,7 +108,6 @@ namespace UnityEngine
             if (!m_Done) m_Cancel.Cancel();
         }
 
-        public static string EscapeURL(string s) { return WebUtility.UrlEncode(s); }
         public static string UnEscapeURL(string s) { return WebUtility.UrlDecode(s); }
     }
 }
