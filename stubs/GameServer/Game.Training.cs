@@ -86,8 +86,8 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// Evolution exp adds up per cost monster; at 100 the monster takes the next grade and
-		/// starts again at level 1.
+		/// Evolution exp adds up per cost monster; at 100 the monster takes the next grade. Every
+		/// evolution starts the monster again at level 1 unstrengthened, as the client shows it.
 		/// </summary>
 		[Request]
 		private JToken EvolutionMonster(Req req)
@@ -115,15 +115,15 @@ namespace GameServer
 			UseTrainingItem(team, req);
 			team.gold -= gold;
 			main.evolutionExp += exp;
+			main.level = 1;
+			main.exp = 0;
+			main.strengthenLevel = 0;
+			main.strengthenFailExp = 0;
 			if (main.evolutionExp >= 100)
 			{
 				main.grade++;
 				main.evolutionExp = 0;
 				main.maxLevel = param.getMaxMonsterLevel(main.grade);
-				main.level = 1;
-				main.exp = 0;
-				main.strengthenLevel = 0;
-				main.strengthenFailExp = 0;
 			}
 			JObject answer = TrainingAnswer(team, main, null);
 			answer["newExp"] = main.evolutionExp;
