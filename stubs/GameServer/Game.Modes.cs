@@ -1,7 +1,9 @@
 // Part of the game server stand-in (stubs/GameServer): the colosseum, the world boss, the raid and
 // survival. Each runs in rounds timed by the stage table's keep times, the first opening when the
-// server starts: open (the world boss emerging), then reward, then waiting for the next round.
-// Rankings are over the teams of the run; rewards are those of Core's stage table.
+// server starts: open (the world boss emerging), then reward, then waiting for the next round; a
+// colosseum round is only open, the next opening as it ends (the client counts 24 hours from the
+// state's start and then asks for the reward). Rankings are over the teams of the run; rewards are
+// those of Core's stage table.
 using System;
 using System.Collections.Generic;
 using Core;
@@ -119,7 +121,7 @@ namespace GameServer
 		{
 			StageTable table = BalanceManager.getStageTable();
 			ColosseumCommonInfo info = table.colosseumCommonInfo;
-			return Current(ref _colosseum, () => NewRound(FirstOf(info.colosseumTypeOrder), info.openKeepTime, info.completingKeepTime, info.waitingKeepTime, table.getNextColosseumType));
+			return Current(ref _colosseum, () => NewRound(FirstOf(info.colosseumTypeOrder), info.openKeepTime, 0, 0, table.getNextColosseumType));
 		}
 
 		private Round WorldBoss()
