@@ -329,21 +329,27 @@ namespace GameServer
 		#region Material shop and items
 		/// <summary>
 		/// The material shop sells the item table's buyable items, one at a time, at their gold
-		/// (or else crystal) price.
+		/// (or else crystal) price, in turn in each of its matShopMaxSlotNum slots (the client shows
+		/// the first slot past the team's unlocked ones as locked).
 		/// </summary>
 		private static List<MatShopSalesItem> SalesTable()
 		{
-			List<MatShopSalesItem> sales = new List<MatShopSalesItem>();
+			List<MatShopSalesItem> items = new List<MatShopSalesItem>();
 			foreach (BuyItemInfo info in BalanceManager.getItemTable().buyItemInfoMap.Values)
 			{
-				sales.Add(new MatShopSalesItem {
+				items.Add(new MatShopSalesItem {
 					itemType = info.itemType,
 					itemNum = 1,
 					currency = info.costGold > 0 ? "gold" : "crystal",
 					price = info.costGold > 0 ? info.costGold : info.costCrystal,
 				});
 			}
-			sales.Sort((a, b) => a.itemType.CompareTo(b.itemType));
+			items.Sort((a, b) => a.itemType.CompareTo(b.itemType));
+			List<MatShopSalesItem> sales = new List<MatShopSalesItem>();
+			for (int i = 0; i < BalanceManager.getTeamParameter().matShopMaxSlotNum && items.Count > 0; i++)
+			{
+				sales.Add(items[i % items.Count]);
+			}
 			return sales;
 		}
 
