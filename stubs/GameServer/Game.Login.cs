@@ -381,7 +381,9 @@ namespace GameServer
 		/// <summary>
 		/// The service events of the run, as ServiceEventScheduleSchema objects (_id, eventType,
 		/// startDate, endDate, data): none at start; the console's --events file or a test adds them.
-		/// A login gift event (eventType 5) holds its reward in data.reward (a RewardPresetInfo).
+		/// A login gift event (eventType 5) holds its reward in data.reward (a RewardPresetInfo); an
+		/// image event (eventType 2) names its picture in data.eventImageUrl, which Server serves as a
+		/// blank placeholder image when it is on the stand-in's own address.
 		/// </summary>
 		public readonly List<JObject> ServiceEvents = new List<JObject>();
 
@@ -402,6 +404,17 @@ namespace GameServer
 		private JToken GetEventImageUrlList(Req req)
 		{
 			return new JArray(Scheduled(2).ToArray());
+		}
+
+		/// <summary>
+		/// Whether the path is that of a picture that GetEventImageUrlList lists.
+		/// </summary>
+		public bool ListsEventImage(string path)
+		{
+			lock (_lock)
+			{
+				return Scheduled(2).Exists(e => Uri.TryCreate((string)e["data"]?["eventImageUrl"], UriKind.Absolute, out Uri url) && url.AbsolutePath == path);
+			}
 		}
 
 		[Request]

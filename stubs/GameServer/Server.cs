@@ -1,7 +1,8 @@
 // Part of the game server stand-in (stubs/GameServer): the HTTP side. Each request is a POST of
 // JSON to http://127.0.0.1:<port>/<RequestType name> (the envelope that src/GameClient.cs
 // describes); the answer is 200 with the JSON the client reads, or an error status: a body
-// {"error": "<code>"} for a named error, else the plain status (400, 401, 404, 409, 503).
+// {"error": "<code>"} for a named error, else the plain status (400, 401, 404, 409, 503). A GET of
+// an event image that the game lists is answered with a blank placeholder image (a 1x1 PNG).
 using System;
 using System.IO;
 using System.Net;
@@ -117,8 +118,15 @@ namespace GameServer
 			}
 		}
 
+		private static readonly byte[] BlankImage = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAAC0lEQVR4nGNgAAIAAAUAAXpeqz8AAAAASUVORK5CYII=");
+
 		private void Answer(HttpListenerContext context)
 		{
+			if (context.Request.HttpMethod == "GET" && _game.ListsEventImage(context.Request.Url.AbsolutePath))
+			{
+				Reply(context, 200, "image/png", BlankImage);
+				return;
+			}
 			int status = 200;
 			JToken answer;
 			string name = context.Request.Url.AbsolutePath.Trim('/');
@@ -156,11 +164,15 @@ namespace GameServer
 				answer = new JObject { ["message"] = e.Message };
 			}
 
+			Reply(context, status, "application/json; charset=utf-8", Encoding.UTF8.GetBytes(answer.ToString(Formatting.None)));
+		}
+
+		private static void Reply(HttpListenerContext context, int status, string contentType, byte[] bytes)
+		{
 			try
 			{
-				byte[] bytes = Encoding.UTF8.GetBytes(answer.ToString(Formatting.None));
 				context.Response.StatusCode = status;
-				context.Response.ContentType = "application/json; charset=utf-8";
+				context.Response.ContentType = contentType;
 				context.Response.ContentLength64 = bytes.Length;
 				context.Response.OutputStream.Write(bytes, 0, bytes.Length);
 				context.Response.OutputStream.Close();
