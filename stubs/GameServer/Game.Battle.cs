@@ -57,6 +57,10 @@ namespace GameServer
 			return levelIdx - 1 <= team.findStage(stageId).lastClearedLevelIdx;
 		}
 
+		/// <summary>
+		/// A helper taken into a battle: its owner is sent the honor of the stage table's helper
+		/// gift (a friend's or an adventurer's) as gift mail.
+		/// </summary>
 		private void CheckHelper(Team team, string helperTeamName)
 		{
 			if (string.IsNullOrEmpty(helperTeamName))
@@ -69,6 +73,9 @@ namespace GameServer
 				throw ApiError.BadRequest("a team does not help itself");
 			}
 			team.helperUsed[helper._id] = Now();
+			StageTable stages = BalanceManager.getStageTable();
+			bool friend = team.friendList.Exists(f => f.name == helper._id);
+			NewMail(helper, MailType.Gift, team._id, string.Empty, string.Empty).honorPoint = friend ? stages.helperGiftGiveFriendHonorPoint : stages.helperGiftGiveAdventurerHonorPoint;
 		}
 
 		private static void NeedEnergy(Team team, int amount)

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Threading;
 using Core;
 using Newtonsoft.Json.Linq;
@@ -39,7 +40,29 @@ namespace Game.Tests
 		{
 			Assert.True(Play(() => Ready(SceneType.Battle) && Param.WaveIdx == waveIdx && !BattleScene.Instance.world.isStarted), "no wave " + waveIdx);
 			run.Send("BattleScene", "StartBattle");
+			if (GameRun.Active("MessageWindow")) run.Send("MessageWindow", "OnYes"); // a helper level asked for none
 			Assert.True(Play(() => BattleScene.Instance.world.isStarted), "wave " + waveIdx + " did not start");
+		}
+
+		/// <summary>
+		/// The level played through its two waves to the report, and back on the world map with the
+		/// first stage's levels shown.
+		/// </summary>
+		static void ClearLevel(GameRun run)
+		{
+			PlayWave(run, 0);
+			PlayWave(run, 1);
+			Assert.True(Play(() => Ready(SceneType.BattleReport)), "no report");
+			run.Send("BattleReportScene", "MoveNext");
+			run.Send("BattleReportScene", "Back");
+			Assert.True(Play(() => Ready(SceneType.WorldMap)), "no way back to the world map");
+			run.Send("Point_1", "OnClick");
+			Assert.True(run.TickUntil(() => GameRun.Active("Level_2")), "no levels");
+		}
+
+		static JToken Ask(GameRun run, string request, string userId, string teamName, JObject data)
+		{
+			return run.server.Game.Dispatch(request, new JObject { ["userId"] = userId, ["teamName"] = teamName, ["data"] = data });
 		}
 
 		[Fact]
@@ -73,6 +96,31 @@ namespace Game.Tests
 				run.Send("BattleReportScene", "MoveNext");
 				run.Send("BattleReportScene", "Back");
 				Assert.True(Play(() => Ready(SceneType.WorldMap)), "no way back to the world map");
+			}
+		}
+
+		[Fact]
+		public void APickedHelperFightsAndItsOwnerIsSentHonor()
+		{
+			using (GameRun run = new GameRun())
+			{
+				string userId = (string)Ask(run, "CreateAccount", "", "", new JObject { ["uniUserId"] = "Helpers", ["deviceId"] = "Helpers" })["userId"];
+				Ask(run, "CreateTeam", userId, "", new JObject { ["teamName"] = "Helpers", ["teamType"] = 1 });
+				EnterFirstLevel(run);
+				ClearLevel(run);
+				// The stage's second level takes a monster helper.
+				run.Send("Level_2", "OnClick");
+				run.Send("LevelSelectWidget", "StartBattle");
+				Assert.True(Play(() => Ready(SceneType.Battle) && BattleScene.Instance.world != null), "no battle");
+				run.Send("BattlePlayer", "SelectHelper");
+				Assert.True(run.TickUntil(() => GameRun.Active("HelperPrefab(Clone)")), "no helper offered");
+				run.Send("HelperPrefab(Clone)", "OnClick");
+				Assert.True(run.TickUntil(() => Param.monsterHelperList.Count == 1), "no helper picked");
+
+				PlayWave(run, 0);
+				Assert.True(Play(() => BattleScene.Instance.world.combatants.Values.Any(c => c.isHelper && c.proxy.teamName == "Helpers" && c.proxy.didCombat())), "the helper does not fight");
+				JArray mails = (JArray)Ask(run, "GetMailList", userId, "Helpers", new JObject())["mailList"];
+				Assert.Contains(mails, m => (string)m["sender"] == "Heroes" && (int)m["honorPoint"] == BalanceManager.getStageTable().helperGiftGiveAdventurerHonorPoint);
 			}
 		}
 
