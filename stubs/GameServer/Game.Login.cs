@@ -381,7 +381,8 @@ namespace GameServer
 		/// <summary>
 		/// The service events of the run, as ServiceEventScheduleSchema objects (_id, eventType,
 		/// startDate, endDate, data): none at start; the console's --events file or a test adds them.
-		/// A login gift event (eventType 5) holds its reward in data.reward (a RewardPresetInfo).
+		/// A login gift event (eventType 5) holds its reward in data.reward (a RewardPresetInfo) and
+		/// the clear cards it gives in data.clearCard.
 		/// </summary>
 		public readonly List<JObject> ServiceEvents = new List<JObject>();
 
@@ -439,6 +440,13 @@ namespace GameServer
 				Reward.RewardInfo reward = Reward.createRewardInfo(NewSeed(), -1, -1, 0, null, null, null, preset);
 				foreach (Mail mail in GiftMails(team, "LoginGift", reward, 0))
 				{
+					mails.Add(ToJson(mail));
+				}
+				int clearCards = (int?)e["data"]?["clearCard"] ?? 0;
+				if (clearCards > 0)
+				{
+					Mail mail = NewMail(team, MailType.Gift, FriendDummy, "LoginGift", string.Empty);
+					mail.clearCard = clearCards;
 					mails.Add(ToJson(mail));
 				}
 			}

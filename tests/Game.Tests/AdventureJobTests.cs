@@ -15,9 +15,10 @@ namespace Game.Tests
 		/// <summary>
 		/// From the camp to the first stage's first level on the world map, and into its battle.
 		/// </summary>
-		static void EnterFirstLevel(GameRun run, Action beforeStart = null)
+		static void EnterFirstLevel(GameRun run, Action beforeStart = null, Action inCamp = null)
 		{
 			run.EnterCampWithNewTeam("Heroes");
+			if (inCamp != null) inCamp();
 			run.Send("BattleModeSelectWindow", "MoveToWorldMap");
 			Assert.True(run.TickUntil(() => GameRun.Active("Point_1")), "no world map");
 			run.Send("Point_1", "OnClick");
@@ -121,6 +122,43 @@ namespace Game.Tests
 				Assert.True(Play(() => BattleScene.Instance.world.combatants.Values.Any(c => c.isHelper && c.proxy.teamName == "Helpers" && c.proxy.didCombat())), "the helper does not fight");
 				JArray mails = (JArray)Ask(run, "GetMailList", userId, "Helpers", new JObject())["mailList"];
 				Assert.Contains(mails, m => (string)m["sender"] == "Heroes" && (int)m["honorPoint"] == BalanceManager.getStageTable().helperGiftGiveAdventurerHonorPoint);
+			}
+		}
+
+		[Fact]
+		public void AClearCardOfTheLoginGiftClearsAClearedStageForItsReward()
+		{
+			using (GameRun run = new GameRun())
+			{
+				run.server.Game.ServiceEvents.Add(new JObject { ["_id"] = "cards", ["eventType"] = 5, ["startDate"] = 0, ["endDate"] = long.MaxValue, ["data"] = new JObject { ["clearCard"] = 1 } });
+				EnterFirstLevel(run, null, () => {
+					// The login gift's card comes as the newest gift mail, taken in the mail box.
+					Assert.True(run.TickUntil(() => GameRun.Active("DailyRewardWindow")), "no daily reward");
+					run.Send("DailyRewardWindow", "Ok");
+					Assert.True(run.TickUntil(() => Session.Instance.teamInfo.mailList.Exists(m => m.clearCard == 1)), "no clear card sent");
+					run.Send("btnMail", "OnClick");
+					Assert.True(run.TickUntil(() => GameRun.Active("mailItemPrefab(Clone)")), "no mail listed");
+					run.Send("mailItemPrefab(Clone)", "Read");
+					run.Send("MailWindow", "Accept");
+					Assert.True(run.TickUntil(() => Session.Instance.teamInfo.clearCard == 1), "no clear card taken");
+					run.Send("MailScene", "BackToPrev");
+					Assert.True(run.TickUntil(() => Ready(SceneType.Camp)), "no camp");
+					run.Send("MainScene", "ShowBattleModeSelectWindow");
+				});
+				ClearLevel(run);
+				run.Send("Level_2", "OnClick");
+				run.Send("LevelSelectWidget", "StartBattle");
+				ClearLevel(run);
+
+				MonsterTeamScheme team = Session.Instance.teamInfo;
+				int gold = team.gold;
+				LevelInfo last = BalanceManager.getStageTable().findLevel(1, 1);
+				run.Send("LevelSelectWidget", "ChangeToClearCardMode");
+				run.Send("LevelSelectWidget", "UseClearCard1");
+				run.Send("MessageWindow", "OnYes");
+				Assert.True(run.TickUntil(() => Ready(SceneType.BattleReport) && ShowsText("+" + last.reward.gold)), "no clear card reward");
+				Assert.Equal(0, team.clearCard);
+				Assert.Equal(gold + last.reward.gold, team.gold);
 			}
 		}
 
