@@ -381,9 +381,10 @@ namespace GameServer
 		/// <summary>
 		/// The service events of the run, as ServiceEventScheduleSchema objects (_id, eventType,
 		/// startDate, endDate, data): none at start; the console's --events file or a test adds them.
-		/// A login gift event (eventType 5) holds its reward in data.reward (a RewardPresetInfo); an
-		/// image event (eventType 2) names its picture in data.eventImageUrl, which Server serves as a
-		/// blank placeholder image when it is on the stand-in's own address.
+		/// A login gift event (eventType 5) holds its reward in data.reward (a RewardPresetInfo) and
+		/// the clear cards it gives in data.clearCard; an image event (eventType 2) names its picture
+		/// in data.eventImageUrl, which Server serves as a blank placeholder image when it is on the
+		/// stand-in's own address.
 		/// </summary>
 		public readonly List<JObject> ServiceEvents = new List<JObject>();
 
@@ -452,6 +453,13 @@ namespace GameServer
 				Reward.RewardInfo reward = Reward.createRewardInfo(NewSeed(), -1, -1, 0, null, null, null, preset);
 				foreach (Mail mail in GiftMails(team, "LoginGift", reward, 0))
 				{
+					mails.Add(ToJson(mail));
+				}
+				int clearCards = (int?)e["data"]?["clearCard"] ?? 0;
+				if (clearCards > 0)
+				{
+					Mail mail = NewMail(team, MailType.Gift, FriendDummy, "LoginGift", string.Empty);
+					mail.clearCard = clearCards;
 					mails.Add(ToJson(mail));
 				}
 			}
