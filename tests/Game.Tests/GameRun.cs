@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Reflection;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -24,6 +25,9 @@ namespace Game.Tests
 			Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", Path.Combine(Path.GetTempPath(), "game-tests-playerprefs.json"));
 			PlayerPrefs.DeleteAll();
 			server = new GameServer.Server(0, 0, null);
+			// The server's draws, the battles' seeds among them, are the same in every run, and so are
+			// the battles' outcomes.
+			typeof(GameServer.Game).GetField("_random", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(server.Game, new System.Random(1));
 			server.Start();
 			ServerList.Instance.LoginServer.Port = server.Port;
 			SceneLoader.Instance.Load(SceneType.Login);
