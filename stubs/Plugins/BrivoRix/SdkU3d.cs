@@ -1,6 +1,6 @@
 // Stand-in for the BrivoRix.Unity3d platform SDK (sign-in and billing). Sign-in signs in one local
 // user, whose id is kept in PlayerPrefs and made once; every order check answers that the order is
-// not paid. Only a test's own call may set another answer.
+// not paid.
 using System;
 using System.Collections.Generic;
 using LitJson;
@@ -22,7 +22,6 @@ namespace BrivoRix.Unity3d
 
 		private static readonly Dictionary<string, string> props = new Dictionary<string, string>();
 		private static bool loggedIn;
-		private static int orderCheckAnswer = OrderCheckError;
 
 		public static bool hasLogin()
 		{
@@ -84,17 +83,11 @@ namespace BrivoRix.Unity3d
 			JsonData orderInfo = new JsonData();
 			orderInfo["productId"] = info.productId;
 			orderInfo["orderId"] = info.orderId;
-			orderInfo["orderStatus"] = orderCheckAnswer;
+			orderInfo["orderStatus"] = OrderCheckError;
 			if (onOrderCheck != null)
 			{
-				onOrderCheck(orderCheckAnswer, orderInfo);
+				onOrderCheck(OrderCheckError, orderInfo);
 			}
-		}
-
-		// For tests only: the order status that the next order checks answer with.
-		public static void SetOrderCheckAnswerForTest(int orderStatus)
-		{
-			orderCheckAnswer = orderStatus;
 		}
 	}
 
