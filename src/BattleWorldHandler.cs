@@ -93,7 +93,8 @@ public abstract class BattleWorldHandler : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A reward the server sends back (rewardInfo), applied to the session; null when there is none.
+	/// A reward the server sends back (rewardInfo) and what it unlocked (unlocks, as the clear card's
+	/// answer gives them), applied to the session; null when there is no reward.
 	/// </summary>
 	protected static Core.Reward.RewardInfo ApplyReward(JsonData response)
 	{
@@ -102,6 +103,8 @@ public abstract class BattleWorldHandler : MonoBehaviour
 		Core.Reward.RewardInfo reward = Serialize.deserializeFromJson<Core.Reward.RewardInfo>(response["rewardInfo"].ToJson(false, true));
 		if (reward != null)
 			Session.Instance.applyBattleReward(reward);
+		if (response.Contains("unlocks"))
+			Session.Instance.teamInfo.unlock.AddRange(Serialize.deserializeListFromJson<int>(response["unlocks"]));
 		return reward;
 	}
 

@@ -15,7 +15,7 @@ namespace Game.Tests
 		/// <summary>
 		/// From the camp to the first stage's first level on the world map, and into its battle.
 		/// </summary>
-		static void EnterFirstLevel(GameRun run, Action beforeStart = null, Action inCamp = null)
+		static void EnterFirstLevel(GameRun run, Action inCamp = null)
 		{
 			run.EnterCampWithNewTeam("Heroes");
 			if (inCamp != null) inCamp();
@@ -24,7 +24,6 @@ namespace Game.Tests
 			run.Send("Point_1", "OnClick");
 			LevelSelectWidget levelSelect = UnityEngine.Object.FindObjectOfType<LevelSelectWidget>();
 			Assert.True(run.TickUntil(() => levelSelect.enemyTeamInfo.labelBattlePower.text == StagePower().ToString()), "no level selected");
-			if (beforeStart != null) beforeStart();
 			run.Send("LevelSelectWidget", "StartBattle");
 			Assert.True(Play(() => Ready(SceneType.Battle) && BattleScene.Instance.world != null), "no battle");
 		}
@@ -59,6 +58,16 @@ namespace Game.Tests
 			Assert.True(Play(() => Ready(SceneType.WorldMap)), "no way back to the world map");
 			run.Send("Point_1", "OnClick");
 			Assert.True(run.TickUntil(() => GameRun.Active("Level_2")), "no levels");
+		}
+
+		/// <summary>
+		/// The level picked on the shown level select, started and cleared as above.
+		/// </summary>
+		static void ClearLevel(GameRun run, string level)
+		{
+			run.Send(level, "OnClick");
+			run.Send("LevelSelectWidget", "StartBattle");
+			ClearLevel(run);
 		}
 
 		static JToken Ask(GameRun run, string request, string userId, string teamName, JObject data)
@@ -131,7 +140,7 @@ namespace Game.Tests
 			using (GameRun run = new GameRun())
 			{
 				run.server.Game.ServiceEvents.Add(new JObject { ["_id"] = "cards", ["eventType"] = 5, ["startDate"] = 0, ["endDate"] = long.MaxValue, ["data"] = new JObject { ["clearCard"] = 1 } });
-				EnterFirstLevel(run, null, () => {
+				EnterFirstLevel(run, () => {
 					// The login gift's card comes as the newest gift mail, taken in the mail box.
 					Assert.True(run.TickUntil(() => GameRun.Active("DailyRewardWindow")), "no daily reward");
 					run.Send("DailyRewardWindow", "Ok");
@@ -146,9 +155,7 @@ namespace Game.Tests
 					run.Send("MainScene", "ShowBattleModeSelectWindow");
 				});
 				ClearLevel(run);
-				run.Send("Level_2", "OnClick");
-				run.Send("LevelSelectWidget", "StartBattle");
-				ClearLevel(run);
+				ClearLevel(run, "Level_2");
 
 				MonsterTeamScheme team = Session.Instance.teamInfo;
 				int gold = team.gold;
@@ -162,13 +169,26 @@ namespace Game.Tests
 			}
 		}
 
+		/// <summary>
+		/// Two wins of the first level bring the team to level 2, which unlocks the victory guide; a
+		/// defeat in the next level then goes to a report without reward, and back on the map the
+		/// guide holds the level select back until it is closed.
+		/// </summary>
 		[Fact]
-		public void ADefeatGoesToAReportWithoutReward()
+		public void ADefeatGoesToAReportWithoutRewardAndFromTeamLevel2ToTheVictoryGuide()
 		{
 			using (GameRun run = new GameRun())
 			{
+				EnterFirstLevel(run);
+				ClearLevel(run);
+				ClearLevel(run, "Level_1");
+				Assert.Equal(2, Session.Instance.teamInfo.level);
+
 				// One monster of the team goes into the battle, against waves meant for three.
-				EnterFirstLevel(run, () => { TeamTacticsInfo tactics = Session.Instance.teamInfo.getMainTactics(); while (tactics.getCombatantNo() > 1) tactics.personal.RemoveAt(0); });
+				TeamTacticsInfo tactics = Session.Instance.teamInfo.getMainTactics();
+				while (tactics.getCombatantNo() > 1) tactics.personal.RemoveAt(0);
+				run.Send("Level_2", "OnClick");
+				run.Send("LevelSelectWidget", "StartBattle");
 				int gold = Session.Instance.teamInfo.gold, exp = Session.Instance.teamInfo.exp;
 				PlayWave(run, 0);
 				Assert.True(Play(() => BattlePlayer.Instance.DefeatMenu.activeSelf || Param.WaveIdx == 1 && !BattleScene.Instance.world.isStarted), "no end of wave 1");
@@ -178,8 +198,68 @@ namespace Game.Tests
 				Assert.True(Play(() => Ready(SceneType.BattleReport)), "no report");
 				Assert.Equal(gold, Session.Instance.teamInfo.gold);
 				Assert.Equal(exp, Session.Instance.teamInfo.exp);
-				Assert.False(Session.Instance.teamInfo.isClearedLevel(1, 0));
+				Assert.False(Session.Instance.teamInfo.isClearedLevel(1, 1));
 				Assert.True(GameRun.Active("nothing"));
+
+				run.Send("BattleReportScene", "MoveNext");
+				run.Send("BattleReportScene", "Back");
+				Assert.True(Play(() => Ready(SceneType.WorldMap) && GameRun.Active("guideToTheVictory")), "no guide");
+				Play(() => false, 60);
+				Assert.False(GameRun.Active("Level_1"));
+				run.Send("chkDontShowToday", "OnClick");
+				run.Send("guideToTheVictory", "Close");
+				Assert.True(run.TickUntil(() => GameRun.Active("Level_1")), "no level select");
+				Assert.False(GameRun.Active("guideToTheVictory"));
+				Assert.True(LocalSaveData.DontShowGuideToTheVictoryToday);
+			}
+		}
+
+		/// <summary>
+		/// The first stage's two levels cleared unlock the second costume, which the team info's
+		/// costume tab puts on; the worn one and a locked one each say why they can't be.
+		/// </summary>
+		[Fact]
+		public void ClearingTheFirstStageUnlocksACostumeThatTheTeamInfoPutsOn()
+		{
+			using (GameRun run = new GameRun())
+			{
+				EnterFirstLevel(run);
+				ClearLevel(run);
+				ClearLevel(run, "Level_2");
+				run.Send("WorldMapScene", "OnClickBackButton");
+				Assert.True(run.TickUntil(() => Ready(SceneType.Camp)), "no camp");
+				run.Send("btnTeamInfo", "OnClick");
+				Assert.True(run.TickUntil(() => Ready(SceneType.TeamInfo) && GameObject.Find("MenuOverview").GetComponent<UICheckbox>().isChecked), "no team info");
+				run.Send("MenuCostume", "OnClick");
+				Assert.True(GameRun.Active("Costume") && !GameRun.Active("Overview"));
+
+				CostumeListItemWidget[] items = UnityEngine.Object.FindObjectsOfType<CostumeListItemWidget>().OrderBy(i => i.Type).ToArray();
+				items[0].SendMessage("OnClick");
+				Assert.True(ShowsText("code.costumelistwidget.cs.2"), "the worn costume is not refused");
+				items[2].SendMessage("OnClick");
+				Assert.True(ShowsText("code.costumelistwidget.cs.3"), "a locked costume is not refused");
+				items[1].SendMessage("OnClick");
+				Assert.False(GameRun.Active("ButtonNoAction"));
+				run.Send("ButtonAction", "OnClick");
+				Assert.Equal(1, LocalSaveData.CostumeType);
+				Assert.True(items[1].WearingMark.activeSelf && !items[0].WearingMark.activeSelf);
+				Assert.True(run.TickUntil(() => ShowsText("CostumeSpeech_1")), "no speech");
+			}
+		}
+
+		[Fact]
+		public void TheAreaListMovesToAPickedAreaAndCloses()
+		{
+			using (GameRun run = new GameRun())
+			{
+				run.EnterCampWithNewTeam("Heroes");
+				run.Send("BattleModeSelectWindow", "MoveToWorldMap");
+				Assert.True(run.TickUntil(() => GameRun.Active("Point_1")), "no world map");
+				run.Send("WorldMapScene", "ShowAreaList");
+				Assert.True(GameRun.Active("[0]") && !GameRun.Active("[1]"), "the list is not the one normal area");
+				run.Send("[0]", "OnClick");
+				Assert.False(GameRun.Active("areaListWidget"));
+				Assert.Equal(1, WorldMapScene.Instance.CurrentArea.AreaId);
 			}
 		}
 

@@ -47,6 +47,8 @@ namespace Game.Tests
 				run.Send("FriendCampScene", "GoToTactics");
 				Assert.True(run.TickUntil(() => ShowsText("code.friendcampscene.cs.6")), "no refusal");
 				Assert.Equal(SceneType.FriendCamp, SceneLoader.Instance.CurrentSceneType);
+				run.Send("btnBack", "OnClick");
+				Assert.True(run.TickUntil(() => SceneLoader.Instance.CurrentSceneType == SceneType.Colosseum && GameRun.Active("1")), "no way back to the colosseum");
 			}
 		}
 	}

@@ -24,6 +24,10 @@ namespace Game.Tests
 				run.Send("MonsterInfoScene", "SetAvatar");
 				Assert.True(run.TickUntil(() => Session.Instance.teamInfo.avatar.monsterUid == uid), "no new avatar");
 				Assert.True(GameRun.Active("teamLeaderMark"));
+				run.Send("MonsterInfoScene", "Compare");
+				Assert.True(run.TickUntil(() => Ready(SceneType.MonsterCompare)), "no comparison");
+				run.Send("btnBack", "OnClick");
+				Assert.True(run.TickUntil(() => Ready(SceneType.MonsterInfo)), "no way back to the info");
 			}
 		}
 
@@ -135,6 +139,8 @@ namespace Game.Tests
 				Assert.True(run.TickUntil(() => ShowsText("code.monstercollectionlistwidget.cs.18")), "no notice");
 				Assert.Equal(role, LabelText("LabelRoleFilter"));
 				Assert.EndsWith("/" + ofRole[some], LabelText("LabelCollectCount"));
+				run.Send("btnBack", "OnClick");
+				Assert.True(run.TickUntil(() => Ready(SceneType.Camp)), "no way back to the camp");
 			}
 		}
 
