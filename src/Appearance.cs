@@ -211,6 +211,7 @@ public class Appearance : MonoBehaviour
 		CachedAnimator.Play(state.ToString());
 		CachedAnimator.SetInteger(ParamAnimState, (int)state);
 		_animationState = state;
+		_curAnimStateId++;
 	}
 
 	/// <summary>
