@@ -124,10 +124,11 @@ public class BattleDetailResultWidget : MonoBehaviour {
         mvp.Fill(FindMonsterInfo(_battleHistory.matchRecord.mvp.uid));
         bestAssister.Fill(FindMonsterInfo(_battleHistory.matchRecord.bestAssister.uid));
 
-        // The stat rows use list order, not the win flag: _teams[0] always fills the win row and
-        // _teams[1] the defeat row.
-        winTeamStat.Fill(_battleHistory, _teams[0]);
-        defeatTeamStat.Fill(_battleHistory, _teams[1]);
+        // The stat rows follow the win flag: the winning team fills the win row; when _teams[1]
+        // does not win, list order is kept.
+        bool secondWins = _teams[1].teamFlag == history.winTeamFlag;
+        winTeamStat.Fill(_battleHistory, secondWins ? _teams[1] : _teams[0]);
+        defeatTeamStat.Fill(_battleHistory, secondWins ? _teams[0] : _teams[1]);
 
         SelectMatchRecord();
     }
