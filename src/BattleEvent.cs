@@ -41,7 +41,7 @@ public class BattleEvent
 
     /// <summary>
     /// Must run before Execute, which refuses to run until _started is set. _started is set even
-    /// when Invoker is missing, so Execute can still proceed without a skill lookup.
+    /// when Invoker is missing; Execute then returns without a skill lookup.
     /// </summary>
     public void Start()
     {
@@ -262,7 +262,7 @@ public class BattleEvent
             return;
         _executed = true;
 
-        if (_skillInfo.header.triggerType != (int)MonsterSkillTriggerType.Normal)
+        if (_skillInfo == null || _skillInfo.header.triggerType != (int)MonsterSkillTriggerType.Normal)
         {
             return;
         }
