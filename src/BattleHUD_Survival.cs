@@ -228,8 +228,8 @@ public class BattleHud_Survival : MonoBehaviour
 
         InvalidateRemainTime();
 
-		// Under 10 ms remaining, the gauge shakes at most once per second.
-		if (limit - accum < 10)
+		// Under 10 seconds remaining, the gauge shakes at most once per second.
+		if (limit - accum < 10 * 1000)
 		{
 			_shakeDelay -= Time.deltaTime;
 			if (_shakeDelay <= 0)
