@@ -120,10 +120,11 @@ public class BattleMonsterInfoWidget : MonoBehaviour
         _lastBuffDebuffs.Clear();
         // A snapshot is kept so Advance can detect changes by comparing against it element by
         // element.
-        foreach (var kv in _combatant.buffDebuffs)
-        {
-            _lastBuffDebuffs.Add(kv);
-        }
+        if (_combatant != null)
+            foreach (var kv in _combatant.buffDebuffs)
+            {
+                _lastBuffDebuffs.Add(kv);
+            }
 
         for (int i = 0; i < _lastBuffDebuffs.Count; ++i)
         {
@@ -176,7 +177,7 @@ public class BattleMonsterInfoWidget : MonoBehaviour
 
     void RefreshHPInfo()
     {
-        if (labelHP != null)
+        if (labelHP != null && _combatant != null)
         {
             // The displayed HP value is used, cast down to an integer.
             int curHp = (int)_combatant.combatantHp.Appear;
