@@ -375,6 +375,7 @@ public class BattleReportScene : UnifiedSceneBase {
                     advBattleParam.StageId = stageId;
                     advBattleParam.LevelIdx = lvIdx;
                     advBattleParam.StageEventId = stageEventId;
+                    _destroyScene = true;
                     GameClient.Instance.GetBattleRandSeedAndGoToBattleScene(advBattleParam);
                 }
             });
@@ -392,6 +393,7 @@ public class BattleReportScene : UnifiedSceneBase {
                 // Rechallenge marks the colosseum battle as a repeat against the same saved
                 // opponent team.
                 colBattleParam.Rechallenge = true;
+                _destroyScene = true;
                 GameClient.Instance.GetBattleRandSeedAndGoToBattleScene(colBattleParam);
             }
         }

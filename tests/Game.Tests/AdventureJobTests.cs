@@ -103,6 +103,15 @@ namespace Game.Tests
 				Assert.True(team.isClearedLevel(1, 0));
 				Assert.True(run.TickUntil(() => ShowsText("+" + info.reward.gold)), "the report shows no gold");
 
+				// Retried from the monster rewards, the level's next report starts again at its reward.
+				run.Send("BattleReportScene", "MoveNext");
+				run.Send("BattleReportScene", "Retry");
+				PlayWave(run, 0);
+				PlayWave(run, 1);
+				Assert.True(Play(() => Ready(SceneType.BattleReport)), "no report of the retry");
+				Assert.True(run.TickUntil(() => GameRun.Active("rewardWidget")), "the retry's report skips its reward");
+				Assert.True(run.TickUntil(() => ShowsText(team.exp + "/" + BalanceManager.getTeamParameter().calcMaxExp(team.level))), "the retry's report shows the first battle's exp");
+
 				run.Send("BattleReportScene", "MoveNext");
 				run.Send("BattleReportScene", "Back");
 				Assert.True(Play(() => Ready(SceneType.WorldMap)), "no way back to the world map");
