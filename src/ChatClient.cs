@@ -354,6 +354,11 @@ public class ChatClient : MonoBehaviour
 		{
 			this._syncLock = ChatType.None;
 		}
+		// Our own leave reply builds no text, so the left channel is cleared before that check.
+		if (chatLog.Type == ChatType.LeaveGuildChannel && chatLog.IsMyMsg())
+		{
+			this._currentGuildChannel = string.Empty;
+		}
 		string text = chatLog.BuildMsg(false, true);
 		if (string.IsNullOrEmpty(text))
 		{
