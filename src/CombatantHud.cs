@@ -807,7 +807,7 @@ public class CombatantHud : MonoBehaviour
         }
         else
         {
-            StartCoroutine(UIUtil.AlphaOut(_specialTag.gameObject, 0.5f /*fadeDur*/, true));
+            _specialTag.GetComponent<UIFollowTarget>().StartCoroutine(UIUtil.AlphaOut(_specialTag.gameObject, 0.5f /*fadeDur*/, true));
         }
         // Cleared straight away even while the fade runs, so a new ShowSpecialTag will not destroy
         // the fading object.
