@@ -590,7 +590,7 @@ namespace Core
                     shouldCancel = true;
                 }
             }
-            else if (_body.getSelectedSkill().checkSkillMarkType(Global.SkillMarkTypeMask.Heal))
+            if (!shouldCancel && _body.getSelectedSkill().checkSkillMarkType(Global.SkillMarkTypeMask.Heal))
             {
                 // A heal still waiting to launch is dropped once its target is back at 85% HP or
                 // more.
