@@ -69,19 +69,19 @@ namespace Core
 	public enum DamageEnumType
 	{
 		// physical type
-		Bow = DamageType.None,
-		Gun = DamageType.None,
-		Hand = DamageType.None,
+		Bow = DamageType.Bow,
+		Gun = DamageType.Gun,
+		Hand = DamageType.Hand,
 
 		// additional physical type
-		Blade = DamageType.None,
-		Blunt = DamageType.None,
-		Spear = DamageType.None,
+		Blade = DamageType.Blade,
+		Blunt = DamageType.Blunt,
+		Spear = DamageType.Spear,
 
 		// magic type
-		Fire = DamageType.None,
-		Ice = DamageType.None,
-		Lightning = DamageType.None,
+		Fire = DamageType.Fire,
+		Ice = DamageType.Ice,
+		Lightning = DamageType.Lightning,
 
 		// unique type
 		Poison = DamageType.Poison,
