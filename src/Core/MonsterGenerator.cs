@@ -93,7 +93,7 @@ namespace Core
 			{
 				raceType = getRandRaceType(grade, false, roleType, battleType);
 			}
-			return generateMonster(raceType, grade, roleType, battleType);
+			return generateMonster(raceType, grade, roleType);
 		}
 
 		public MonsterInfo rebornMonster(int raceType, int grade)
