@@ -71,7 +71,7 @@ namespace Core
 			foreach (UnlockByStage unlock in unlockByStage)
 			{
 				// 앞 테이블의 최대 정보를 넘어섰나
-				if (unlock.stage >= stage && unlock.level > level) {
+				if (unlock.stage > stage || (unlock.stage == stage && unlock.level > level)) {
 					break;
 				}
 

@@ -167,6 +167,8 @@ namespace Game.Tests
 			UnlockTable unlocks = BalanceManager.getUnlockTable();
 			Assert.True(unlocks.IsLocked(UnlockType.Colosseum, 1, 1, 4));
 			Assert.False(unlocks.IsLocked(UnlockType.Colosseum, 1, 1, 5));
+			// Stage 2's first level unlocks remodelling; a player on stage 1 past its level 0 has not.
+			Assert.True(unlocks.IsLocked(UnlockType.RemodelMonster, 1, 1, 0));
 		}
 
 		[Fact]
