@@ -105,13 +105,21 @@ public class CountingWidget : MonoBehaviour
             yield return new WaitForSeconds(delay);
         }
 
+        if (_id != id)
+        {
+            yield break;
+        }
+
         if (_endNumber - _startNumber == 0)
         {
             Set(_endNumber);
             // With no change to show, it still holds for a quarter of the duration before IsDone
             // turns true.
             yield return new WaitForSeconds(_duration * 0.25f);
-            _isDone = true;
+            if (_id == id)
+            {
+                _isDone = true;
+            }
             yield break;
         }
 
@@ -175,6 +183,9 @@ public class CountingWidget : MonoBehaviour
                 yield return new WaitForSeconds(interval);
             }
         }
-        _isDone = true;
+        if (_id == id)
+        {
+            _isDone = true;
+        }
     }
 }
