@@ -62,12 +62,15 @@ public class CraftItemListWidget : PageControl {
             : null;
         
         _craftInfoList.Clear();
+        List<CraftInfo> buildableCraftInfoList = new List<CraftInfo>();
         foreach (CraftInfo craftInfo in BalanceManager.getItemTable().craftInfoMap.Values) {
             if (craftInfo.getResultItemInfo().kindType != (int)_itemKindType)
                 continue;
 
             if (! craftInfo.getResultItemInfo().canEquip(_monsterInfo.raceType, _monsterInfo.roleType))
                 continue;
+
+            buildableCraftInfoList.Add(craftInfo);
 
             int resultItemType = craftInfo.resultItemType;
             int resultItemLevel = craftInfo.resultItemLevel;
@@ -85,8 +88,6 @@ public class CraftItemListWidget : PageControl {
 
             _craftInfoList.Add(craftInfo);    // can craft
         }
-
-        List<CraftInfo> buildableCraftInfoList = new List<CraftInfo>();
 
         // remove all items that can not build sequence
         buildableCraftInfoList = CraftItemUtil.SubtractCraftSequence(buildableCraftInfoList, _craftInfoList);
@@ -127,6 +128,9 @@ public class CraftItemListWidget : PageControl {
                 List<CraftInfo> reqCraftSequence = (currentEquipSequence != null)
                     ? CraftItemUtil.SubtractCraftSequence( craftSequence, currentEquipSequence )
                     : craftSequence;
+                // An item that the current one has already passed leaves nothing to craft.
+                if (reqCraftSequence.Count == 0)
+                    continue;
 
                 // all-in-gold
                 CraftInfo combineInfo2 = CraftItemUtil.CalculateTotalCost( null, reqCraftSequence );

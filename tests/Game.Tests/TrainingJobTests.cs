@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Core;
 using UnityEngine;
 using Xunit;
@@ -106,9 +107,19 @@ namespace Game.Tests
 		{
 			run.Send("MainScene", "MoveToBlackSmith");
 			Assert.True(run.TickUntil(() => GameRun.Active("ItemWidget(Clone)")), "no craft list");
-			run.Send("ItemWidget(Clone)", "OnClick");
+			FirstDirectCraft().SendMessage("OnClick");
 			run.Send("CraftItemListWidget", "Craft");
 			run.Send("MessageWindow", "OnYes");
+		}
+
+		/// <summary>
+		/// The first craft of the list that is one step, not an auto craft of a whole sequence.
+		/// </summary>
+		static CraftItemWidget FirstDirectCraft()
+		{
+			foreach (CraftItemWidget widget in Object.FindObjectsOfType<CraftItemWidget>())
+				if (!widget.craftInfo.isAuto) return widget;
+			return null;
 		}
 
 		/// <summary>
@@ -119,7 +130,7 @@ namespace Game.Tests
 		{
 			run.Send("MainScene", "MoveToBlackSmith");
 			Assert.True(run.TickUntil(() => GameRun.Active("ItemWidget(Clone)")), "no craft list");
-			CraftInfo craft = Object.FindObjectOfType<CraftItemWidget>().craftInfo;
+			CraftInfo craft = FirstDirectCraft().craftInfo;
 			foreach (Tuple2 cost in craft.costItems)
 			{
 				ItemBuyWindow.Buy(cost.x, 1, cost.y, null);
@@ -149,6 +160,11 @@ namespace Game.Tests
 				Assert.Equal(gold - craft.costGold, team.gold);
 				foreach (Tuple2 cost in craft.costItems)
 					Assert.Equal(0, team.countItem(cost.x));
+
+				// The next grade's weapon is offered as one auto craft of the steps still to go.
+				ItemTable items = BalanceManager.getItemTable();
+				int autoGold = items.findCraft(craft.resultItemType, 2).costGold + items.findCraft(1011, 1).costGold;
+				Assert.True(run.TickUntil(() => Object.FindObjectsOfType<CraftItemWidget>().Any(w => w.craftInfo.isAuto && w.craftInfo.resultItemType == 1011 && w.craftInfo.costGold == autoGold)), "no auto craft");
 			}
 		}
 
