@@ -123,6 +123,7 @@ public class FormationGrid : MonoBehaviour
         presetType = FormationPreset.PresetType.None;
         attackSpecific = FormationPreset.SpecificPresetType.Physical;
         defenseSpecific = FormationPreset.SpecificPresetType.Physical;
+        backUpTeamTacticsInfo = null;
 
         this.tacticsUid = tacticsUid;
         _teamInfo = teamInfo;
