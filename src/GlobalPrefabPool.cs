@@ -62,11 +62,11 @@ public class GlobalPrefabPool : MonoBehaviour
 
     public void PoolAllChildrens(GameObject parent)
     {
-        // Pool reparents each child under the item's parent, so index 0 keeps moving to the next
-        // child. An object without GlobalPrefab is not removed, and the loop never ends.
-        while (parent.transform.childCount > 0)
+        // Pool reparents each child under the item's parent, so children are visited from the
+        // last index down. An object without GlobalPrefab is not removed and stays in place.
+        for (int i = parent.transform.childCount - 1; i >= 0; --i)
         {
-            Pool(parent.transform.GetChild(0).gameObject);
+            Pool(parent.transform.GetChild(i).gameObject);
         }
     }
 
