@@ -57,9 +57,10 @@ public class ItemWidget : MonoBehaviour
             return;
         }
 
-        // Only built when no schema is stored; a later call with other numbers keeps the old
-        // schema, so the amount label can differ from the icon.
-        if (null == _itemInfo)
+        // Built when no schema is stored or the stored one holds other numbers, so the amount
+        // label matches the icon.
+        if (null == _itemInfo || _itemInfo.itemType != itemType || _itemInfo.itemLevel != itemLevel ||
+            _itemInfo.numItems != amt || _itemInfo.randSeed != randSeed)
         {
             _itemInfo = new Core.ItemSchema();
             _itemInfo.itemUid = string.Empty;
