@@ -32,6 +32,9 @@ public class MailAddFriendWindow : MonoBehaviour {
 		// notice, so the mail never stays listed. Other non-OK results return false and leave the
 		// window open.
 		GameClient.Instance.FindFriendInfo( mail.sender, delegate(ResponseType responseType, JsonData data) {
+			if( this == null ) {
+				return true;
+			}
 			if( responseType == ResponseType.OK ) {
 				FriendSchema info = Serialize.deserializeFromJson<FriendSchema>(data["friendInfo"]);
 				friendItemWidget.Set(info);
