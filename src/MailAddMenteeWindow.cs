@@ -30,6 +30,9 @@ public class MailAddMenteeWindow : MonoBehaviour {
 		// On BadRequest the mail is rejected and removed like a declined request, then the notice
 		// shows. Other failures return false and keep the window.
 		GameClient.Instance.FindFriendInfo( mail.sender, delegate(ResponseType responseType, JsonData data) {
+			if( this == null ) {
+				return true;
+			}
 			if( responseType == ResponseType.OK ) {
 				FriendSchema info = Serialize.deserializeFromJson<FriendSchema>(data["friendInfo"]);
 				friendItemWidget.Set(info);
