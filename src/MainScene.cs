@@ -331,6 +331,7 @@ public class MainScene : UnifiedSceneBase
                     // A failed request sets stop, which ends the whole reward flow, so the later
                     // reward checks are not run.
                     stop = true;
+                    wait = false;
                     return false;
                 }
             };
@@ -345,6 +346,11 @@ public class MainScene : UnifiedSceneBase
         while (wait)
         {
             yield return null;
+        }
+
+        if (stop)
+        {
+            yield break;
         }
 
         // 3. 콜로세움 랭킹 보상 체크
@@ -379,6 +385,7 @@ public class MainScene : UnifiedSceneBase
                 else
                 {
                     stop = true;
+                    wait = false;
                     return false;
                 }
             };
@@ -393,6 +400,11 @@ public class MainScene : UnifiedSceneBase
         while (wait)
         {
             yield return null;
+        }
+
+        if (stop)
+        {
+            yield break;
         }
 
 		// 4. 재료상점 정보 조회
