@@ -33,9 +33,12 @@ public class ManualImageWidget : MonoBehaviour
             else
             {
                 UISoundPack.Instance.PlaySound(UISoundType.ClickMain);
-                for (int i = 0; i < Images.Length; i++)
+                if (Images != null)
                 {
-                    Images[i].SetActive(false);
+                    for (int i = 0; i < Images.Length; i++)
+                    {
+                        Images[i].SetActive(false);
+                    }
                 }
                 for (int i = 0; i < ExImages.Length; i++)
                 {
