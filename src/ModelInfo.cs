@@ -51,15 +51,15 @@ public class ModelInfo
         if (json.Contains("ShadowScale"))
         {
             // The value is written as "x,y,z". Fewer than 3 parts throws, and extra parts are
-            // ignored. Numbers are parsed with the current culture, so a comma decimal separator
-            // would break them.
+            // ignored. Numbers are parsed with the invariant culture, so a dot is the decimal
+            // separator.
             string shadowScale = (string)json["ShadowScale"];
             string[] scales = shadowScale.Split(',');
             info.ShadowScale = new Vector3()
             {
-                x = System.Convert.ToSingle(scales[0]),
-                y = System.Convert.ToSingle(scales[1]),
-                z = System.Convert.ToSingle(scales[2])
+                x = System.Convert.ToSingle(scales[0], System.Globalization.CultureInfo.InvariantCulture),
+                y = System.Convert.ToSingle(scales[1], System.Globalization.CultureInfo.InvariantCulture),
+                z = System.Convert.ToSingle(scales[2], System.Globalization.CultureInfo.InvariantCulture)
             };
         }
 
@@ -70,9 +70,9 @@ public class ModelInfo
             string[] scales = offset.Split(',');
             info.Offset = new Vector3()
             {
-                x = System.Convert.ToSingle(scales[0]),
-                y = System.Convert.ToSingle(scales[1]),
-                z = System.Convert.ToSingle(scales[2])
+                x = System.Convert.ToSingle(scales[0], System.Globalization.CultureInfo.InvariantCulture),
+                y = System.Convert.ToSingle(scales[1], System.Globalization.CultureInfo.InvariantCulture),
+                z = System.Convert.ToSingle(scales[2], System.Globalization.CultureInfo.InvariantCulture)
             };
         }
 
