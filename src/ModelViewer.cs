@@ -84,6 +84,7 @@ public class ModelViewer : MonoBehaviour
     {
         _voiceHandle = null;
 
+        Cleanup();
         _instances.Remove(this);
     }
 
@@ -171,7 +172,7 @@ public class ModelViewer : MonoBehaviour
             }
             else
             {
-                Destroy(_model);
+                Destroy(_model.gameObject);
             }
 
             _model = null;
@@ -244,7 +245,12 @@ public class ModelViewer : MonoBehaviour
 
     public void PauseAnimation()
     {
-        // Unlike PlayAnimation, this has no check for a missing model.
+        // Like PlayAnimation, this does nothing when the model is missing.
+        if (!_model)
+        {
+            return;
+        }
+
         Appearance appear = _model.GetComponent<Appearance>();
         if (appear != null)
         {
