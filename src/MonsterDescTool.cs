@@ -220,7 +220,7 @@ public static class MonsterDescTool
 		{
 			// When no bonus applies, a gray NGUI color tag is opened before the localized fallback
 			// text.
-			return "[" + ColorPack.ColorToHex(Color.gray) + Localizer.LT("code.monsterdesctool.cs.1");
+			return "[" + ColorPack.ColorToHex(Color.gray) + "]" + Localizer.LT("code.monsterdesctool.cs.1");
 		}
 		string text = string.Empty;
 		int num4 = 0;
