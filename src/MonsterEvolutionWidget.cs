@@ -293,14 +293,20 @@ public class MonsterEvolutionWidget : TrainingCenterMenuContextBase
 			++step;
 		}
 
+		// With an empty cost list no request is sent, so the run ends without changing the
+		// monster.
+		if (step == 0)
+		{
+			Destroy(progress);
+			yield break;
+		}
+
 		// Evolution resets level, exp and strengthening locally; grade, max level and evolution
 		// exp come from the last server reply.
 		_monsterInfo.level = 1;
 		_monsterInfo.exp = 0;
 		_monsterInfo.strengthenLevel = 0;
 		_monsterInfo.strengthenFailExp = 0;
-		// With an empty cost list no request is sent and grade, max level and evolution exp stay
-		// at 0.
 		_monsterInfo.grade = newGrade;
 		_monsterInfo.maxLevel = newMaxLevel;
 		_monsterInfo.evolutionExp = newExp;
