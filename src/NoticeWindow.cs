@@ -106,7 +106,11 @@ public class NoticeWindow : MonoBehaviour
 		// The prefab must contain a UIButtonScale, otherwise the next line throws.
 		UIButtonScale btn = activeWnd.GetComponentInChildren<UIButtonScale>();
 		
-		UIButtonMessage msgComp = btn.gameObject.AddComponent<UIButtonMessage>();
+		UIButtonMessage msgComp = btn.gameObject.GetComponent<UIButtonMessage>();
+		if (msgComp == null)
+		{
+			msgComp = btn.gameObject.AddComponent<UIButtonMessage>();
+		}
 		msgComp.target = gameObject;
 		// The button calls Close by name through a message, so renaming Close would silently break
 		// closing.
