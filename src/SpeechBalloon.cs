@@ -93,6 +93,9 @@ public class SpeechBalloon : MonoBehaviour
                 yield return null;
             }
 
+            if (id != _id)
+                break;
+
             TweenScale tweenOut = TweenScale.Begin(gameObject, hideDuration, hideTo);
             tweenOut.method = hideMethod;
             tweenOut.from = hideFrom;
