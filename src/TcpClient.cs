@@ -199,8 +199,8 @@ public class TcpClient
         // 프로세스
         try
         {
-            // An empty string marks a receive that produced no whole packet; it is skipped, but
-            // the next receive is still started.
+            // A null string marks the end of one receive; it is skipped, and it alone starts the
+            // next receive.
             if (!string.IsNullOrEmpty(e.result_string))
             {
                 JsonData data = JsonMapper.ToObject(e.result_string);
@@ -216,7 +216,10 @@ public class TcpClient
         }
         
         // This runs even when parsing fails, so one bad JSON message does not stop the read loop.
-        BeginReceive();
+        if (e.result_string == null)
+        {
+            BeginReceive();
+        }
     }
     /// <summary>
     /// 연결 종료 처리
@@ -340,9 +343,13 @@ public class TcpClient
 		{
             if (handle._sock != null)
             {
-                // EndReceive returns 0 when the peer closes; that value is passed on as an empty
-                // read and does not raise a disconnect here.
+                // EndReceive returns 0 when the peer closes; that raises a disconnect here.
                 int bytesRead = handle._sock.EndReceive(ar);
+                if (bytesRead == 0)
+                {
+                    handle.AddDisconnectEvent();
+                    return;
+                }
                 handle.ProcessReceiveData(handle._recvBuffer, bytesRead);
             }
             else
@@ -414,7 +421,6 @@ public class TcpClient
         }
 
         // JSON 패킷 처리
-        int count = 0;
         while (_bufferWrittenSize - _bufferReadPos >= HeaderSize)
         {
             int jsonLen = BitConverter.ToInt32(_buffer, _bufferReadPos);
@@ -443,16 +449,11 @@ public class TcpClient
             }
 
             AddRecvEvent(data2);
-            count++;
         }
 
-        // 아무것도 없을 때 작동하게 처리
-        if (count == 0)
-        {
-            // At least one Recv event is always queued, because handling that event is what starts
-            // the next BeginReceive.
-            AddRecvEvent(string.Empty);
-        }
+        // One null Recv event is always queued last, because handling that event is what starts
+        // the next BeginReceive.
+        AddRecvEvent(null);
 	}
 	
 	private static byte[] EncodePacket(JsonData data)
