@@ -145,6 +145,11 @@ public class TeamBasicInfoWidget : MonoBehaviour
             {
                 MemberViewer[i].LoadByRaceType(mainTeamMonsters[i].raceType, mainTeamMonsters[i].grade);
             }
+
+            for (int i = count; i < MemberViewer.Length; ++i)
+            {
+                MemberViewer[i].Cleanup();
+            }
         }
     }
 
