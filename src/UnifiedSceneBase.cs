@@ -13,6 +13,7 @@ public abstract class UnifiedSceneBase : MonoBehaviour {
 	/// False until the opening wait has ended, so subclasses can tell whether the curtain is open.
 	/// </summary>
 	protected bool _curtainOpened=false;		//ダイアログ表示制限用
+	private bool _inputBlocked=false;
 
 	//抽象メソッド
 	public abstract SceneType SceneType { get; }
@@ -34,6 +35,11 @@ public abstract class UnifiedSceneBase : MonoBehaviour {
     public void Close()
     {
         // Objects that start late are turned off again so the next PostLoad can bring them back.
+        if(_inputBlocked)
+        {
+            _inputBlocked=false;
+            UIBlocker.Unblock();
+        }
         gameObject.SetActive(false);
         if(PostLoadActiveObjects!=null)
         {
@@ -113,10 +119,12 @@ public abstract class UnifiedSceneBase : MonoBehaviour {
         OnPostLoad();
 
 		UIBlocker.Block();
+		_inputBlocked=true;
 		// Input is blocked for 0.5 s while the curtain opens; OnCurtainOpenAfter then runs once
 		// for each load.
 		yield return new WaitForSeconds(0.5f);	// カーテン開き終わりに1度だけコールバックからOnCurtainOpenAfterを呼びたい処理を許可する
 
+		_inputBlocked=false;
 		UIBlocker.Unblock();
 		_curtainOpened = true;
         OnCurtainOpenAfter();
