@@ -252,6 +252,14 @@ public class WorldBossMainWidget : UnityEngine.MonoBehaviour {
 				int addedCrystal = newCrystal - Session.Instance.teamInfo.crystal;
 				Session.Instance.teamInfo.crystal = newCrystal;
 				
+				List<string> createdMonsterUids = new List<string>();
+				if(monsterRewards.Count > 0) {
+					Session.Instance.applyMonsterRewards(seed, monsterRewards, createdMonsterUids);
+				}
+				if(itemRewards.Count > 0) {
+					itemRewards = Session.Instance.applyItemRewards(itemRewards);
+				}
+				
 				// Only one reward window opens, in the order gold, crystal, monster, item; any
 				// other gains are applied without being shown.
 				if(addedGold > 0) {
@@ -265,8 +273,6 @@ public class WorldBossMainWidget : UnityEngine.MonoBehaviour {
 					});
 				}
 				else if(monsterRewards.Count > 0) {
-					List<string> createdMonsterUids = new List<string>();
-					Session.Instance.applyMonsterRewards(seed, monsterRewards, createdMonsterUids);
 					
 					// Assumes at least one monster was created from a non-empty reward list.
 					RewardWindow.Show_Monster(Session.Instance.teamInfo.findMonster(createdMonsterUids[0]), delegate {
@@ -274,7 +280,6 @@ public class WorldBossMainWidget : UnityEngine.MonoBehaviour {
 					});
 				}
 				else if(itemRewards.Count > 0) {
-					itemRewards = Session.Instance.applyItemRewards(itemRewards);
 					
 					// applyItemRewards must return a non-empty list, since only its first entry is
 					// shown.
