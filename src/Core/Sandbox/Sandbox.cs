@@ -108,7 +108,7 @@ namespace Core
 
 		/// <summary>
 		/// Plays the first seconds of a battle between copies of the two teams and tells, for each
-		/// monster (uid), the uid of the first monster its brain targeted.
+		/// monster (uid) of the friend team, the uid of the first monster its brain targeted.
 		/// </summary>
 		public static Dictionary<string, string> getTargetingInfo(int battleType, int seed, int cellSize, int gridWidth, int gridHeight, MonsterTeamInfo friendTeam, MonsterTeamInfo enemyTeam)
 		{
@@ -120,12 +120,12 @@ namespace Core
 
 			Dictionary<string, string> result = new Dictionary<string, string>();
 			int maxTick = Global.timeToTick(5000);
-			while (world.update() && world.accumTick < maxTick && result.Count < world.getMonsters().Count)
+			while (world.update() && world.accumTick < maxTick && result.Count < friendTeam.monsters.Count)
 			{
 				foreach (Monster monster in world.getMonsters())
 				{
 					Monster target = monster.getCurSkillTarget();
-					if (target != null && target != monster && !result.ContainsKey(monster.getUid()))
+					if (monster.getTeamFlag() == MonsterTeamFlagType.Red && target != null && target != monster && !result.ContainsKey(monster.getUid()))
 					{
 						result.Add(monster.getUid(), target.getUid());
 					}

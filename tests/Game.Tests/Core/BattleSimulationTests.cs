@@ -167,6 +167,7 @@ namespace Game.Tests
 				makeTeam("red", new[] { Warrior }, new[] { 6 }, new[] { 3 }),
 				makeTeam("blue", new[] { Warrior, Warrior }, new[] { 0, 6 }, new[] { 6, 3 }));
 			Assert.Equal("blue1", predicted["red0"]);
+			Assert.Single(predicted);
 		}
 
 		[Fact]
