@@ -428,7 +428,7 @@ public class DialogWidget : MonoBehaviour
                     break;
 
                 case DialogTagType.Scale:
-                    ChangeScale(System.Convert.ToSingle(tags[1]));
+                    ChangeScale(System.Convert.ToSingle(tags[1], System.Globalization.CultureInfo.InvariantCulture));
                     break;
 
                 case DialogTagType.Shake:
@@ -546,9 +546,9 @@ public class DialogWidget : MonoBehaviour
             return;
         }
 
-        float timeLimit = System.Convert.ToSingle(args[0]);
-        float minInterval = System.Convert.ToSingle(args[1]);
-        float maxInterval = System.Convert.ToSingle(args[2]);
+        float timeLimit = System.Convert.ToSingle(args[0], System.Globalization.CultureInfo.InvariantCulture);
+        float minInterval = System.Convert.ToSingle(args[1], System.Globalization.CultureInfo.InvariantCulture);
+        float maxInterval = System.Convert.ToSingle(args[2], System.Globalization.CultureInfo.InvariantCulture);
 
         // Reuses an existing Shake component so repeated tags do not stack components.
         Shake shake = GetComponent<Shake>() ?? gameObject.AddComponent<Shake>();
