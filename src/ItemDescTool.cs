@@ -14,34 +14,29 @@ public static class ItemDescTool
 	/// </summary>
 	public static string BuildName(int itemType, int itemLevel, bool hasColor = true)
 	{
-		bool flag = Core.ItemTypeUtil.isGroup(itemType);
 		string result;
-		if (flag)
+		if (Core.ItemTypeUtil.isGroup(itemType))
 		{
 			string text = StringResourceManager.localize("ItemGroupName_" + itemType, false);
 			// Only blueprint groups get a grade colour, and only for G2, G3 and G4. Other grades
 			// and plain groups fall through to the uncoloured name.
-			bool flag2 = hasColor && Core.ItemTypeUtil.isBlueprintGroup(itemType);
-			if (flag2)
+			if (hasColor && Core.ItemTypeUtil.isBlueprintGroup(itemType))
 			{
 				Core.ItemGradeType blueprintGroupGrade = Core.ItemTypeUtil.getBlueprintGroupGrade(itemType);
-				bool flag3 = blueprintGroupGrade == Core.ItemGradeType.G4;
-				if (flag3)
+				if (blueprintGroupGrade == Core.ItemGradeType.G4)
 				{
-					string arg = UIUtil.ColorToHex(ColorPack.Instance.legendItem);
-					return string.Format("[{0}]{1}[-]", arg, text);
+					string color = UIUtil.ColorToHex(ColorPack.Instance.legendItem);
+					return string.Format("[{0}]{1}[-]", color, text);
 				}
-				bool flag4 = blueprintGroupGrade == Core.ItemGradeType.G3;
-				if (flag4)
+				if (blueprintGroupGrade == Core.ItemGradeType.G3)
 				{
-					string arg2 = UIUtil.ColorToHex(ColorPack.Instance.rareItem);
-					return string.Format("[{0}]{1}[-]", arg2, text);
+					string color = UIUtil.ColorToHex(ColorPack.Instance.rareItem);
+					return string.Format("[{0}]{1}[-]", color, text);
 				}
-				bool flag5 = blueprintGroupGrade == Core.ItemGradeType.G2;
-				if (flag5)
+				if (blueprintGroupGrade == Core.ItemGradeType.G2)
 				{
-					string arg3 = UIUtil.ColorToHex(ColorPack.Instance.magicItem);
-					return string.Format("[{0}]{1}[-]", arg3, text);
+					string color = UIUtil.ColorToHex(ColorPack.Instance.magicItem);
+					return string.Format("[{0}]{1}[-]", color, text);
 				}
 			}
 			result = text;
@@ -51,8 +46,7 @@ public static class ItemDescTool
 			// The -1 seed is passed so naming never depends on a random roll. Only grade and type
 			// are read here.
 			Core.ItemInfo itemInfo = Core.BalanceManager.getItemTable().createItemInfo(-1, itemType, itemLevel);
-			bool flag6 = itemInfo == null;
-			if (flag6)
+			if (itemInfo == null)
 			{
 				result = string.Empty;
 			}
@@ -61,29 +55,25 @@ public static class ItemDescTool
 				int grade = itemInfo.grade;
 				// Materials and treasures are the only non-group types whose name is wrapped in
 				// the grade colour, and only when hasColor is set.
-				bool flag7 = Core.ItemTypeUtil.isMaterial(itemType) || Core.ItemTypeUtil.isTreasure(itemType);
-				if (flag7)
+				if (Core.ItemTypeUtil.isMaterial(itemType) || Core.ItemTypeUtil.isTreasure(itemType))
 				{
-					string text2 = StringResourceManager.localize("ItemHeadName_" + itemType, false);
-					string text3 = UIUtil.ColorToHex(ColorPack.Instance.GetItemColor(grade));
-					bool flag8 = hasColor;
-					if (flag8)
+					string name = StringResourceManager.localize("ItemHeadName_" + itemType, false);
+					string color = UIUtil.ColorToHex(ColorPack.Instance.GetItemColor(grade));
+					if (hasColor)
 					{
-						result = string.Format("[{0}]{1}[-]", text3, text2);
+						result = string.Format("[{0}]{1}[-]", color, name);
 					}
 					else
 					{
-						result = string.Format("{0}", text2);
+						result = string.Format("{0}", name);
 					}
 				}
 				else
 				{
-					string text4 = StringResourceManager.localize("ItemHeadName_" + itemType, false);
-					string text5 = UIUtil.ColorToHex(ColorPack.Instance.GetItemColor(grade));
+					string name = StringResourceManager.localize("ItemHeadName_" + itemType, false);
 					// Other items show level plus name through a localized format, with no colour
-					// tag. text5 is computed but never used in the result.
-					string text6 = string.Format(Localizer.LT("code.itemdesctool.cs.10"), itemLevel, text4);
-					result = text6;
+					// tag.
+					result = string.Format(Localizer.LT("code.itemdesctool.cs.10"), itemLevel, name);
 				}
 			}
 		}
@@ -145,23 +135,20 @@ public static class ItemDescTool
 		int limitRaceType = key.LimitRaceType;
 		// When both limits are set, the combined format is used. When only one is set, that one
 		// goes into the shared single-limit format.
-		bool flag = limitRoleType != 9999 && limitRaceType != -1;
 		string result;
-		if (flag)
+		if (limitRoleType != 9999 && limitRaceType != -1)
 		{
 			result = string.Format(Localizer.LT("code.itemdesctool.cs.1"), MonsterDescTool.BuildRaceName(limitRaceType, true), MonsterDescTool.BuildRoleName(limitRoleType));
 		}
 		else
 		{
-			bool flag2 = limitRoleType != 9999;
-			if (flag2)
+			if (limitRoleType != 9999)
 			{
 				result = string.Format(Localizer.LT("code.itemdesctool.cs.2"), MonsterDescTool.BuildRoleName(limitRoleType));
 			}
 			else
 			{
-				bool flag3 = limitRaceType != -1;
-				if (flag3)
+				if (limitRaceType != -1)
 				{
 					result = string.Format(Localizer.LT("code.itemdesctool.cs.2"), MonsterDescTool.BuildRaceName(limitRaceType, true));
 				}
@@ -180,17 +167,15 @@ public static class ItemDescTool
 	/// </summary>
 	public static string BuildDesc(int randSeed, int itemType, int itemLevel, bool omitAdditionalDesc = false)
 	{
-		bool flag = Core.ItemTypeUtil.isBlueprintGroup(itemType);
 		string result;
-		if (flag)
+		if (Core.ItemTypeUtil.isBlueprintGroup(itemType))
 		{
 			result = Localizer.LT("code.itemdesctool.cs.8");
 		}
 		else
 		{
 			Core.ItemInfo itemInfo = Core.BalanceManager.getItemTable().createItemInfo(randSeed, itemType, itemLevel);
-			bool flag2 = itemInfo == null;
-			if (flag2)
+			if (itemInfo == null)
 			{
 				result = string.Empty;
 			}
@@ -211,11 +196,9 @@ public static class ItemDescTool
 							ItemDescTool.AbilityKey key = new ItemDescTool.AbilityKey(itemBuffOpInfo.abilityType, itemBuffOpInfo.limitRoleType, itemBuffOpInfo.limitRaceType);
 							// An amount is flat only when amountType is 1 and the ability itself
 							// is non-percent. Everything else is shown with a '%'.
-							bool flag3 = itemBuffOpInfo.amountType == 1 && Core.MonsterAbilityTypeUtil.isNonPercentAbility(itemBuffOpInfo.abilityType);
-							if (flag3)
+							if (itemBuffOpInfo.amountType == 1 && Core.MonsterAbilityTypeUtil.isNonPercentAbility(itemBuffOpInfo.abilityType))
 							{
-								bool flag4 = dictionary.ContainsKey(key);
-								if (flag4)
+								if (dictionary.ContainsKey(key))
 								{
 									ItemDescTool.MinMaxValue minMaxValue = dictionary[key];
 									// Several ops on the same key are summed into one line. For
@@ -233,8 +216,7 @@ public static class ItemDescTool
 							}
 							else
 							{
-								bool flag5 = dictionary2.ContainsKey(key);
-								if (flag5)
+								if (dictionary2.ContainsKey(key))
 								{
 									ItemDescTool.MinMaxValue minMaxValue3 = dictionary2[key];
 									minMaxValue3.Min += itemBuffOpInfo.amountBase;
@@ -251,8 +233,7 @@ public static class ItemDescTool
 						}
 						foreach (KeyValuePair<ItemDescTool.AbilityKey, ItemDescTool.MinMaxValue> keyValuePair in dictionary)
 						{
-							bool flag6 = keyValuePair.Value.Min != keyValuePair.Value.Max;
-							if (flag6)
+							if (keyValuePair.Value.Min != keyValuePair.Value.Max)
 							{
 								stringBuilder.AppendFormat("[00ff8a]{0} +{1}-{2}{3}[-]", new object[]
 								{
@@ -270,8 +251,7 @@ public static class ItemDescTool
 						}
 						foreach (KeyValuePair<ItemDescTool.AbilityKey, ItemDescTool.MinMaxValue> keyValuePair2 in dictionary2)
 						{
-							bool flag7 = keyValuePair2.Value.Min != keyValuePair2.Value.Max;
-							if (flag7)
+							if (keyValuePair2.Value.Min != keyValuePair2.Value.Max)
 							{
 								stringBuilder.AppendFormat("[00ff8a]{0} +{1}-{2}%{3}[-]", new object[]
 								{
@@ -296,11 +276,9 @@ public static class ItemDescTool
 							// Debuffs are keyed by ability only, so limited debuffs merge with
 							// unlimited ones and no limit suffix is printed.
 							ItemDescTool.AbilityKey key2 = new ItemDescTool.AbilityKey(itemDebuffOpInfo.abilityType, 9999, -1);
-							bool flag8 = itemDebuffOpInfo.amountType == 1 && Core.MonsterAbilityTypeUtil.isNonPercentAbility(itemDebuffOpInfo.abilityType);
-							if (flag8)
+							if (itemDebuffOpInfo.amountType == 1 && Core.MonsterAbilityTypeUtil.isNonPercentAbility(itemDebuffOpInfo.abilityType))
 							{
-								bool flag9 = dictionary.ContainsKey(key2);
-								if (flag9)
+								if (dictionary.ContainsKey(key2))
 								{
 									ItemDescTool.MinMaxValue minMaxValue5 = dictionary[key2];
 									minMaxValue5.Min += itemDebuffOpInfo.amountBase;
@@ -316,8 +294,7 @@ public static class ItemDescTool
 							}
 							else
 							{
-								bool flag10 = dictionary2.ContainsKey(key2);
-								if (flag10)
+								if (dictionary2.ContainsKey(key2))
 								{
 									ItemDescTool.MinMaxValue minMaxValue7 = dictionary2[key2];
 									minMaxValue7.Min += itemDebuffOpInfo.amountBase;
@@ -334,8 +311,7 @@ public static class ItemDescTool
 						}
 						foreach (KeyValuePair<ItemDescTool.AbilityKey, ItemDescTool.MinMaxValue> keyValuePair3 in dictionary)
 						{
-							bool flag11 = keyValuePair3.Value.Min != keyValuePair3.Value.Max;
-							if (flag11)
+							if (keyValuePair3.Value.Min != keyValuePair3.Value.Max)
 							{
 								// Debuff lines have no '+', so the sign comes from the value
 								// itself.
@@ -354,8 +330,7 @@ public static class ItemDescTool
 						}
 						foreach (KeyValuePair<ItemDescTool.AbilityKey, ItemDescTool.MinMaxValue> keyValuePair4 in dictionary2)
 						{
-							bool flag12 = keyValuePair4.Value.Min != keyValuePair4.Value.Max;
-							if (flag12)
+							if (keyValuePair4.Value.Min != keyValuePair4.Value.Max)
 							{
 								stringBuilder.AppendFormat("[ff008a]{0} {1}-{2}%[-]", new object[]
 								{
@@ -381,8 +356,7 @@ public static class ItemDescTool
 					bool isBlueprint = Core.ItemTypeUtil.isBlueprint(itemType);
 					if (isBlueprint)
 					{
-						bool flag13 = !omitAdditionalDesc;
-						if (flag13)
+						if (!omitAdditionalDesc)
 						{
 							stringBuilder.Append(Localizer.LT("code.itemdesctool.cs.5"));
 							stringBuilder.AppendLine();
@@ -390,16 +364,14 @@ public static class ItemDescTool
 						// Lists every recipe this blueprint unlocks as a white bracketed name
 						// followed by the result item's own description.
 						List<Core.CraftInfo> getCraftableInfosWithItemType = CraftItemUtil.GetCraftableInfosWithItemType(itemType);
-						bool flag14 = getCraftableInfosWithItemType.Count > 0;
-						if (flag14)
+						if (getCraftableInfosWithItemType.Count > 0)
 						{
 							int num = 0;
 							foreach (Core.CraftInfo craftInfo in getCraftableInfosWithItemType)
 							{
 								// With the header omitted, the blank line is skipped before the
 								// first recipe so the text does not start with an empty line.
-								bool flag15 = num >= 1 || !omitAdditionalDesc;
-								if (flag15)
+								if (num >= 1 || !omitAdditionalDesc)
 								{
 									stringBuilder.AppendLine();
 								}
@@ -418,8 +390,7 @@ public static class ItemDescTool
 					}
 					else
 					{
-						bool flag16 = Core.ItemTypeUtil.isSkillStone(itemType);
-						if (flag16)
+						if (Core.ItemTypeUtil.isSkillStone(itemType))
 						{
 							stringBuilder.Append(Localizer.LT("code.itemdesctool.cs.9"));
 						}

@@ -13,12 +13,10 @@ public static class MailDescTool
 	/// </summary>
 	public static string BuildMonsterGiftName(MailSchema mail, bool shortName = false)
 	{
-		bool flag = mail.monsterRaceType == -1 && mail.monsterRoleType == -1;
 		string result;
-		if (flag)
+		if (mail.monsterRaceType == -1 && mail.monsterRoleType == -1)
 		{
-			bool flag2 = shortName;
-			if (flag2)
+			if (shortName)
 			{
 				result = string.Format(Localizer.LT("code.maildesctool.cs.1"), mail.monsterGrade + 1);
 			}
@@ -31,32 +29,28 @@ public static class MailDescTool
 		{
 			// A known race overrides the mail's role, and fills in the grade only when the mail
 			// leaves it at -1.
-			int num = mail.monsterGrade;
-			int num2 = mail.monsterRoleType;
-			bool flag3 = mail.monsterRaceType != -1;
-			if (flag3)
+			int grade = mail.monsterGrade;
+			int roleType = mail.monsterRoleType;
+			if (mail.monsterRaceType != -1)
 			{
 				Core.MonsterRaceInfo monsterRaceInfo = Core.BalanceManager.getMonsterParameter().findRaceInfo(mail.monsterRaceType);
-				bool flag4 = monsterRaceInfo != null;
-				if (flag4)
+				if (monsterRaceInfo != null)
 				{
-					num2 = monsterRaceInfo.roleType;
-					bool flag5 = num == -1;
-					if (flag5)
+					roleType = monsterRaceInfo.roleType;
+					if (grade == -1)
 					{
-						num = monsterRaceInfo.grade;
+						grade = monsterRaceInfo.grade;
 					}
 				}
 			}
 			// Offering mobs get a fixed label whatever their grade or role.
-			bool flag6 = mail.monsterRaceType != -1 && Core.WildMobUtil.IsOfferingMob(mail.monsterRaceType);
-			if (flag6)
+			if (mail.monsterRaceType != -1 && Core.WildMobUtil.IsOfferingMob(mail.monsterRaceType))
 			{
 				result = Localizer.LT("code.mgmonsterinfo.cs.1");
 			}
 			else
 			{
-				result = string.Format(Localizer.LT("code.maildesctool.cs.3"), num + 1, MonsterDescTool.BuildRoleName(num2));
+				result = string.Format(Localizer.LT("code.maildesctool.cs.3"), grade + 1, MonsterDescTool.BuildRoleName(roleType));
 			}
 		}
 		return result;
@@ -75,14 +69,12 @@ public static class MailDescTool
 	/// </summary>
 	public static string BuildTitle(MailSchema mail)
 	{
-		bool flag = !string.IsNullOrEmpty(mail.title);
-		if (flag)
+		if (!string.IsNullOrEmpty(mail.title))
 		{
 			// The placeholder sender is swapped for its display name before it goes into mentor
 			// and mentee titles.
 			string text = mail.sender;
-			bool flag2 = FriendSchema.dummyName == text;
-			if (flag2)
+			if (FriendSchema.dummyName == text)
 			{
 				text = FriendSchema.dummyVisualName;
 			}
@@ -133,71 +125,58 @@ public static class MailDescTool
 		{
 			// Only the first positive reward names the title, checked in this order. A mail with
 			// gold and crystal shows gold alone.
-			bool flag3 = mail.gold > 0;
-			if (flag3)
+			if (mail.gold > 0)
 			{
 				return string.Format(Localizer.LT("code.maildesctool.cs.6"), mail.gold);
 			}
-			bool flag4 = mail.crystal > 0;
-			if (flag4)
+			if (mail.crystal > 0)
 			{
 				return string.Format(Localizer.LT("code.maildesctool.cs.7"), mail.crystal);
 			}
-			bool flag5 = mail.honorPoint > 0;
-			if (flag5)
+			if (mail.honorPoint > 0)
 			{
 				return string.Format(Localizer.LT("code.maildesctool.cs.8"), mail.honorPoint);
 			}
-			bool flag6 = mail.energy > 0;
-			if (flag6)
+			if (mail.energy > 0)
 			{
 				return string.Format(Localizer.LT("code.maildesctool.cs.9"), mail.energy);
 			}
-			bool flag7 = mail.ticket > 0;
-			if (flag7)
+			if (mail.ticket > 0)
 			{
 				return string.Format(Localizer.LT("code.maildesctool.cs.10"), mail.ticket);
 			}
-			bool flag8 = mail.clearCard > 0;
-			if (flag8)
+			if (mail.clearCard > 0)
 			{
 				return string.Format(Localizer.LT("code.maildesctool.cs.69"), mail.clearCard);
 			}
-			bool flag9 = mail.fastPlay > 0;
-			if (flag9)
+			if (mail.fastPlay > 0)
 			{
 				return string.Format(Localizer.LT("code.maildesctool.cs.11"), mail.fastPlay);
 			}
-			bool flag10 = mail.fastGold > 0;
-			if (flag10)
+			if (mail.fastGold > 0)
 			{
 				// fastGold is in hours and is turned into milliseconds. For example, 3 becomes
 				// 10,800,000. Very large hour counts overflow int.
 				return string.Format(Localizer.LT("code.maildesctool.cs.12"), Util.GetMultiplierString(mail.fastGoldRate), TimeUtil.GetRemainTimeString(mail.fastGold * 60 * 60 * 1000, true));
 			}
-			bool flag11 = mail.fastMExp > 0;
-			if (flag11)
+			if (mail.fastMExp > 0)
 			{
 				return string.Format(Localizer.LT("code.maildesctool.cs.13"), Util.GetMultiplierString(mail.fastMExpRate), TimeUtil.GetRemainTimeString(mail.fastMExp * 60 * 60 * 1000, true));
 			}
-			bool flag12 = mail.fastMDrop > 0;
-			if (flag12)
+			if (mail.fastMDrop > 0)
 			{
 				return string.Format(Localizer.LT("code.maildesctool.cs.14"), Util.GetMultiplierString(mail.fastMDropRate), TimeUtil.GetRemainTimeString(mail.fastMDrop * 60 * 60 * 1000, true));
 			}
-			bool flag13 = mail.itemType != -1;
-			if (flag13)
+			if (mail.itemType != -1)
 			{
 				return string.Format(Localizer.LT("code.maildesctool.cs.15"), MailDescTool.BuildItemGiftName(mail));
 			}
-			bool flag14 = mail.monsterGrade != -1 || mail.monsterRaceType != -1;
-			if (flag14)
+			if (mail.monsterGrade != -1 || mail.monsterRaceType != -1)
 			{
 				return string.Format(Localizer.LT("code.maildesctool.cs.15"), MailDescTool.BuildMonsterGiftName(mail, false));
 			}
 			// Both bounds must be 0 or more. They are 0-based, so 0..2 displays as 1..3.
-			bool flag15 = mail.monsterGotchaGradeMin >= 0 && mail.monsterGotchaGradeMax >= 0;
-			if (flag15)
+			if (mail.monsterGotchaGradeMin >= 0 && mail.monsterGotchaGradeMax >= 0)
 			{
 				return string.Format(Localizer.LT("code.maildesctool.cs.17"), mail.monsterGotchaGradeMin + 1, mail.monsterGotchaGradeMax + 1);
 			}
@@ -220,9 +199,8 @@ public static class MailDescTool
 
 	public static string BuildSender(MailSchema mail)
 	{
-		bool flag = mail.sender == FriendSchema.dummyName;
 		string result;
-		if (flag)
+		if (mail.sender == FriendSchema.dummyName)
 		{
 			result = FriendSchema.dummyVisualName;
 		}
@@ -245,77 +223,68 @@ public static class MailDescTool
 		stringBuilder.AppendLine();
 		stringBuilder.AppendFormat(Localizer.LT("code.maildesctool.cs.48"), new object[0]);
 		stringBuilder.AppendLine();
-		bool flag = false;
-		int num = 0;
-		int num2 = 0;
+		bool isBoost = false;
+		int boostRate = 0;
+		int boostType = 0;
 		// -999 marks "no active boost to compare". It stays that way when the reward is not a
 		// boost or the player's matching boost has run out.
-		int num3 = -999;
-		bool flag2 = mail.gold > 0;
-		if (flag2)
+		int boostComparison = -999;
+		if (mail.gold > 0)
 		{
 			stringBuilder.AppendFormat(Localizer.LT("code.maildesctool.cs.49"), mail.gold);
 		}
 		else
 		{
-			bool flag3 = mail.energy > 0;
-			if (flag3)
+			if (mail.energy > 0)
 			{
 				stringBuilder.AppendFormat(Localizer.LT("code.maildesctool.cs.50"), mail.energy);
 			}
 			else
 			{
-				bool flag4 = mail.monsterGotchaGradeMin >= 0 && mail.monsterGotchaGradeMax >= 0;
-				if (flag4)
+				if (mail.monsterGotchaGradeMin >= 0 && mail.monsterGotchaGradeMax >= 0)
 				{
 					stringBuilder.AppendFormat(Localizer.LT("code.maildesctool.cs.51"), mail.monsterGotchaGradeMin + 1, mail.monsterGotchaGradeMax + 1);
 				}
 				else
 				{
-					bool flag5 = mail.fastGold > 0;
-					if (flag5)
+					if (mail.fastGold > 0)
 					{
 						stringBuilder.AppendFormat(Localizer.LT("code.maildesctool.cs.52"), Util.GetMultiplierString(mail.fastGoldRate), TimeUtil.GetRemainTimeString(mail.fastGold * 60 * 60 * 1000, true));
-						flag = true;
-						num = mail.fastGoldRate;
-						num2 = mail.fastGoldType;
+						isBoost = true;
+						boostRate = mail.fastGoldRate;
+						boostType = mail.fastGoldType;
 						// The player's current boost is compared only while it is still active on
 						// server time. compareFastItem returns 0, -1 or 1, and each of those gets
 						// its own note.
-						bool flag6 = TimeUtil.GetCurrentServerTick() < Session.Instance.teamInfo.fastGoldExpireTime;
-						if (flag6)
+						if (TimeUtil.GetCurrentServerTick() < Session.Instance.teamInfo.fastGoldExpireTime)
 						{
-							num3 = FastItemTypeFlag.compareFastItem(Session.Instance.teamInfo.fastGoldRate, Session.Instance.teamInfo.fastGoldType, num, num2);
+							boostComparison = FastItemTypeFlag.compareFastItem(Session.Instance.teamInfo.fastGoldRate, Session.Instance.teamInfo.fastGoldType, boostRate, boostType);
 						}
 					}
 					else
 					{
-						bool flag7 = mail.fastMExp > 0;
-						if (flag7)
+						if (mail.fastMExp > 0)
 						{
 							stringBuilder.AppendFormat(Localizer.LT("code.maildesctool.cs.53"), Util.GetMultiplierString(mail.fastMExpRate), TimeUtil.GetRemainTimeString(mail.fastMExp * 60 * 60 * 1000, true));
-							flag = true;
-							num = mail.fastMExpRate;
-							num2 = mail.fastMExpType;
-							bool flag8 = TimeUtil.GetCurrentServerTick() < Session.Instance.teamInfo.fastMExpExpireTime;
-							if (flag8)
+							isBoost = true;
+							boostRate = mail.fastMExpRate;
+							boostType = mail.fastMExpType;
+							if (TimeUtil.GetCurrentServerTick() < Session.Instance.teamInfo.fastMExpExpireTime)
 							{
-								num3 = FastItemTypeFlag.compareFastItem(Session.Instance.teamInfo.fastMExpRate, Session.Instance.teamInfo.fastMExpType, num, num2);
+								boostComparison = FastItemTypeFlag.compareFastItem(Session.Instance.teamInfo.fastMExpRate, Session.Instance.teamInfo.fastMExpType, boostRate, boostType);
 							}
 						}
 						else
 						{
-							bool flag9 = mail.fastMDrop > 0;
-							if (flag9)
+							if (mail.fastMDrop > 0)
 							{
 								stringBuilder.AppendFormat(Localizer.LT("code.maildesctool.cs.54"), Util.GetMultiplierString(mail.fastMDropRate), TimeUtil.GetRemainTimeString(mail.fastMDrop * 60 * 60 * 1000, true));
-								flag = true;
-								num = mail.fastMDropRate;
-								num2 = mail.fastMDropType;
-								bool flag10 = TimeUtil.GetCurrentServerTick() < Session.Instance.teamInfo.fastMDropExpireTime;
-								if (flag10)
+								isBoost = true;
+								boostRate = mail.fastMDropRate;
+								boostType = mail.fastMDropType;
+								if (TimeUtil.GetCurrentServerTick() < Session.Instance.teamInfo.fastMDropExpireTime)
 								{
-									num3 = FastItemTypeFlag.compareFastItem(Session.Instance.teamInfo.fastMDropRate, Session.Instance.teamInfo.fastMDropType, num, num2);
+									boostComparison = FastItemTypeFlag.compareFastItem(Session.Instance.teamInfo.fastMDropRate, Session.Instance.teamInfo.fastMDropType, boostRate, boostType);
 								}
 							}
 						}
@@ -324,33 +293,29 @@ public static class MailDescTool
 			}
 		}
 		stringBuilder.AppendLine();
-		bool flag11 = flag;
-		if (flag11)
+		if (isBoost)
 		{
 			stringBuilder.AppendLine();
 			stringBuilder.AppendFormat(Localizer.LT("code.maildesctool.cs.55"), new object[0]);
 			stringBuilder.AppendLine();
-			// num2 carries the boost's type flags, which are listed comma-separated.
-			stringBuilder.Append(FastItemTypeFlag.CommaSeperatedString(num2, false));
+			// boostType carries the boost's type flags, which are listed comma-separated.
+			stringBuilder.Append(FastItemTypeFlag.CommaSeperatedString(boostType, false));
 			stringBuilder.AppendLine();
 			stringBuilder.AppendLine();
 			// Everything from here to "[-]" is red, including the closing line from key 60.
 			stringBuilder.Append("[FF0000]");
-			bool flag12 = num3 != -999 && num3 != 0;
-			if (flag12)
+			if (boostComparison != -999 && boostComparison != 0)
 			{
 				stringBuilder.Append(Localizer.LT("code.maildesctool.cs.56"));
 				stringBuilder.AppendLine();
-				bool flag13 = num3 == -1;
-				if (flag13)
+				if (boostComparison == -1)
 				{
 					stringBuilder.Append(Localizer.LT("code.maildesctool.cs.57"));
 					stringBuilder.AppendLine();
 				}
 				else
 				{
-					bool flag14 = num3 == 1;
-					if (flag14)
+					if (boostComparison == 1)
 					{
 						stringBuilder.Append(Localizer.LT("code.maildesctool.cs.58"));
 						stringBuilder.AppendLine();
@@ -359,8 +324,7 @@ public static class MailDescTool
 			}
 			else
 			{
-				bool flag15 = num3 == 0;
-				if (flag15)
+				if (boostComparison == 0)
 				{
 					stringBuilder.Append(Localizer.LT("code.maildesctool.cs.59"));
 					stringBuilder.AppendLine();
@@ -407,8 +371,7 @@ public static class MailDescTool
 			message = null;
 			break;
 		}
-		bool flag = !string.IsNullOrEmpty(message);
-		if (flag)
+		if (!string.IsNullOrEmpty(message))
 		{
 			return message;
 		}
@@ -418,69 +381,56 @@ public static class MailDescTool
 			return Localizer.LT("code.maildesctool.cs.26");
 		case MailType.Gift:
 		{
-			bool flag2 = mail.gold > 0;
-			if (flag2)
+			if (mail.gold > 0)
 			{
 				return string.Format(Localizer.LT("code.maildesctool.cs.27"), mail.gold);
 			}
-			bool flag3 = mail.crystal > 0;
-			if (flag3)
+			if (mail.crystal > 0)
 			{
 				return string.Format(Localizer.LT("code.maildesctool.cs.28"), mail.crystal);
 			}
-			bool flag4 = mail.honorPoint > 0;
-			if (flag4)
+			if (mail.honorPoint > 0)
 			{
 				return string.Format(Localizer.LT("code.maildesctool.cs.29"), mail.honorPoint);
 			}
-			bool flag5 = mail.energy > 0;
-			if (flag5)
+			if (mail.energy > 0)
 			{
 				return string.Format(Localizer.LT("code.maildesctool.cs.30"), mail.energy);
 			}
-			bool flag6 = mail.ticket > 0;
-			if (flag6)
+			if (mail.ticket > 0)
 			{
 				return string.Format(Localizer.LT("code.maildesctool.cs.31"), mail.ticket);
 			}
-			bool flag7 = mail.clearCard > 0;
-			if (flag7)
+			if (mail.clearCard > 0)
 			{
 				return string.Format(Localizer.LT("code.maildesctool.cs.70"), mail.clearCard);
 			}
-			bool flag8 = mail.fastPlay > 0;
-			if (flag8)
+			if (mail.fastPlay > 0)
 			{
 				return string.Format(Localizer.LT("code.maildesctool.cs.32"), mail.fastPlay);
 			}
-			bool flag9 = mail.fastGold > 0;
-			if (flag9)
+			if (mail.fastGold > 0)
 			{
 				return string.Format(Localizer.LT("code.maildesctool.cs.33"), Util.GetMultiplierString(mail.fastGoldRate), TimeUtil.GetRemainTimeString(mail.fastGold * 60 * 60 * 1000, true));
 			}
-			bool flag10 = mail.fastMExp > 0;
-			if (flag10)
+			if (mail.fastMExp > 0)
 			{
 				return string.Format(Localizer.LT("code.maildesctool.cs.34"), Util.GetMultiplierString(mail.fastMExpRate), TimeUtil.GetRemainTimeString(mail.fastMExp * 60 * 60 * 1000, true));
 			}
-			bool flag11 = mail.fastMDrop > 0;
-			if (flag11)
+			if (mail.fastMDrop > 0)
 			{
 				return string.Format(Localizer.LT("code.maildesctool.cs.35"), Util.GetMultiplierString(mail.fastMDropRate), TimeUtil.GetRemainTimeString(mail.fastMDrop * 60 * 60 * 1000, true));
 			}
-			bool flag12 = mail.itemType != -1;
-			if (flag12)
+			if (mail.itemType != -1)
 			{
 				// Unlike the title, the body also shows the item count.
 				return string.Format(Localizer.LT("code.maildesctool.cs.36"), MailDescTool.BuildItemGiftName(mail), mail.itemNum);
 			}
-			bool flag13 = mail.monsterGrade != -1 || mail.monsterRaceType != -1;
-			if (flag13)
+			if (mail.monsterGrade != -1 || mail.monsterRaceType != -1)
 			{
 				return string.Format(Localizer.LT("code.maildesctool.cs.37"), MailDescTool.BuildMonsterGiftName(mail, false));
 			}
-			bool flag14 = mail.monsterGotchaGradeMin >= 0 && mail.monsterGotchaGradeMax >= 0;
-			if (flag14)
+			if (mail.monsterGotchaGradeMin >= 0 && mail.monsterGotchaGradeMax >= 0)
 			{
 				return string.Format(Localizer.LT("code.maildesctool.cs.38"), mail.monsterGotchaGradeMin + 1, mail.monsterGotchaGradeMax + 1);
 			}
@@ -494,22 +444,19 @@ public static class MailDescTool
 		{
 			// Event types 1, 2 and 3 each have their own text. Any other value gives an empty
 			// body.
-			bool flag15 = mail.eventType == 1;
-			if (flag15)
+			if (mail.eventType == 1)
 			{
 				StringBuilder stringBuilder = new StringBuilder();
 				stringBuilder.AppendFormat(Localizer.LT("code.maildesctool.cs.42"), mail.sender);
 				return stringBuilder.ToString();
 			}
-			bool flag16 = mail.eventType == 2;
-			if (flag16)
+			if (mail.eventType == 2)
 			{
 				StringBuilder stringBuilder2 = new StringBuilder();
 				stringBuilder2.AppendFormat(Localizer.LT("code.maildesctool.cs.43"), mail.sender);
 				return stringBuilder2.ToString();
 			}
-			bool flag17 = mail.eventType == 3;
-			if (flag17)
+			if (mail.eventType == 3)
 			{
 				StringBuilder stringBuilder3 = new StringBuilder();
 				stringBuilder3.AppendFormat(Localizer.LT("code.maildesctool.cs.44"), mail.sender);
