@@ -32,8 +32,8 @@ public class ChatLog
 			if (json.Contains("time"))
 			{
 				// When the server supplies a time, it replaces the local receive time.
-				long num = (long)json["time"];
-				chatLog.TimeStamp = TimeUtil.ConvertToDateTime(num);
+				long time = (long)json["time"];
+				chatLog.TimeStamp = TimeUtil.ConvertToDateTime(time);
 			}
 			return chatLog;
 		}
@@ -66,22 +66,22 @@ public class ChatLog
 			{
 			case ChatType.ChatToPublic:
 			{
-				string arg = "[FFFFFF]";
+				string color = "[FFFFFF]";
 				if (this.IsMyMsg())
 				{
-					arg = "[6ad0ff]";
+					color = "[6ad0ff]";
 				}
-				stringBuilder.AppendFormat("{0}{1} : {2}[-]", arg, this.Sender, this.Msg);
+				stringBuilder.AppendFormat("{0}{1} : {2}[-]", color, this.Sender, this.Msg);
 				break;
 			}
 			case ChatType.ChatToGuild:
 			{
-				string arg2 = "[ae00ff]";
+				string color = "[ae00ff]";
 				if (this.IsMyMsg())
 				{
-					arg2 = "[9c70ff]";
+					color = "[9c70ff]";
 				}
-				stringBuilder.AppendFormat(Localizer.LT("code.chatlog.cs.1"), arg2, this.Sender, this.Msg);
+				stringBuilder.AppendFormat(Localizer.LT("code.chatlog.cs.1"), color, this.Sender, this.Msg);
 				break;
 			}
 			case ChatType.Brag:
@@ -94,9 +94,9 @@ public class ChatLog
 				if (this.IsMyMsg())
 				{
 					stringBuilder.AppendFormat(Localizer.LT("code.chatlog.cs.2"), this.Msg);
-					int num2 = (int)this._data["curUser"];
-					int num3 = (int)this._data["maxUser"];
-					stringBuilder.AppendFormat(Localizer.LT("code.chatlog.cs.3"), num2);
+					int curUser = (int)this._data["curUser"];
+					int maxUser = (int)this._data["maxUser"];
+					stringBuilder.AppendFormat(Localizer.LT("code.chatlog.cs.3"), curUser);
 				}
 				else
 				{
@@ -109,9 +109,9 @@ public class ChatLog
 				if (this.IsMyMsg())
 				{
 					stringBuilder.AppendFormat(Localizer.LT("code.chatlog.cs.4"), this.Msg);
-					int num4 = (int)this._data["curUser"];
-					int num5 = (int)this._data["maxUser"];
-					stringBuilder.AppendFormat(Localizer.LT("code.chatlog.cs.3"), num4);
+					int curUser = (int)this._data["curUser"];
+					int maxUser = (int)this._data["maxUser"];
+					stringBuilder.AppendFormat(Localizer.LT("code.chatlog.cs.3"), curUser);
 				}
 				else
 				{
@@ -166,18 +166,18 @@ public class ChatLog
 				break;
 			case ChatType.Whisper:
 			{
-				string arg3 = "[FFFFFF]";
+				string color = "[FFFFFF]";
 				if (this.IsMyMsg())
 				{
-					arg3 = "[6ad0ff]";
+					color = "[6ad0ff]";
 				}
 				if (this.IsMyMsg())
 				{
-					stringBuilder.AppendFormat(Localizer.LT("code.chatlog.cs.6"), arg3, this.Target, this.Msg);
+					stringBuilder.AppendFormat(Localizer.LT("code.chatlog.cs.6"), color, this.Target, this.Msg);
 				}
 				else
 				{
-					stringBuilder.AppendFormat(Localizer.LT("code.chatlog.cs.7"), arg3, this.Sender, this.Msg);
+					stringBuilder.AppendFormat(Localizer.LT("code.chatlog.cs.7"), color, this.Sender, this.Msg);
 				}
 				break;
 			}

@@ -238,21 +238,21 @@ public static class SkillDescTool
 				case 0 :
 					// Whole seconds of the combined delay; the remainder is in milliseconds.
 					// Example: 2350 gives 2 seconds with a remainder of 350.
-					int num2 = (preActionDelay + postMovePenaltyTime) / 1000;
-					int num3 = (preActionDelay + postMovePenaltyTime) - (num2 * 1000);
-					string str = num3.ToString();
+					int seconds = (preActionDelay + postMovePenaltyTime) / 1000;
+					int milliseconds = (preActionDelay + postMovePenaltyTime) - (seconds * 1000);
+					string str = milliseconds.ToString();
 					// Pads a remainder under 100 with one zero so 2050 shows as "2" and "050". A
 					// remainder under 10 gets only one zero, so 2005 shows as "2" and "05".
-					if (num3 < 100)
+					if (milliseconds < 100)
 					{
-						str = string.Format("0{0}", num3);
+						str = string.Format("0{0}", milliseconds);
 					}
 					if (maxUseCount > 0)
 					{
 						builder.AppendFormat(Localizer.LT("code.skilldesctool.cs.16"), useChance, maxUseCount);
 						builder.AppendLine();
 					}
-					builder.AppendFormat(Localizer.LT("code.skilldesctool.cs.17"), num2, str);
+					builder.AppendFormat(Localizer.LT("code.skilldesctool.cs.17"), seconds, str);
 					builder.AppendLine();
 					break;
 				case 20 :
@@ -361,41 +361,41 @@ public static class SkillDescTool
 		{
 			foreach (SkillDamageOpResult ignored3 in damageOp)
 			{
-				int num = ignored3.damageType;
+				int damageType = ignored3.damageType;
 				// Only the first magic attribute bit that matches, in this order, is added to the
-				// damage type. The bits 64 to 0x800 then select the second label below.
+				// damage type. The bits Fire to Dark then select the second label below.
 				if (checkTypeAsAnd(info.getMagicAttrType(), 2))
 				{
-					num |= 64;
+					damageType |= DamageType.Fire;
 				}
 				else if (checkTypeAsAnd(info.getMagicAttrType(), 16))
 				{
-					num |= 128;
+					damageType |= DamageType.Ice;
 				}
 				else if (checkTypeAsAnd(info.getMagicAttrType(), 128))
 				{
-					num |= 256;
+					damageType |= DamageType.Lightning;
 				}
 				else if (checkTypeAsAnd(info.getMagicAttrType(), 1024))
 				{
-					num |= 512;
+					damageType |= DamageType.Poison;
 				}
 				else if (checkTypeAsAnd(info.getMagicAttrType(), 8192))
 				{
-					num |= 0x400;
+					damageType |= DamageType.Holy;
 				}
 				else if (checkTypeAsAnd(info.getMagicAttrType(), 65536))
 				{
-					num |= 0x800;
+					damageType |= DamageType.Dark;
 				}
 				string str = string.Empty;
-				// The low six bits take priority over the attribute bits. A type with neither
+				// The physical bits take priority over the attribute bits. A type with neither
 				// leaves the label empty, and the line shows only the damage.
-				if ((num & 63) != 0)
+				if ((damageType & DamageType.Physical) != 0)
 				{
 					str = Localizer.LT("code.skilldesctool.cs.64");
 				}
-				else if ((num & 0xfc0) != 0)
+				else if ((damageType & 0xfc0) != 0)
 				{
 					str = Localizer.LT("code.skilldesctool.cs.65");
 				}
