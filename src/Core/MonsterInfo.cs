@@ -636,9 +636,10 @@ namespace Core {
         /// <summary>
         /// Rebuilds every derived value from scratch, in a fixed order. Initial abilities come
         /// first, then race attributes and equipped skills, tactics placement, the static buff map
-        /// and final values are reset, and then strengthen, race bonus, passive and leader skills,
-        /// items and condition are applied. A full recalculation and the max HP come last. If the
-        /// race is not in the table, nothing is changed, including an existing context.
+        /// and final values are reset, and then the team's set buffs, strengthen, race bonus,
+        /// passive and leader skills, items and condition are applied. A full recalculation and the
+        /// max HP come last. If the race is not in the table, nothing is changed, including an
+        /// existing context.
         /// </summary>
         public void applyAndCalcAll(MonsterTeamInfo teamInfo = null, bool doApplyStrengthen = true, bool doApplyRaceBonusAbility = true, bool doApplyCondition = true, bool doApplyEquipItem = true, bool doApplyPassiveSkill = true) {
             MonsterRaceInfo raceInfo = BalanceManager.getMonsterParameter().findRaceInfo(raceType);
@@ -685,13 +686,6 @@ namespace Core {
                 }
             }
 
-            if (teamInfo != null && teamInfo.tactics != null) {
-                List<MonsterSetBuffOp> setBuffs = BalanceManager.getMonsterParameter().findSetBuff(teamInfo);
-                if (setBuffs != null) {
-                    applySetBuffs(setBuffs);
-                }
-            }
-
             // Everything added after this point comes from this call alone. This keeps repeated
             // recalculations from stacking the same bonuses. Timed buffs are also dropped, because
             // mutableBuffDebuff is set to null below.
@@ -702,6 +696,13 @@ namespace Core {
             for (int abilityType = 0; abilityType < (int)MonsterAbilityType.Max; abilityType++) {
                 _finalAbilities[abilityType].value = 0;
                 _finalAbilities[abilityType].mutableBuffDebuff = null;
+            }
+
+            if (teamInfo != null && teamInfo.tactics != null) {
+                List<MonsterSetBuffOp> setBuffs = BalanceManager.getMonsterParameter().findSetBuff(teamInfo);
+                if (setBuffs != null) {
+                    applySetBuffs(setBuffs);
+                }
             }
 
             // 각성의 경우에는 특수하게 증가한다.

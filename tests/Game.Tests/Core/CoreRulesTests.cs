@@ -42,6 +42,23 @@ namespace Game.Tests
 			Assert.Equal(100 + 65 * 10, monster.getMaxHp());
 			Assert.Equal(3, monster.getEquipSkills().Count);
 			Assert.Null(new MonsterGenerator(3).generateMonster(12345, -1, -1));
+
+			// A set of both races in the team adds its buff to a member's abilities.
+			MonsterTeamInfo team = new MonsterTeamInfo { _id = "team" };
+			MonsterInfo member = makeMonster(team, 1001, "m1", 1);
+			makeMonster(team, 1002, "m2", 2);
+			int defense = member.getAbility(MonsterAbilityType.Defense);
+			MonsterSetBuffInfo set = new MonsterSetBuffInfo { reqCount = 2 };
+			set.raceTypes.AddRange(new[] { 1001, 1002 });
+			set.buffOp.Add(new MonsterSetBuffOp { abilityType = (int)MonsterAbilityType.Defense, amountType = (int)Core.ValueType.Point, amountBase = 7 });
+			List<MonsterSetBuffInfo> sets = BalanceManager.getMonsterParameter().monsterSetBuffInfos;
+			sets.Add(set);
+			try {
+				member.applyAndCalcAll(team);
+			} finally {
+				sets.Remove(set);
+			}
+			Assert.Equal(defense + 7, member.getAbility(MonsterAbilityType.Defense));
 		}
 
 		[Fact]
