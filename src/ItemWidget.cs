@@ -84,10 +84,11 @@ public class ItemWidget : MonoBehaviour
         // Reads the stored schema, so it must run after the schema is filled in above.
         InvalidateAmount();
 
-        int grade = BalanceManager.getItemTable().createItemInfo(-1, itemType, itemLevel).grade;
-        labelGrade.text = grade.ToString();
-        // Materials and treasures show no grade, so the root turned on above is hidden again.
-        if(ItemTypeUtil.isMaterial(itemType) || ItemTypeUtil.isTreasure(itemType))
+        Core.ItemInfo info = BalanceManager.getItemTable().createItemInfo(-1, itemType, itemLevel);
+        labelGrade.text = (info != null) ? info.grade.ToString() : string.Empty;
+        // Materials, treasures and types missing from the table show no grade, so the root turned
+        // on above is hidden again.
+        if(info == null || ItemTypeUtil.isMaterial(itemType) || ItemTypeUtil.isTreasure(itemType))
         	gradeRoot.SetActive(false);
 
         if (lvUpEffect != null)
