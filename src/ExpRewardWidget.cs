@@ -21,7 +21,7 @@ public class ExpRewardWidget : MonoBehaviour {
   public bool Done { get; set; }
 
   /// <summary>
-  /// Start can run before Load; Advance waits for _loaded before it reads the exp data.
+  /// Start can run before Load; Advance waits for _loaded before it reads the team and exp data.
   /// </summary>
   public void Load(Core.MonsterTeamInfo teamInfo, ExpInfo expInfo) {
     this._loaded = true;
@@ -30,8 +30,6 @@ public class ExpRewardWidget : MonoBehaviour {
   }
 
   private void Start() {
-    this.labelTeamName.text = TeamDescTool.BuildTeamName(this._teamInfo._id);
-    this.labelTeamLevel.text = this._teamInfo.level.ToString();
     this.labelGainExp.text = Localizer.LT("code.exprewardwidget.cs.1");
     this.StartCoroutine(this.Advance());
   }
@@ -40,6 +38,8 @@ public class ExpRewardWidget : MonoBehaviour {
     while (this._loaded == false) {
       yield return null;
     }
+    this.labelTeamName.text = TeamDescTool.BuildTeamName(this._teamInfo._id);
+    this.labelTeamLevel.text = this._teamInfo.level.ToString();
 
     var param = SceneParam.Find<BattleReportSceneParams>();
     if (param.skipMode == false) {
