@@ -40,13 +40,19 @@ public class IncompatibleRelationInfoWidget : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// A null label is skipped, so a prefab may leave slots unassigned. The label gets the first
-	/// text when any weakType bit is set in type, and the second text otherwise.
+	/// A null label is skipped, so a prefab may leave slots unassigned. The label gets the weak,
+	/// strong or immune text for the first of those bits set in type, and the neutral text otherwise.
 	/// </summary>
 	static void Fill(UILabel label, int type, int weakType, int strongType, int immuneType) {
 		if (label == null) return;
 		if ((type & weakType) != 0) {
 			label.text = Localizer.LT("code.incompatiblerelationinfowidget.cs.1");
+		}
+		else if ((type & strongType) != 0) {
+			label.text = Localizer.LT("code.incompatiblerelationinfowidget.cs.2");
+		}
+		else if ((type & immuneType) != 0) {
+			label.text = Localizer.LT("code.incompatiblerelationinfowidget.cs.3");
 		}
 		else {
 			label.text = Localizer.LT("code.incompatiblerelationinfowidget.cs.4");

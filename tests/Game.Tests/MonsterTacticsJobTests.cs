@@ -16,6 +16,8 @@ namespace Game.Tests
 				MonsterInfo avatar = Session.Instance.teamInfo.getAvatar();
 				Assert.True(run.TickUntil(() => ShowsText("LV." + avatar.level + "/" + avatar.maxLevel)
 					&& ShowsText(avatar.getBattlePower().ToString()) && ShowsText(avatar.getMaxHp().ToString())), "no stats");
+				// Its race is strong against its own magic kind.
+				Assert.True(ShowsText(Localizer.LT("code.incompatiblerelationinfowidget.cs.2")), "no resistance");
 
 				// The next monster becomes the avatar.
 				run.Send("MonsterInfoScene", "MoveNext");
