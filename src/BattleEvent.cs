@@ -166,9 +166,9 @@ public class BattleEvent
                     BattleCamera.Instance.StartLastHit(Invoker, true);
                 }
 
-                // Magic melee uses the Attack hit frame even though Execute plays the Skill
-                // animation for it. Keep both in step when changing either.
-                float delay = Global.isFlagSet(SkillMarkType, (int)MonsterSkillMarkType.Magic) ? Invoker.hitFrame.Attack : Invoker.hitFrame.Skill;
+                // Magic melee uses the Skill hit frame, as Execute plays the Skill animation for
+                // it. Keep both in step when changing either.
+                float delay = Global.isFlagSet(SkillMarkType, (int)MonsterSkillMarkType.Magic) ? Invoker.hitFrame.Skill : Invoker.hitFrame.Attack;
 
                 target.StartCoroutine(target.hit(delay, Invoker, evt));
                 if (!MonsterSkillMarkType.isDefaultPhysicalAtkSkillMarkType(_skillInfo.header.skillMarkType))
