@@ -18,6 +18,7 @@ public class SurvivalMagicAttrInfoWidget : MonoBehaviour
 		Particle.SetActive(true);
 		MagicAttrIcon.Set(attrType);
         LabelDesc.gameObject.SetActive(true);
+        LabelDesc.alpha = 1;
         LabelDesc.text = string.Format(Localizer.LT("code.survivalmagicattrinfowidget.cs.1"), ColorPack.Instance.GetMagicAttrColor(attrType), MonsterDescTool.BuildMagicAttrName(attrType));
 
 		StartCoroutine(HideDesc());
@@ -32,6 +33,7 @@ public class SurvivalMagicAttrInfoWidget : MonoBehaviour
             return;
         
         LabelDesc.gameObject.SetActive(true);
+        LabelDesc.alpha = 1;
         StartCoroutine(HideDesc());
     }
 
