@@ -16,7 +16,7 @@ namespace Game.Tests
 				MonsterInfo avatar = Session.Instance.teamInfo.getAvatar();
 				Assert.True(run.TickUntil(() => ShowsText("LV." + avatar.level + "/" + avatar.maxLevel)
 					&& ShowsText(avatar.getBattlePower().ToString()) && ShowsText(avatar.getMaxHp().ToString())), "no stats");
-				// Its race is strong against its own magic kind.
+				// Its race sets a strong bit of the magic mask, so a label shows the strong text.
 				Assert.True(ShowsText(Localizer.LT("code.incompatiblerelationinfowidget.cs.2")), "no resistance");
 
 				// The next monster becomes the avatar.
